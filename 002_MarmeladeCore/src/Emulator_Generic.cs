@@ -1,0 +1,205 @@
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace Marmelade.Core
+{
+	#region Input Manager
+	public class ModuleInputMgr : InputMgr
+	{
+		#region Variables
+
+		EmulatorModule mInfo;
+		ModuleEmulatorMgr mEmuMgr;
+
+		#endregion
+
+		#region PUBLIC
+
+		#region Input
+
+		#region Port
+
+		public override int GetPortCount()
+		{
+			// A module that declares no ports reports zero rather than failing.
+			return mInfo.sPortName != null ? mInfo.sPortName.Length : 0;
+		}
+		public override string GetPortName(int _iPortIndex)
+		{
+			// A negative index is not guarded here and would throw.
+			if ((mInfo.sPortName != null) && (_iPortIndex < mInfo.sPortName.Length))
+				return mInfo.sPortName[_iPortIndex];
+			return string.Empty;
+		}
+
+		#endregion
+
+		#region Device
+
+		#region Base
+
+		public override int GetDeviceTypeCount()
+		{
+			return mInfo.sDeviceName != null ? mInfo.sDeviceName.Length : 0;
+		}
+
+		public override string GetDeviceTypeName(int _iDeviceTypeIndex)
+		{
+			if ((mInfo.sDeviceName != null) && (_iDeviceTypeIndex < mInfo.sDeviceName.Length))
+				return mInfo.sDeviceName[_iDeviceTypeIndex];
+			return string.Empty;
+		}
+
+		#endregion
+
+		#region Control
+
+		public override int GetDeviceInputCount(int _iDeviceTypeIndex)
+		{
+			// A null inner array for a device type would throw here, unlike in GetDeviceInputName.
+			if ((mInfo.sDeviceInputName != null) && (_iDeviceTypeIndex < mInfo.sDeviceInputName.Length))
+				return mInfo.sDeviceInputName[_iDeviceTypeIndex].Length;
+			return 0;
+		}
+
+		public override string GetDeviceInputName(int _iDeviceTypeIndex,int iInputIndex)
+		{
+			if ((mInfo.sDeviceInputName != null) && (_iDeviceTypeIndex < mInfo.sDeviceInputName.Length))
+			{
+				if ((mInfo.sDeviceInputName[_iDeviceTypeIndex] != null) && (iInputIndex < mInfo.sDeviceInputName[_iDeviceTypeIndex].Length))
+					return mInfo.sDeviceInputName[_iDeviceTypeIndex][iInputIndex];
+			}
+			return string.Empty;
+		}
+
+		#endregion
+
+		#endregion
+
+		#endregion
+
+		#endregion
+	};
+
+	#endregion
+
+
+	#region Emulator Module
+
+	public class EmulatorModule
+	{
+		public string sDll;
+		public string sConsole;
+		public string sEmulator;
+		public string sVersion;
+		public string sFilters;
+		public uint iTargetIndex;
+		public string[] sPortName;
+		public string[] sDeviceName;
+		public string[][] sDeviceInputName;
+		public string[] sSettinsNames;
+		public object[] rSettings;
+	}
+
+	#endregion
+
+
+	public partial class ConsoleMgr
+	{
+		/// <summary>
+		/// Built lazily on first access; later calls return the same array.
+		/// </summary>
+		public static EmulatorMgr[] Consoles
+		{
+			get
+			{
+				InitEmulator();
+				return mEmulator;
+			}
+		}
+
+		public static EmulatorMgr RunningEmulator
+		{
+			get{ return mRunningEmulator; }
+			set{ mRunningEmulator = value; }
+		}
+
+		public static EmulatorMgr GetEmulator(string _sConsoleName, string _sEmulator)
+		{
+			InitEmulator();
+			// Returns the first entry matching both names, so a duplicate console and emulator
+			// pair further down can never be found.
+			uint ui, uiMax = (uint)mEmulator.Length;
+			for (ui = 0; ui < uiMax; ++ui)
+			{
+				if ((mEmulator[ui].GetConsoleName() == _sConsoleName) && (mEmulator[ui].GetEmulatorName() == _sEmulator))
+					return mEmulator[ui];
+			}
+
+			return null;
+		}
+
+		#region Global Break
+
+		public static void SetGlobalBreakFnc(RunOnBreak _OnBreak)
+		{
+			mGlobalBreak = _OnBreak;
+		}
+
+		public static void CallGlobalBreak(CPUMgr _CPU)
+		{
+			if (mGlobalBreak != null)
+				mGlobalBreak(_CPU);
+		}
+
+		#endregion
+
+		#region Init
+
+		private static void InitEmulator()
+		{
+			// Built only once, so modules found after the first access are not added until
+			// mEmulator is cleared.
+			if (mEmulator == null)
+			{
+				RefreshEmulatorList();
+
+				int iNumModule = (mEmulatorModules != null) ? mEmulatorModules.Length : 0;
+				// The two built-in cores always take slots 0 and 1; modules follow in discovery
+				// order starting at 2.
+				mEmulator = new EmulatorMgr[2 + iNumModule];	
+
+				// internal emu
+				mEmulator[0] = new SNESEmulatorMgr();
+				mEmulator[1] = new MDEmulatorMgr();
+
+				// external module
+				if (mEmulatorModules != null)
+				{
+					for(int iModule = 0 ; iModule < mEmulatorModules.Length ; ++iModule)
+					{
+						int iFixedIndex = 2 + iModule;
+						// Each module receives its own slot as its index, so that index stays
+						// equal to its position in mEmulator.
+						mEmulator[iFixedIndex] = new ModuleEmulatorMgr(mEmulatorModules[iModule], (uint)iFixedIndex);
+					}
+				}
+			}
+		}
+
+		private unsafe static void RefreshEmulatorSetting( EmulatorModule _rModule, EmulatorModuleAPI* _API,int _iEmuIndex)
+		{
+		}
+		#endregion
+
+		#region Variables
+
+		private static RunOnBreak mGlobalBreak = null;
+		private static EmulatorMgr[] mEmulator = null;
+		private static EmulatorModule[] mEmulatorModules = null;
+		private static EmulatorMgr mRunningEmulator = null;
+
+		#endregion
+	}
+
+};

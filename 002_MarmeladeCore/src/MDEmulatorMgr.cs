@@ -1,0 +1,230 @@
+using System;
+using System.Windows.Forms;
+using System.Runtime.InteropServices;
+
+
+
+
+namespace Marmelade.Core
+{
+	public unsafe class MDEmulatorMgr : EmulatorMgr
+	{
+
+		#region Variables
+
+		bool mbROMLoaded;
+		bool mbInit;
+		Memory[] mMem;
+		CPUMgr[] mCPU;
+		GroupProperties[] mProperties;
+		BreakpointMgr mBreakpointMgr;
+		InputMgr mInputMgr;
+		TileInfo mTileInfo;
+		TilesMapMgr mTileMap;
+		SpriteMgr mSpriteMgr;
+		SourceMgr mSrcMgr;
+		Settings mSettings;
+
+		#endregion
+
+		#region Interface Generic
+
+		public override string GetConsoleName()
+		{
+			return "Megadrive";
+		}
+		public override string GetEmulatorName()
+		{
+			return "Gens KMod";
+		}
+		public override string GetEmulatorVersion()
+		{
+			return "2.12a 0.7";
+		}
+
+		public override bool Init(Control _pRenderPanel, Control _pMainWindow)
+		{
+			// A second call leaves the existing window binding alone and reports success.
+			if (!mbInit)
+			{
+				IntPtr hWindow = _pMainWindow.Handle;
+				IntPtr hEmu = _pRenderPanel.Handle;
+				mbInit = Module1.iq((HWND__*)hEmu.ToPointer(), (HWND__*)hWindow.ToPointer());
+				return mbInit;
+			}
+			// TRUE means OK; the core is treated as already loaded.
+			return true;	// TRUE === OK (concider already loaded)
+		}
+
+		public override bool ChangeRenderPanel(Control _pRenderPanel)
+		{
+			IntPtr hEmu = _pRenderPanel.Handle;
+			Module1.ip((HWND__*)hEmu.ToPointer());
+
+			return true;
+		}
+
+		public override void DoFrame()
+		{
+			if ((mbInit) && (mbROMLoaded))
+			{
+				Module1.ii();
+			}
+		}
+		public override void DoBreakFrame()
+		{
+			Module1.ik();
+		}
+
+		public override void ClearSound()
+		{
+			Module1.iu();
+		}
+
+		public override void Close()
+		{
+			if (mbInit)
+			{
+				Module1.ij();
+				mbInit = false;
+			}
+		}
+
+		public override string GetROMFilters()
+		{
+			return "Genesis roms (*.smd *.bin *.md *.gen *.zip *.zsg)|*.smd;*.bin;*.md;*.gen;*.zip;*.zsg|All Files|*.*";
+		}
+
+		public override bool OpenROM(string _sPathFile)
+		{
+			if (!mbInit)
+				return false;
+
+			// The core expects a native ANSI string, so the path is copied into unmanaged memory
+			// and freed once the call returns; characters outside the ANSI code page may not
+			// survive the conversion.
+			IntPtr hPathPtr = Marshal.StringToHGlobalAnsi(_sPathFile);
+			sbyte* sPath = (sbyte*)hPathPtr.ToPointer();
+			mbROMLoaded = Module1.ix(sPath);
+			Marshal.FreeHGlobal((IntPtr)sPath);
+
+			return mbROMLoaded;
+		}
+
+		public override void CloseROM()
+		{
+			mbROMLoaded = false;
+		}
+
+		public override Settings GetSettings()
+		{
+			return (mSettings);
+		}
+
+		public override InputMgr GetInputMgr()
+		{
+			return mInputMgr;
+		}
+
+		public override CPUMgr[] GetCPU()
+		{
+			return mCPU;
+		}
+		public override Memory[] GetMem()
+		{
+			return mMem;
+		}
+		public override BreakpointMgr GetBreakpointMgr()
+		{
+			return mBreakpointMgr;
+		}
+
+		public override GroupProperties[] GetGroupProperties()
+		{
+			return mProperties;
+		}
+
+		public override TileInfo GetTileInfo()
+		{
+			return mTileInfo;
+		}
+
+		public override TilesMapMgr GetTileMapMgr()
+		{
+			return mTileMap;
+		}
+
+		public override SpriteMgr GetSpriteMgr()
+		{
+			return mSpriteMgr;
+		}
+
+		public override SourceMgr GetSourceMgr()
+		{
+			return mSrcMgr;
+		}
+		/// <summary>
+		/// Only the Mega Drive core also reports rewind support; the Super Nintendo core offers
+		/// load and save only.
+		/// </summary>
+		public override SaveStateModes GetSaveStateMode()
+		{
+			return SaveStateModes.Rewinder_Support | SaveStateModes.Load_Support | SaveStateModes.Save_Support;
+		}
+
+		public override void GetSaveState(SaveState _OverWrite)
+		{
+			if (_OverWrite != null && _OverWrite.GetType() == typeof(MDSaveState))
+			{
+				MDSaveState st = (MDSaveState)_OverWrite;
+
+				st.StoreCurrentState();
+			}
+		}
+
+		public override SaveState GetSaveState()
+		{
+			MDSaveState pst = new MDSaveState();
+			if (pst.IsValid())
+				return pst;
+			return null;
+		}
+
+		public override bool SetSaveState(SaveState _Save)
+		{
+			if (_Save != null && _Save.GetType() == typeof(MDSaveState))
+			{
+				MDSaveState pst = (MDSaveState)_Save;
+
+				return pst.RestoreState();
+			}
+			return false;
+		}
+
+		public override string GetSaveStateExt()
+		{
+			return "gsx";
+		}
+
+		public override bool IsNeedBreak()
+		{
+			// A break is needed when either of the two core conditions is set.
+			return Module1.il() || Module1.ir();
+		}
+
+		public override void Play()
+		{
+			// Both calls are made, in this order, to resume emulation.
+			Module1.iw();
+			Module1.iv();
+		}
+
+		public override void Break()
+		{
+			Module1.io();
+		}
+
+		#endregion
+	};
+
+};

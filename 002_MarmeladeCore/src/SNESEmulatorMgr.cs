@@ -1,0 +1,221 @@
+using System;
+
+using System.IO;
+
+
+namespace Marmelade.Core
+{
+	public class SNESEmulatorMgr : EmulatorMgr
+	{
+
+		#region Variables
+
+		bool mbROMLoaded;
+		bool mbInit;
+		string mName;
+		string mLastRom;
+
+		CPUMgr[] mCPU;
+		Memory[] mMem;
+		GroupProperties[] mProperties;
+		BreakpointMgr mBreakpointMgr;
+		InputMgr mInputMgr;
+
+		TileInfo mTileInfo;
+		TilesMapMgr mTileMap;
+
+		#endregion
+
+		#region Interface Generic
+
+		public override string GetConsoleName()
+		{
+			return mName;
+		}
+		public override string GetEmulatorName()
+		{
+			return "bSNES";
+		}
+		public override string GetEmulatorVersion()
+		{
+			return "0.85";
+		}
+
+
+		public override void DoFrame()
+		{
+			if ((mbInit) && (mbROMLoaded))
+			{
+				Module1.snes_run();
+			}
+		}
+
+		public override string GetROMFilters()
+		{
+			return "SNES files (*.sfc)|*.sfc|All Files (*.*)|*.*";
+		}
+
+		public override void CloseROM()
+		{
+			mbROMLoaded = false;
+		}
+
+		public override Settings GetSettings()
+		{
+			return null;
+		}
+
+		public override InputMgr GetInputMgr()
+		{
+			return mInputMgr;
+		}
+
+		public override CPUMgr[] GetCPU()
+		{
+			return mCPU;
+		}
+		public override Memory[] GetMem()
+		{
+			return mMem;
+		}
+		public override BreakpointMgr GetBreakpointMgr()
+		{
+			return mBreakpointMgr;
+		}
+
+		public override GroupProperties[] GetGroupProperties()
+		{
+			return mProperties;
+		}
+
+		public override TileInfo GetTileInfo()
+		{
+			return mTileInfo;
+		}
+
+		public override TilesMapMgr GetTileMapMgr()
+		{
+			return mTileMap;
+		}
+
+		public override SpriteMgr GetSpriteMgr()
+		{
+			return (null);
+		}
+
+		public override SourceMgr GetSourceMgr()
+		{
+			return null;
+		}
+
+		public override SaveStateModes GetSaveStateMode()
+		{
+			return SaveStateModes.Load_Support | SaveStateModes.Save_Support;
+		}
+
+		/// <summary>
+		/// No Init or ROM check here, unlike the module core; the cast throws on a state of another
+		/// type.
+		/// </summary>
+		public override void GetSaveState(SaveState _OverWrite)
+		{
+			SNESSaveState pSave = (SNESSaveState)_OverWrite;
+
+			pSave.StoreCurrentState();
+		}
+
+		public override SaveState GetSaveState()
+		{
+			SNESSaveState pSave = new SNESSaveState();
+			if (pSave.IsValid())
+				return pSave;
+			return null;
+		}
+
+		public override bool SetSaveState(SaveState _Save)
+		{
+			if (_Save != null && _Save.GetType() == typeof(SNESSaveState))
+			{
+				SNESSaveState pSave = (SNESSaveState)_Save;
+
+				return pSave.RestoreState();
+			}
+			return false;
+		}
+
+		public override string GetSaveStateExt()
+		{
+			return "save";
+		}
+
+		public override bool IsNeedBreak()
+		{
+			return Module1.snes_cpu_is_need_break();
+		}
+
+		public override void Play()
+		{
+			Module1.snes_cpu_play();
+		}
+
+		public override void Break()
+		{
+			Module1.snes_cpu_pause();
+		}
+
+		#endregion
+
+		#region Specific tools
+
+		unsafe void SaveSRAM()
+		{
+			// mLastRom is cleared right after the path is built, so a second call does nothing
+			// until another ROM sets it.
+			if (mLastRom != null)
+			{
+				uint ui, uiSRAMSize;
+
+				// The battery save sits next to the ROM with a .srm extension; for example
+				// game.sfc gives game.srm in the same folder.
+				string sPathSRAM = System.IO.Path.GetDirectoryName(mLastRom) + "\\" + System.IO.Path.GetFileNameWithoutExtension(mLastRom) + ".srm";
+				mLastRom = null;
+
+				uiSRAMSize = Module1.snes_get_memory_size(0);
+				byte* pData = Module1.snes_get_memory_data(0);
+				// Cartridges without battery memory report size 0, and then no file is written.
+				if (uiSRAMSize > 0)
+				{
+					byte[] raw = new byte[uiSRAMSize];
+					for (ui = 0; ui < uiSRAMSize; ++ui)
+						raw[ui] = *(pData + ui);
+
+					File.WriteAllBytes(sPathSRAM, raw);
+				}
+			}
+		}
+
+		unsafe void LoadSRAM()
+		{
+			uint ui, uiSRAMSize;
+
+			// mLastRom must be set before this is called; a null path would make the path helpers
+			// return null.
+			string sPathSRAM = System.IO.Path.GetDirectoryName(mLastRom) + "\\" + System.IO.Path.GetFileNameWithoutExtension(mLastRom) + ".srm";
+			if (File.Exists(sPathSRAM))
+			{
+				byte[] raw = File.ReadAllBytes(sPathSRAM);
+				uiSRAMSize = Module1.snes_get_memory_size(0);
+				// A file whose size differs from the cartridge memory is ignored, so a save from
+				// another game or a damaged file never overruns the buffer.
+				if (raw.Length == uiSRAMSize)
+				{
+					byte* pData = Module1.snes_get_memory_data(0);
+					for (ui = 0; ui < uiSRAMSize; ++ui)
+						*(pData+ui) = raw[ui];
+				}
+			}
+		}
+
+		#endregion
+	};
+};

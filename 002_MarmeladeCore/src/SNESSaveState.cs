@@ -1,0 +1,99 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Marmelade.Core
+{
+    /// <summary>
+    /// Owns a native buffer holding one serialized console state. The buffer is released through
+    /// Dispose.
+    /// </summary>
+    unsafe public class SNESSaveState : SaveState, IDisposable
+    {
+        private unsafe byte* mpSaveData = null;
+        private UInt32 muiSize;
+
+        private unsafe void Release()
+        {
+            if (mpSaveData != null)
+            {
+                Module1.delete(mpSaveData);
+                mpSaveData = null;
+            }
+        }
+
+        public override String GetSaveInfo()
+        {
+            return null;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool IsValid()
+        {
+            return mpSaveData != null;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override unsafe bool RestoreState()
+        {
+            return (mpSaveData != null) ? Module1.snes_unserialize(mpSaveData, muiSize) : false;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override unsafe bool StoreCurrentState()
+        {
+            UInt32 uiSize = Module1.snes_serialize_size();
+            byte* pMem;
+
+            // The buffer only grows; a smaller state reuses it and keeps the larger size, so
+            // muiSize can be more than the current state needs.
+            if (uiSize > muiSize)
+            {
+                // Resize buffer
+                Module1.delete(mpSaveData);
+                mpSaveData = null;
+
+                muiSize = uiSize;
+                pMem = (byte*)Module1.@new(uiSize);
+                mpSaveData = pMem;
+            }
+
+            // On failure the buffer is freed but muiSize is kept, so the next store sees no need
+            // to reallocate while mpSaveData is null.
+            if (!Module1.snes_serialize(mpSaveData, muiSize))
+            {
+                // Have error
+                Module1.delete(mpSaveData);
+                mpSaveData = null;
+
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Returns the buffer capacity as the size, which can be more than the bytes actually
+        /// serialized.
+        /// </summary>
+        protected override unsafe byte* GetData(uint* _uiSize)
+        {
+            *_uiSize = muiSize;
+            return mpSaveData;
+        }
+
+        /// <summary>
+        /// There is no finalizer, so the native buffer is only freed when Dispose is called.
+        /// </summary>
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+                Release();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}
