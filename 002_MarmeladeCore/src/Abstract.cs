@@ -165,6 +165,25 @@ namespace Marmelade.Core
 		{
 			return Module1.snes_cpu_callstack_size();
 		}
+
+		/// <summary>
+		/// Entry 0 is the outermost frame; an index at or past the call count yields null.
+		/// </summary>
+		public unsafe override CallInfo GetCallInfo(uint _uiIndex)
+		{
+			if (_uiIndex < this.GetCallCount())
+			{
+				StackInfo info;
+				Module1.snes_cpu_callstack_get(_uiIndex, &info);
+				return new CallInfo
+				{
+					uiRootAddress = info.uiRootAddress,
+					uiCallAddress = info.uiCallAddress,
+					uiStackPos = info.uiStackPos
+				};
+			}
+			return null;
+		}
 	}
 
 	public class Callstack68000 : Callstack
@@ -874,6 +893,10 @@ namespace Marmelade.Core
 			get
 			{
 				return System.Drawing.Color.FromArgb((int)Module1.fo(mpRender));
+			}
+			set
+			{
+				Module1.fn(mpRender, (uint)((System.Drawing.Color)value).ToArgb());
 			}
 		}
 		

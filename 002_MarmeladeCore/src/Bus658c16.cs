@@ -12,6 +12,12 @@ namespace Marmelade.Core
         private const UInt32 SNES_MEMORY_BUS = 0;
 
         private MemoryMap65c816 mMap;
+
+        public Bus658c16()
+        {
+            mMap = new MemoryMap65c816();
+        }
+
         public override String GetName()
         {
             return "Bus 65c816";

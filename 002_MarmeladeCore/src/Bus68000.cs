@@ -12,6 +12,12 @@ namespace Marmelade.Core
 		string mName;
 		MemoryMap68000 mMap;
 
+		public Bus68000()
+		{
+			mName = "68000 Bus";
+			mMap = new MemoryMap68000();
+		}
+
 		public override string GetName()
 		{
 			return mName;

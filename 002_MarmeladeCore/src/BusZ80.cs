@@ -11,6 +11,12 @@ namespace Marmelade.Core
 		string mName;
 		MemoryMapZ80 mMap;
 
+		public BusZ80()
+		{
+			mName = "Z80 Bus";
+			mMap = new MemoryMapZ80();
+		}
+
 		public override string GetName()
 		{
 			return mName;

@@ -27,6 +27,20 @@ namespace Marmelade.Core
         }
 
         /// <summary>
+        /// Get a opcode instruction text: mnemonic, a space, then the operand. The flag bits are
+        /// passed as in GetOpcodeSize.
+        /// </summary>
+        public override unsafe string GetOpcodeText(Memory _pMem, uint _uiPosition, uint _uiFlag)
+        {
+            sbyte* sText = stackalloc sbyte[32];
+
+            Module1.snes_debug_cpu_diasm_opcode(sText, _uiPosition, ((_uiFlag >> 1) & 1) != 0, (_uiFlag & 1) != 0,
+                                                (byte)_pMem.GetByte(_uiPosition), (byte)_pMem.GetByte(_uiPosition + 1),
+                                                (byte)_pMem.GetByte(_uiPosition + 2), (byte)_pMem.GetByte(_uiPosition + 3));
+            return new string(sText);
+        }
+
+        /// <summary>
         /// Get a opcode size in byte.
         /// </summary>    
         public override uint GetOpcodeSize(Memory _pMem, uint _uiPosition, uint _uiFlag)
@@ -38,7 +52,7 @@ namespace Marmelade.Core
             // 0 and sIndex1 1.
             sIndex = (byte)(_uiFlag & 1);
             sIndex1 = (byte)((_uiFlag >> 1) & 1);
-            return (uint)Gens.snes_debug_cpu_diasm_opcode_length((byte)_pMem.GetByte(_uiPosition),
+            return (uint)Module1.snes_debug_cpu_diasm_opcode_length((byte)_pMem.GetByte(_uiPosition),
                                                           sIndex1 != 0, sIndex != 0);
         }
 
@@ -270,7 +284,7 @@ namespace Marmelade.Core
 
                         }
                         break;
-                    case MapTypes.Data08:
+                    case MapTypes.Data8:
                         sBuild.Append("\tdb ");
                         sBuild.AppendFormat("${0,2:X2}", _pMem.GetByte(sCurStrPos));
                         break;
@@ -292,8 +306,8 @@ namespace Marmelade.Core
                             // first; the result is looked up as a label before falling back to
                             // hex.
                             sValue = (uint)((_pMem.GetByte(sCurStrPos + 2)) << 8);
-                            sValue = ((sValue | _pMem.GetByte(sCurStrPos + 1)) << 8);
-                            sValue = (sValue | _pMem.GetByte(sCurStrPos));
+                            sValue = (uint)((sValue | _pMem.GetByte(sCurStrPos + 1)) << 8);
+                            sValue = (uint)(sValue | _pMem.GetByte(sCurStrPos));
 
                             sLabel = mMap.GetLabel(sValue);
                             if (sLabel != null)
@@ -317,9 +331,9 @@ namespace Marmelade.Core
                             // Same as the 24-bit case with four bytes; the value is printed with
                             // eight hex digits when no label matches.
                             sValue = (uint)((_pMem.GetByte(sCurStrPos + 3)) << 8);
-                            sValue = ((sValue | _pMem.GetByte(sCurStrPos + 2)) << 8);
-                            sValue = ((sValue | _pMem.GetByte(sCurStrPos + 1)) << 8);
-                            sValue = (sValue | _pMem.GetByte(sCurStrPos));
+                            sValue = (uint)((sValue | _pMem.GetByte(sCurStrPos + 2)) << 8);
+                            sValue = (uint)((sValue | _pMem.GetByte(sCurStrPos + 1)) << 8);
+                            sValue = (uint)(sValue | _pMem.GetByte(sCurStrPos));
 
                             sLabel = mMap.GetLabel(sValue);
                             if (sLabel != null)
@@ -469,6 +483,20 @@ namespace Marmelade.Core
         private AssemblerPatcher[] mAsmPatcher;
 
         /// <summary>
+        /// The CPU works on the given bus, which holds the code/data map. No assembler patcher
+        /// exists for this processor.
+        /// </summary>
+        public CPU65c816(Memory _Bus)
+        {
+            mName = "65c816";
+            mRegs = new Registers65816();
+            mDiasm = new Diasm65c816();
+            mCallstack = new Callstack65816();
+            mBus = _Bus;
+            mAsmPatcher = new AssemblerPatcher[0];
+        }
+
+        /// <summary>
         /// Get CPU name.
         /// </summary>    
         public override string GetName()
@@ -527,7 +555,7 @@ namespace Marmelade.Core
         /// </summary>      
         public override void StepIn()
         {
-            Gens.snes_cpu_step_in();
+            Module1.snes_cpu_step_in();
         }
 
         /// <summary>
@@ -535,7 +563,7 @@ namespace Marmelade.Core
         /// </summary>      
         public override void StepOut()
         {
-            Gens.snes_cpu_step_out();
+            Module1.snes_cpu_step_out();
         }
 
         /// <summary>
@@ -543,7 +571,7 @@ namespace Marmelade.Core
         /// </summary>      
         public override void StepOver()
         {
-            Gens.snes_cpu_step_over();
+            Module1.snes_cpu_step_over();
         }
     }
 }

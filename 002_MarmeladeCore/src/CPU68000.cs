@@ -10,6 +10,11 @@ namespace Marmelade.Core
     {
         private string[] mNames;
 
+        public Registers68000()
+        {
+            InitName();
+        }
+
         ///<summary>
         /// Get the number of registers in this CPU.
         /// </summary>   
@@ -50,6 +55,63 @@ namespace Marmelade.Core
             mNames[17] = "SR";
 
         }
+
+        /// <summary>
+        /// Get the register value as hex text, in the order of the names.
+        /// </summary>
+        public override unsafe string GetRegisterValue(int _iIndex)
+        {
+            Gens.Registers68K sRegs;
+            Gens.m68k_get_registers(&sRegs);
+
+            if (_iIndex == 0)
+                return sRegs.PC.ToString("X8");
+            if (_iIndex < 9)
+                return sRegs.A[_iIndex - 1].ToString("X8");
+            if (_iIndex < 17)
+                return sRegs.D[_iIndex - 9].ToString("X8");
+            return sRegs.SR.ToString("X4");
+        }
+
+        /// <summary>
+        /// Set a register from hex text; text that is not hex is ignored.
+        /// </summary>
+        public override unsafe void SetRegisterValue(int _iIndex, string _Value)
+        {
+            Gens.Registers68K sRegs;
+            uint uiValue;
+
+            if (!uint.TryParse(_Value, System.Globalization.NumberStyles.HexNumber, null, out uiValue))
+                return;
+
+            Gens.m68k_get_registers(&sRegs);
+            if (_iIndex == 0)
+                sRegs.PC = uiValue;
+            else if (_iIndex < 9)
+                sRegs.A[_iIndex - 1] = uiValue;
+            else if (_iIndex < 17)
+                sRegs.D[_iIndex - 9] = uiValue;
+            else
+                sRegs.SR = uiValue & 0xFFFF;
+            Gens.m68k_set_registers(&sRegs);
+        }
+
+        public override unsafe uint GetRunningAddr()
+        {
+            Gens.Registers68K sRegs;
+            Gens.m68k_get_registers(&sRegs);
+            return sRegs.PC;
+        }
+
+        /// <summary>
+        /// The stack pointer, A7.
+        /// </summary>
+        public override unsafe uint GetStackAddr()
+        {
+            Gens.Registers68K sRegs;
+            Gens.m68k_get_registers(&sRegs);
+            return sRegs.A[7];
+        }
     }
 
     /// <summary>
@@ -63,6 +125,22 @@ namespace Marmelade.Core
         public override bool IsSupportFormatedText()
         {
             return true;
+        }
+
+        /// <summary>
+        /// Get a opcode instruction text, read from the core's 68000 bus at the position.
+        /// </summary>
+        public override string GetOpcodeText(Memory _pMem, uint _uiPosition, uint _uiFlag)
+        {
+            return Gens.m68k_debug_cpu_diasm_opcode_text(_uiPosition);
+        }
+
+        /// <summary>
+        /// Get a opcode instruction text with formated text.
+        /// </summary>
+        public override string GetOpcodeFormatedText(Memory _pMem, uint _uiPosition, uint _uiFlag)
+        {
+            return GetOpcodeText(_pMem, _uiPosition, _uiFlag);
         }
 
         /// <summary>
@@ -152,6 +230,15 @@ namespace Marmelade.Core
         private Callstack68000 mCallstack;
         private Memory mBus;
         private AssemblerPatcher[] mAsmPatcher;
+
+        public CPU68000(Memory _Bus)
+        {
+            mName = "68000";
+            mRegs = new Registers68000();
+            mDisasm = new Diasm68000();
+            mCallstack = new Callstack68000();
+            mBus = _Bus;
+        }
 
         /// <summary>
         /// Get CPU name.

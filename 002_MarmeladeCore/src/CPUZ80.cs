@@ -9,6 +9,11 @@ namespace Marmelade.Core
     {
         private string[] mNames;
 
+        public RegistersZ80()
+        {
+            InitName();
+        }
+
 
         ///<summary>
         /// Get the number of registers in this CPU.
@@ -48,6 +53,50 @@ namespace Marmelade.Core
             mNames[10] = "DE'";
             mNames[11] = "HL'";
         }
+
+        /// <summary>
+        /// Get the register value as 4 hex digits, in the order of the names.
+        /// </summary>
+        public override unsafe string GetRegisterValue(int _iIndex)
+        {
+            Gens.RegistersZ80 sRegs;
+            if ((uint)_iIndex >= mNames.Length)
+                return null;
+            Gens.z80_get_registers(&sRegs);
+
+            // Gens.RegistersZ80 declares its fields in the order of the names.
+            return (&sRegs.PC)[_iIndex].ToString("X4");
+        }
+
+        /// <summary>
+        /// Set a register from hex text; text that is not hex is ignored.
+        /// </summary>
+        public override unsafe void SetRegisterValue(int _iIndex, string _Value)
+        {
+            Gens.RegistersZ80 sRegs;
+            ushort uiValue;
+
+            if ((uint)_iIndex >= mNames.Length || !ushort.TryParse(_Value, System.Globalization.NumberStyles.HexNumber, null, out uiValue))
+                return;
+
+            Gens.z80_get_registers(&sRegs);
+            (&sRegs.PC)[_iIndex] = uiValue;
+            Gens.z80_set_registers(&sRegs);
+        }
+
+        public override unsafe uint GetRunningAddr()
+        {
+            Gens.RegistersZ80 sRegs;
+            Gens.z80_get_registers(&sRegs);
+            return sRegs.PC;
+        }
+
+        public override unsafe uint GetStackAddr()
+        {
+            Gens.RegistersZ80 sRegs;
+            Gens.z80_get_registers(&sRegs);
+            return sRegs.SP;
+        }
     }
     /// <summary>
     /// Z80 disassembler; little-endian with a 2-byte word and 3-byte long, and no dump formats.
@@ -68,6 +117,14 @@ namespace Marmelade.Core
         public override string GetOpcodeFormatedText(Memory _pMem, uint _uiPosition, uint _uiFlag)
         {
             return GetOpcodeText(_pMem, _uiPosition, _uiFlag);
+        }
+
+        /// <summary>
+        /// Get a opcode instruction text, read from the core's Z80 bus at the position.
+        /// </summary>
+        public override string GetOpcodeText(Memory _pMem, uint _uiPosition, uint _uiFlag)
+        {
+            return Gens.z80_debug_cpu_diasm_opcode_text((ushort)_uiPosition);
         }
 
         /// <summary>
@@ -155,6 +212,13 @@ namespace Marmelade.Core
         private Memory mBus;
         private AssemblerPatcher[] mAsmPatcher;
 
+        public CPUZ80(Memory _Bus)
+        {
+            mName = "Z80";
+            mRegs = new RegistersZ80();
+            mDiasm = new DiasmZ80();
+            mBus = _Bus;
+        }
 
         /// <summary>
         /// Get CPU name.

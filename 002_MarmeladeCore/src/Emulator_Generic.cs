@@ -1,5 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 
 namespace Marmelade.Core
 {
@@ -10,6 +15,16 @@ namespace Marmelade.Core
 
 		EmulatorModule mInfo;
 		ModuleEmulatorMgr mEmuMgr;
+
+		#endregion
+
+		#region Constructor
+
+		public ModuleInputMgr(EmulatorModule _Info, ModuleEmulatorMgr _EmuMgr)
+		{
+			mInfo = _Info;
+			mEmuMgr = _EmuMgr;
+		}
 
 		#endregion
 
@@ -187,8 +202,57 @@ namespace Marmelade.Core
 			}
 		}
 
-		private unsafe static void RefreshEmulatorSetting( EmulatorModule _rModule, EmulatorModuleAPI* _API,int _iEmuIndex)
+		/// <summary>
+		/// Reads the module descriptors (EmulatorModule as XML, one *.xml file each) of the Modules
+		/// folder beside the program, in name order; a descriptor's sDll is taken relative to that
+		/// folder. A descriptor that cannot be read is skipped with a message.
+		/// </summary>
+		public static EmulatorModule[] RefreshEmulatorList()
 		{
+			string sFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Modules");
+			List<EmulatorModule> rModules = new List<EmulatorModule>();
+			if (Directory.Exists(sFolder))
+			{
+				XmlSerializer rReader = new XmlSerializer(typeof(EmulatorModule));
+				string[] asFiles = Directory.GetFiles(sFolder, "*.xml");
+				Array.Sort(asFiles, StringComparer.Ordinal);
+				foreach (string sFile in asFiles)
+				{
+					try
+					{
+						using (FileStream rStream = File.OpenRead(sFile))
+						{
+							EmulatorModule rModule = (EmulatorModule)rReader.Deserialize(rStream);
+							rModule.sDll = Path.Combine(sFolder, rModule.sDll);
+							rModules.Add(rModule);
+						}
+					}
+					catch (Exception e)
+					{
+						IDEFramework.ConsolePrint("Module descriptor " + sFile + " skipped: " + e.Message);
+					}
+				}
+			}
+			mEmulatorModules = rModules.ToArray();
+			return mEmulatorModules;
+		}
+
+		/// <summary>
+		/// Gives the module each setting its descriptor names, as name and text value.
+		/// </summary>
+		internal unsafe static void RefreshEmulatorSetting( EmulatorModule _rModule, EmulatorModuleAPI* _API,int _iEmuIndex)
+		{
+			if (_API->vSetting_Set == null || _rModule.sSettinsNames == null || _rModule.rSettings == null)
+				return;
+
+			for (int i = 0; i < _rModule.sSettinsNames.Length && i < _rModule.rSettings.Length; ++i)
+			{
+				IntPtr pName = Marshal.StringToHGlobalAnsi(_rModule.sSettinsNames[i]);
+				IntPtr pValue = Marshal.StringToHGlobalAnsi(Convert.ToString(_rModule.rSettings[i]));
+				((delegate*<EmulatorModuleAPI*, sbyte*, sbyte*, void>)_API->vSetting_Set)(_API, (sbyte*)pName.ToPointer(), (sbyte*)pValue.ToPointer());
+				Marshal.FreeHGlobal(pName);
+				Marshal.FreeHGlobal(pValue);
+			}
 		}
 		#endregion
 

@@ -27,6 +27,24 @@ namespace Marmelade.Core
 
 		#endregion
 
+		/// <summary>
+		/// Builds the 68000 (CPU 0) and the Z80 (CPU 1) over the first two memories, and the
+		/// satellites; the native core is not touched until Init.
+		/// </summary>
+		public MDEmulatorMgr()
+		{
+			mMem = new Memory[] { new Bus68000(), new BusZ80(), new VDP_VRAM(), new VDP_CRAM(), new VDP_VSRAM() };
+			mCPU = new CPUMgr[] { new CPU68000(mMem[0]), new CPUZ80(mMem[1]) };
+			mProperties = new GroupProperties[] { new VDPProperties() };
+			mBreakpointMgr = new MDBreakpointMgr(mMem);
+			mInputMgr = new MDInputMgr();
+			mTileInfo = new VDPTileInfo();
+			mTileMap = new VDPTilesMap();
+			mSpriteMgr = new VDPSpriteMgr();
+			mSrcMgr = new MDSourceMgr(mCPU);
+			mSettings = new MDSettings();
+		}
+
 		#region Interface Generic
 
 		public override string GetConsoleName()

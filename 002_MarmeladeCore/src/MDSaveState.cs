@@ -12,6 +12,14 @@ namespace Marmelade.Core
 		unsafe byte *mpSaveData;
 		UInt32 muiSize;
 
+		/// <summary>
+		/// Takes the current state at once; IsValid tells whether that worked.
+		/// </summary>
+		public MDSaveState()
+		{
+			StoreCurrentState();
+		}
+
 		public override string GetSaveInfo()
 		{
 			return null;
@@ -47,24 +55,24 @@ namespace Marmelade.Core
 					// On a failed save the buffer is released and the size reset, so IsValid
 					// reports false afterwards.
 					muiSize = 0;
-					Module.delete(mpSaveData);
+					Module1.delete(mpSaveData);
 					mpSaveData = null;
 					return false;
 				}
 			} else {
 				if( mpSaveData != null)
 				{
-					Module.delete(mpSaveData);
+					Module1.delete(mpSaveData);
 				}
 
 				size = Module.GetStateSize();
 				muiSize = size;
 
-				mpSaveData = (byte*)Module.@new( size );
+				mpSaveData = (byte*)Module1.@new( size );
 				if(!Module.SaveStateToBuffer( mpSaveData, (muiSize) ) )
 				{
 					muiSize = 0;
-					Module.delete(mpSaveData);
+					Module1.delete(mpSaveData);
 					mpSaveData = null;
 					return false;
 				}
@@ -80,7 +88,8 @@ namespace Marmelade.Core
 				byte *p = mpSaveData;
 				if(p != null)
 				{
-					Module.delete(mpSaveData);
+					Module1.delete(mpSaveData);
+					mpSaveData = null;
 				}
 			}
 		}

@@ -160,5 +160,66 @@ namespace Marmelade.Core
 			// whether a refresh is needed.
 			return uiLastCount != Gens.GetSourceMapCount();
 		}
+
+		/// <summary>
+		/// Rebuilds the file list from the core's source map: each file's lines joined by '\n',
+		/// the start of each line, and the address each line lists (0xffffffff for none).
+		/// </summary>
+		override protected void RefreshCode()
+		{
+			UInt32 uiCount = Gens.GetSourceFileCount();
+			CodeFile[] pFiles = new CodeFile[uiCount];
+
+			for (UInt32 uiFile = 0; uiFile < uiCount; uiFile++)
+			{
+				Gens.SourceFile pSrc = Gens.GetSourceFile(uiFile);
+				CodeFile pFile = new CodeFile();
+				UInt32 uiPos = 0;
+
+				pFile.FileName = pSrc.sPath;
+				pFile.Code = String.Join("\n", pSrc.sLines);
+				pFile.LinesIndex = new UInt32[pSrc.sLines.Length];
+				for (int iLine = 0; iLine < pSrc.sLines.Length; iLine++)
+				{
+					pFile.LinesIndex[iLine] = uiPos;
+					uiPos += (UInt32)pSrc.sLines[iLine].Length + 1;
+				}
+				pFile.CPU = mCPUs[0];
+				pFile.MemAddrLine = pSrc.uiLineAddr;
+				pFiles[uiFile] = pFile;
+			}
+
+			mCodeFiles = pFiles;
+			uiLastCount = Gens.GetSourceMapCount();
+		}
+
+		/// <summary>
+		/// The source lines listed for an address of the main CPU: file index and lines
+		/// [StartLine, EndLine) of the file list, which is brought up to date first.
+		/// </summary>
+		[return:MarshalAs(UnmanagedType.U1)]
+		override public bool GetSrcRegion(CPUMgr _CPU, UInt32 _uiAddr, out SourceRegion _SrcInfo)
+		{
+			unsafe
+			{
+				UInt32 uiFile, uiStart, uiEnd;
+
+				_SrcInfo = null;
+				if (_CPU != mCPUs[0])
+					return false;
+
+				if (mCodeFiles == null || IsNeedRefresh())
+					RefreshCode();
+
+				if (!Gens.GetSourceRegion(_uiAddr, &uiFile, &uiStart, &uiEnd))
+					return false;
+
+				_SrcInfo = new SourceRegion();
+				_SrcInfo.FileIndex = uiFile;
+				_SrcInfo.StartLine = uiStart;
+				_SrcInfo.EndLine = uiEnd;
+				return true;
+			}
+		}
 	}
 }

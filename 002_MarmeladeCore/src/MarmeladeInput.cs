@@ -187,7 +187,7 @@ namespace Marmelade.Core
         {
             this.mpInputReader = null;
 
-            InputReader* sThis = (InputReader*)Gens.@new(32u/* sizeof(InputReader)*/);
+            InputReader* sThis = (InputReader*)Module1.@new(32u/* sizeof(InputReader)*/);
             bool sException = false;
 
             InputReader* mpIR;
@@ -210,7 +210,7 @@ namespace Marmelade.Core
                 // Frees the buffer only when initialisation threw before the flag was set.
                 if (!sException)
                 {
-                    Gens.delete(sThis);
+                    Module1.delete(sThis);
                 }
             }
 
@@ -228,7 +228,7 @@ namespace Marmelade.Core
                 {
                     sipInstance = (InputReader*)mpIR;
                     Gens._7_release(sipInstance);
-                    Gens.delete(sipInstance);
+                    Module1.delete(sipInstance);
                 }
             }
         }
@@ -287,6 +287,22 @@ namespace Marmelade.Core
         public unsafe void SyncFrame()
         {
             Gens._7_sync_frame(this.mpInputReader);
+        }
+
+        /// <summary>
+        /// Hands a window message of the watched control to the reader. Key and mouse button
+        /// messages update its state, and a change of state raises OnInputChange with the device
+        /// that changed.
+        /// </summary>
+        public unsafe void Process(ref Message _Message)
+        {
+            InputTypes iType;
+            int iIndex;
+
+            if (Gens._7_process_message(this.mpInputReader, _Message.Msg, _Message.WParam, &iType, &iIndex))
+            {
+                raise_OnInputChange(iType, iIndex);
+            }
         }
 
         public event InputChange OnInputChange;

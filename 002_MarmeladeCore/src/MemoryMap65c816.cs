@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 
 namespace Marmelade.Core
 {
@@ -18,6 +22,18 @@ namespace Marmelade.Core
 
         private String[] mComments;
         private String[] mFlagNames;
+
+        private const String SNES_MAP_FILE_ID = "Marmelade 65c816 map";
+
+        /// <summary>
+        /// Comments are kept here, one slot per bus address; the two flags are the map bits 0 and
+        /// 1 that size the operands (see Diasm65c816.GetOpcodeSize).
+        /// </summary>
+        public MemoryMap65c816()
+        {
+            mComments = new String[SNES_CPU_MAP_SIZE];
+            mFlagNames = new String[] { "Emulation mode (E)", "8-bit registers (M/X)" };
+        }
 
         #region Override Acccesseur
         public override unsafe String GetMapName(UInt32 _uiPosition)
@@ -212,7 +228,7 @@ namespace Marmelade.Core
         {
             // Only the two low map bits hold the user-visible flags; the higher bits hold the type
             // marks.
-            return Module1.snes_debug_cpu_get_map(_uiPosition) & 3;
+            return (UInt32)(Module1.snes_debug_cpu_get_map(_uiPosition) & 3);
         }
         public override void SetFlags(UInt32 _uiPosition, UInt32 _uiFlags)
         {
@@ -296,6 +312,15 @@ namespace Marmelade.Core
 
             return uiPosition;
         }
+        /// <summary>
+        /// _LabelsPos must hold at least GetLabelCount() entries, and positions are written in
+        /// ascending order.
+        /// </summary>
+        public override unsafe void FillLabelPosition(UInt32[] _LabelsPos)
+        {
+            fixed (UInt32* pPos = _LabelsPos)
+                Module1.snes_debug_cpu_get_label_position(pPos, (UInt32)_LabelsPos.Length);
+        }
         public override unsafe String GetLabel(UInt32 _uiPosition)
         {
             sbyte* cString;
@@ -335,6 +360,117 @@ namespace Marmelade.Core
                 Module1.snes_debug_cpu_set_label((UInt32)i, null);
                 mComments[i] = null;
             }
+        }
+
+        /// <summary>
+        /// The ROM a map belongs to: its size and SHA-256, as the map file's first line holds them.
+        /// </summary>
+        private unsafe String GetROMKey()
+        {
+            UInt32 uiSize;
+            Byte* pRom = Module1.snes_debug_get_rom(&uiSize);
+            Byte[] aRom = new Byte[uiSize];
+
+            if (uiSize > 0)
+                Marshal.Copy((IntPtr)pRom, aRom, 0, (Int32)uiSize);
+            using (SHA256 pHash = SHA256.Create())
+                return SNES_MAP_FILE_ID + " " + uiSize.ToString("X") + " " + BitConverter.ToString(pHash.ComputeHash(aRom)).Replace("-", "");
+        }
+
+        /// <summary>
+        /// Runs through DoBigTask; Params[0] is the file. A text file: the ROM key line, then one
+        /// line per entry, "T pos map", "L pos label" or "C pos comment" (positions and map bytes in
+        /// hex, comment line breaks written as \n). Return is true once written.
+        /// </summary>
+        private unsafe void TaskSaveMap(Object _Object)
+        {
+            TaskParams pParams = (TaskParams)_Object;
+            UInt32[] aLabels = new UInt32[GetLabelCount()];
+
+            pParams.Return = false;
+            pParams.SetInfo("Save mapping");
+            FillLabelPosition(aLabels);
+            try
+            {
+                using (StreamWriter pFile = new StreamWriter((String)pParams.Params[0]))
+                {
+                    pFile.WriteLine(GetROMKey());
+                    for (UInt32 i = 0; i < SNES_CPU_MAP_SIZE; ++i)
+                    {
+                        Byte uiMap = Module1.snes_debug_cpu_get_map(i);
+                        if (uiMap != 0)
+                            pFile.WriteLine("T " + i.ToString("X6") + " " + uiMap.ToString("X2"));
+                        if (mComments[i] != null)
+                            pFile.WriteLine("C " + i.ToString("X6") + " " + mComments[i].Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n"));
+                    }
+                    foreach (UInt32 uiPos in aLabels)
+                        pFile.WriteLine("L " + uiPos.ToString("X6") + " " + GetLabel(uiPos));
+                }
+                pParams.Return = true;
+            }
+            catch (IOException)
+            {
+            }
+            catch (UnauthorizedAccessException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Runs through DoBigTask; Params[0] is the file (Params[1], ignore source files, has no
+        /// use here). Return is false for an unreadable file, a map of another ROM or a damaged
+        /// line, and the current map is then kept; otherwise the map is replaced by the file's.
+        /// </summary>
+        private unsafe void TaskLoadMap(Object _Object)
+        {
+            TaskParams pParams = (TaskParams)_Object;
+            List<String[]> aEntries = new List<String[]>();
+            String[] aLines;
+            UInt32 uiPos;
+            Byte uiMap;
+
+            pParams.Return = false;
+            pParams.SetInfo("Load mapping");
+            try
+            {
+                aLines = File.ReadAllLines((String)pParams.Params[0]);
+            }
+            catch (IOException)
+            {
+                return;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return;
+            }
+
+            if (aLines.Length == 0 || aLines[0] != GetROMKey())
+                return;
+            for (Int32 i = 1; i < aLines.Length; ++i)
+            {
+                String[] aEntry = aLines[i].Split(new Char[] { ' ' }, 3);
+                if (aEntry.Length != 3 || !UInt32.TryParse(aEntry[1], System.Globalization.NumberStyles.HexNumber, null, out uiPos) || uiPos >= SNES_CPU_MAP_SIZE)
+                    return;
+                if (aEntry[0] == "T" && !Byte.TryParse(aEntry[2], System.Globalization.NumberStyles.HexNumber, null, out uiMap))
+                    return;
+                if (aEntry[0] != "T" && aEntry[0] != "L" && aEntry[0] != "C")
+                    return;
+                aEntries.Add(aEntry);
+            }
+
+            TaskClearMap(_Object);
+            pParams.SetInfo("Load mapping");
+            foreach (String[] aEntry in aEntries)
+            {
+                uiPos = UInt32.Parse(aEntry[1], System.Globalization.NumberStyles.HexNumber);
+                if (aEntry[0] == "T")
+                    Module1.snes_debug_cpu_set_map(uiPos, Byte.Parse(aEntry[2], System.Globalization.NumberStyles.HexNumber));
+                else if (aEntry[0] == "L")
+                    SetLabel(uiPos, aEntry[2]);
+                else
+                    mComments[uiPos] = Regex.Replace(aEntry[2], @"\\(.)", m => m.Groups[1].Value == "n" ? "\n" : m.Groups[1].Value == "r" ? "\r" : m.Groups[1].Value);
+            }
+            pParams.Return = true;
         }
         #endregion
     }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Runtime.InteropServices;
@@ -146,11 +147,33 @@ namespace Marmelade.Core
         }
 
         /// <summary>
+        /// Fill the array with the positions that hold a comment, in ascending order.
+        /// </summary>
+        public override unsafe void FillCommentPosition(uint[] _CommentsPos)
+        {
+            fixed (uint* pPos = _CommentsPos)
+            {
+                Gens.m68k_map_fill_comment_position(pPos, (uint)_CommentsPos.Length);
+            }
+        }
+
+        /// <summary>
         /// Get the number of memory position flagged as label.
         /// </summary>
         public override uint GetLabelCount()
         {
             return Gens.m68k_map_get_label_count();
+        }
+
+        /// <summary>
+        /// Fill the array with the positions that hold a label, in ascending order.
+        /// </summary>
+        public override unsafe void FillLabelPosition(uint[] mLabelsPos)
+        {
+            fixed (uint* pPos = mLabelsPos)
+            {
+                Gens.m68k_map_fill_label_position(pPos, (uint)mLabelsPos.Length);
+            }
         }
 
         /// <summary>
@@ -245,6 +268,138 @@ namespace Marmelade.Core
                 Gens.m68k_map_set_comment((uint)sPos, null);
             }
             return;
+        }
+
+        /// <summary>
+        /// Writes the map file: a tag, the ROM's SHA-256, the runs of positions of one type
+        /// (type 0 is left out), the labels, the comments and the source files. Return is true
+        /// once the file is written.
+        /// </summary>
+        private unsafe void TaskSaveMap(Object _Object)
+        {
+            TaskParams sParams = (TaskParams)_Object;
+            byte* uiKey = stackalloc byte[32];
+            uint sPos, sStart;
+
+            sParams.SetInfo("Save mapping");
+            sParams.Return = false;
+            GetROMSHA256(uiKey);
+
+            System.Collections.Generic.List<uint> sRuns = new System.Collections.Generic.List<uint>();
+            for (sPos = 0; sPos < 0x1000000; sPos = sStart)
+            {
+                MapTypes sType = GetMapType(sPos);
+                sStart = sPos + 1;
+                while (sStart < 0x1000000 && GetMapType(sStart) == sType)
+                    sStart++;
+                if (sType != MapTypes.Unknow)
+                {
+                    sRuns.Add(sPos);
+                    sRuns.Add(sStart - sPos);
+                    sRuns.Add((uint)sType);
+                }
+            }
+            uint[] sLabels = new uint[GetLabelCount()];
+            FillLabelPosition(sLabels);
+            uint[] sComments = new uint[GetCommentCount()];
+            FillCommentPosition(sComments);
+
+            try
+            {
+                using (BinaryWriter sFile = new BinaryWriter(File.Create((string)sParams.Params[0])))
+                {
+                    sFile.Write("MarmeladeMap68000");
+                    for (sPos = 0; sPos < 32; sPos++)
+                        sFile.Write(uiKey[sPos]);
+                    sFile.Write(sRuns.Count);
+                    foreach (uint sValue in sRuns)
+                        sFile.Write(sValue);
+                    sFile.Write(sLabels.Length);
+                    foreach (uint sLabelPos in sLabels)
+                    {
+                        sFile.Write(sLabelPos);
+                        sFile.Write(GetLabel(sLabelPos));
+                    }
+                    sFile.Write(sComments.Length);
+                    foreach (uint sCommentPos in sComments)
+                    {
+                        sFile.Write(sCommentPos);
+                        sFile.Write(GetComment(sCommentPos));
+                    }
+                    sFile.Write(Gens.GetSourceFileCount());
+                    for (sPos = 0; sPos < Gens.GetSourceFileCount(); sPos++)
+                        sFile.Write(Gens.GetSourceFile(sPos).sPath);
+                }
+                sParams.Return = true;
+            }
+            catch (Exception)
+            {
+                // An unwritable file leaves Return false.
+            }
+        }
+
+        /// <summary>
+        /// Reads a map file written by TaskSaveMap. A file of another ROM (other SHA-256), of
+        /// another kind or unreadable is refused (Return false) before the map is touched;
+        /// otherwise the map is cleared and refilled, and unless _bIgnoreSrcFile the source
+        /// files replace the core's source map.
+        /// </summary>
+        private unsafe void TaskLoadMap(Object _Object)
+        {
+            TaskParams sParams = (TaskParams)_Object;
+            byte* uiKey = stackalloc byte[32];
+            int sIndex, sCount;
+
+            sParams.SetInfo("Load mapping");
+            sParams.Return = false;
+            GetROMSHA256(uiKey);
+
+            try
+            {
+                using (BinaryReader sFile = new BinaryReader(File.OpenRead((string)sParams.Params[0])))
+                {
+                    if (sFile.ReadString() != "MarmeladeMap68000")
+                        return;
+                    for (sIndex = 0; sIndex < 32; sIndex++)
+                        if (sFile.ReadByte() != uiKey[sIndex])
+                            return;
+
+                    TaskClearMap(_Object);
+                    sParams.SetInfo("Load mapping");
+                    sCount = sFile.ReadInt32();
+                    for (sIndex = 0; sIndex < sCount; sIndex += 3)
+                    {
+                        uint sStart = sFile.ReadUInt32(), sLength = sFile.ReadUInt32();
+                        Gens.MapTypes_e sType = (Gens.MapTypes_e)sFile.ReadUInt32();
+                        for (uint sPos = sStart; sPos < sStart + sLength; sPos++)
+                            Gens.m68k_map_set_type(sPos, sType);
+                    }
+                    sCount = sFile.ReadInt32();
+                    for (sIndex = 0; sIndex < sCount; sIndex++)
+                        SetLabel(sFile.ReadUInt32(), sFile.ReadString());
+                    sCount = sFile.ReadInt32();
+                    for (sIndex = 0; sIndex < sCount; sIndex++)
+                        SetComment(sFile.ReadUInt32(), sFile.ReadString());
+                    sCount = (int)sFile.ReadUInt32();
+                    if (!(bool)sParams.Params[1])
+                        Gens.ClearSourceMap();
+                    for (sIndex = 0; sIndex < sCount; sIndex++)
+                    {
+                        string sSrcFile = sFile.ReadString();
+                        if (!(bool)sParams.Params[1])
+                        {
+                            IntPtr sConv = Marshal.StringToHGlobalAnsi(sSrcFile);
+                            Gens.AddSourceFile((sbyte*)sConv.ToPointer());
+                            Marshal.FreeHGlobal(sConv);
+                        }
+                    }
+                }
+                sParams.Return = true;
+            }
+            catch (Exception)
+            {
+                // An unreadable or cut file leaves Return false.
+            }
         }
     }
 }

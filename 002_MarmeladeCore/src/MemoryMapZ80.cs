@@ -11,6 +11,11 @@ namespace Marmelade.Core
     {
         private String[] mComments;
 
+        public MemoryMapZ80()
+        {
+            mComments = new String[0x10000];
+        }
+
         public override string GetMapName(uint _uiPosition)
         {
             // Each 4 KB block of the Z80 space is named by its top four address bits. Example:

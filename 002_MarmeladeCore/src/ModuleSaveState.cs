@@ -15,6 +15,16 @@ namespace Marmelade.Core
 		/// Together with mEmu, this identifies the emulator module that the state belongs to.
 		/// </summary>
 		unsafe void *mHandle;
+
+		/// <summary>
+		/// Takes the module's current state straight away, so IsValid tells whether that worked.
+		/// </summary>
+		public unsafe ModuleSaveState(ModuleEmulatorMgr _Emu, void *_hEmu)
+		{
+			mEmu = _Emu;
+			mHandle = _hEmu;
+			StoreCurrentState();
+		}
 		
 		public override string GetSaveInfo()
 		{
@@ -25,6 +35,51 @@ namespace Marmelade.Core
 			public unsafe bool IsValid()
 		{
 			return mpSaveData != null;
+		}
+
+		[return:MarshalAs(UnmanagedType.U1)]
+		public override unsafe bool RestoreState()
+		{
+			if(mpSaveData != null)
+			{
+				return ((delegate*<void*, byte*, uint, bool>)mEmu.GetAPI()->vSaveState_Load)(mHandle, mpSaveData, muiSize);
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// The buffer is kept when the module's state size has not changed; a failed save
+		/// releases it, so IsValid reports false afterwards.
+		/// </summary>
+		[return:MarshalAs(UnmanagedType.U1)]
+		public override unsafe bool StoreCurrentState()
+		{
+			uint uiSize = ((delegate*<void*, uint>)mEmu.GetAPI()->vSaveState_Init)(mHandle);
+			if(uiSize != muiSize || mpSaveData == null)
+			{
+				Clear();
+				mpSaveData = (byte*)Module1.@new(uiSize);
+				muiSize = uiSize;
+			}
+
+			if(!((delegate*<void*, byte*, uint, bool>)mEmu.GetAPI()->vSaveState_Save)(mHandle, mpSaveData, muiSize))
+			{
+				Clear();
+				return false;
+			}
+
+			return true;
+		}
+
+		unsafe void Clear()
+		{
+			if(mpSaveData != null)
+			{
+				Module1.delete(mpSaveData);
+			}
+			mpSaveData = null;
+			muiSize = 0;
 		}
 
 		protected override unsafe byte *GetData(uint *_uiSize)

@@ -9,6 +9,8 @@ namespace Marmelade.Core
 	/// </summary>
 	public class PPUTileInfo : TileInfo
 	{
+		private const UInt32 SNES_MEMORY_CGRAM = 5;
+
 		String []mNames =
 		{
 			"Control 1",
@@ -79,6 +81,18 @@ namespace Marmelade.Core
 		override public Size GetPaletteGridSize()
 		{
 			return new Size(16, 17);
+		}
+
+		/// <summary>
+		/// Colour _iColorIndex of palette _iPalette (16 colours each) from CGRAM, a 15-bit BGR
+		/// word stored low byte first; each 5-bit field is scaled to 8 bits.
+		/// </summary>
+		override public Color GetPaletteColor(int _iPalette, int _iColorIndex)
+		{
+			UInt32 uiPos = (UInt32)((_iPalette * 16 + _iColorIndex) * 2);
+			Int32 iColor = Module1.snes_debug_read(SNES_MEMORY_CGRAM, uiPos) | (Module1.snes_debug_read(SNES_MEMORY_CGRAM, uiPos + 1) << 8);
+
+			return Color.FromArgb((iColor & 31) << 3, ((iColor >> 5) & 31) << 3, ((iColor >> 10) & 31) << 3);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 
 using System.IO;
+using System.Windows.Forms;
 
 
 namespace Marmelade.Core
@@ -26,6 +27,22 @@ namespace Marmelade.Core
 
 		#endregion
 
+		/// <summary>
+		/// Builds the parts only; the core is first touched by Init. Memories are in core id
+		/// order (bus, APU bus, APU RAM, VRAM, OAM, CGRAM), which the breakpoints rely on.
+		/// </summary>
+		public SNESEmulatorMgr()
+		{
+			mName = "SNES";
+			mMem = new Memory[] { new Bus658c16(), new BusSPC700(), new APU_RAM(), new PPU_VRAM(), new PPU_OAM(), new PPU_CGRAM() };
+			mCPU = new CPUMgr[] { new CPU65c816(mMem[0]) };
+			mProperties = new GroupProperties[] { new PPUProperties() };
+			mBreakpointMgr = new SNESBreakpointMgr(mMem);
+			mInputMgr = new SNESInputMgr();
+			mTileInfo = new PPUTileInfo();
+			mTileMap = new PPUTilesMap();
+		}
+
 		#region Interface Generic
 
 		public override string GetConsoleName()
@@ -42,6 +59,26 @@ namespace Marmelade.Core
 		}
 
 
+		/// <summary>
+		/// A second call leaves the core as it is and reports success.
+		/// </summary>
+		public override unsafe bool Init(Control _pRenderPanel, Control _pMainWindow)
+		{
+			if (!mbInit)
+			{
+				Module1.snes_set_window((HWND__*)_pRenderPanel.Handle.ToPointer());
+				Module1.snes_init();
+				mbInit = true;
+			}
+			return true;
+		}
+
+		public override unsafe bool ChangeRenderPanel(Control _pRenderPanel)
+		{
+			Module1.snes_set_window((HWND__*)_pRenderPanel.Handle.ToPointer());
+			return true;
+		}
+
 		public override void DoFrame()
 		{
 			if ((mbInit) && (mbROMLoaded))
@@ -50,13 +87,66 @@ namespace Marmelade.Core
 			}
 		}
 
+		/// <summary>
+		/// The stand-in core draws no picture, so a paused frame has nothing to redraw.
+		/// </summary>
+		public override void DoBreakFrame()
+		{
+		}
+
+		/// <summary>
+		/// The stand-in core makes no sound (no audio device is opened), so there is nothing to
+		/// clear.
+		/// </summary>
+		public override void ClearSound()
+		{
+		}
+
+		/// <summary>
+		/// Writes the battery save of the game being left, then shuts the core down.
+		/// </summary>
+		public override void Close()
+		{
+			if (mbInit)
+			{
+				SaveSRAM();
+				Module1.snes_term();
+				mbInit = false;
+				mbROMLoaded = false;
+			}
+		}
+
 		public override string GetROMFilters()
 		{
 			return "SNES files (*.sfc)|*.sfc|All Files (*.*)|*.*";
 		}
 
+		/// <summary>
+		/// Leaves the current game (its battery save is written) and starts the new one: the
+		/// cartridge is loaded, its battery save read, then the console powered on.
+		/// </summary>
+		public override unsafe bool OpenROM(string _sPathFile)
+		{
+			if (!mbInit || !File.Exists(_sPathFile))
+				return false;
+
+			SaveSRAM();
+			byte[] raw = File.ReadAllBytes(_sPathFile);
+			fixed (byte* pData = raw)
+				mbROMLoaded = Module1.snes_load_cartridge_normal(null, pData, (uint)raw.Length);
+
+			if (mbROMLoaded)
+			{
+				mLastRom = _sPathFile;
+				LoadSRAM();
+				Module1.snes_power();
+			}
+			return mbROMLoaded;
+		}
+
 		public override void CloseROM()
 		{
+			SaveSRAM();
 			mbROMLoaded = false;
 		}
 

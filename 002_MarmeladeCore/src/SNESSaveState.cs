@@ -12,6 +12,14 @@ namespace Marmelade.Core
         private unsafe byte* mpSaveData = null;
         private UInt32 muiSize;
 
+        /// <summary>
+        /// Takes the current state at once; IsValid tells whether it could be stored.
+        /// </summary>
+        public SNESSaveState()
+        {
+            StoreCurrentState();
+        }
+
         private unsafe void Release()
         {
             if (mpSaveData != null)

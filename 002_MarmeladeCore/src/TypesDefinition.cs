@@ -9,6 +9,14 @@ namespace Marmelade.Core
         None = 0,
         Keep = 1,
         KeepByInteger = 2,
+        /// <summary>
+        /// Kept aspect, fitted into a box of at most 640x480.
+        /// </summary>
+        R640x480 = 3,
+        /// <summary>
+        /// Free scaling: width and height are stretched on their own.
+        /// </summary>
+        Custom = 4,
     }
     #endregion
 
@@ -19,6 +27,26 @@ namespace Marmelade.Core
         MaxWidth = 1,
         MaxHeight = 2,
         Both = 3,
+        /// <summary>
+        /// Drawn at its own size, whatever the control's size.
+        /// </summary>
+        Fixed = 4,
+        /// <summary>
+        /// Fills the whole control.
+        /// </summary>
+        Max = 5,
+    }
+    #endregion
+
+    #region Enum QuadRenderModes
+    /// <summary>
+    /// How the buffer's pixels are sampled when the quad is drawn larger or smaller than the
+    /// buffer.
+    /// </summary>
+    public enum QuadRenderModes
+    {
+        Point = 0,
+        Linear = 1,
     }
     #endregion
 
@@ -63,153 +91,6 @@ namespace Marmelade.Core
     }
     #endregion
 
-    #region Enum HWKey
-    /// <summary>
-    /// Values are fixed hardware key indices, not declaration order. Letters run from A=36 to Z=61,
-    /// and the keys are not listed in numeric order.
-    /// </summary>
-    public enum HWKey
-    {
-        X = 59,
-        Y = 60,
-        T = 55,
-        U = 56,
-        V = 57,
-        K = 46,
-
-        Escape = 0,
-        F1 = 1,
-        F2 = 2,
-        F3 = 3,
-        F4 = 4,
-        F5 = 5,
-        F6 = 6,
-        F7 = 7,
-        F8 = 8,
-        F9 = 9,
-        F10 = 10,
-        F11 = 11,
-        F12 = 12,
-        Tilde = 16,
-        Num0 = 26,
-        Num1 = 17,
-        Num2 = 18,
-        Num3 = 19,
-        Num4 = 20,
-        Num5 = 21,
-        Num6 = 22,
-        Num7 = 23,
-        Num8 = 24,
-        Num9 = 25,
-        Dash = 27,
-        Equal = 28,
-        Backspace = 29,
-        Insert = 30,
-        Delete = 31,
-        Home = 32,
-        End = 33,
-        PageUp = 34,
-        PageDown = 35,
-        A = 36,
-        Tab = 92,
-        B = 37,
-        C = 38,
-        D = 39,
-        E = 40,
-        F = 41,
-        G = 42,
-        H = 43,
-        I = 44,
-        J = 45,
-        Left = 90,
-        Right = 91,
-        Up = 88,
-        Down = 89,
-        CapsLock = 87,
-
-        Enter = 81,
-        Spacebar = 94,
-        Return = 93,
-
-        L = 47,
-        M = 48,
-        N = 49,
-        O = 50,
-        P = 51,
-        PrintScreen = 13,
-        Pause = 15,
-        ScrollLock = 14,
-        Q = 52,
-        R = 53,
-        S = 54,
-        W = 58,
-        LShift = 96,
-        Z = 61,
-        RShift = 97,
-        LControl = 98,
-        Super = 102,
-        Menu = 95,
-        LAlt = 100,
-        RAlt = 101,
-        RControl = 99,
-        LeftBracket = 62,
-        RightBracket = 63,
-        Backslash = 64,
-        Semicolon = 65,
-        Apostrophe = 66,
-        Comma = 67,
-        Period = 68,
-        Point = 80,
-        Slash = 69,
-        NumLock = 86,
-        Keypad7 = 76,
-        Keypad8 = 77,
-        Keypad9 = 78,
-        Divide = 85,
-        Multiply = 84,
-        Keypad4 = 73,
-        Keypad5 = 74,
-        Keypad6 = 75,
-        Subtract = 83,
-        Keypad1 = 70,
-        Keypad2 = 71,
-        Keypad3 = 72,
-        Add = 82,
-        Keypad0 = 79,
-
-        /// <summary>
-        /// Limit and KeyCount are size bounds for per-key tables, not keys.
-        /// </summary>
-        Limit = 103,
-        KeyCount = 104
-    }
-    #endregion
-    #region Enum HWMouse
-    public enum HWMouse
-    {
-        ButtonLeft = 0,
-        ButtonMiddle = 1,
-        ButtonRight = 2,
-        ButtonX1 = 3,
-        ButtonX2 = 4,
-        /// <summary>
-        /// ButtonCount is the size of per-button tables, not a button.
-        /// </summary>
-        ButtonCount = 5,
-    }
-    #endregion
-    #region Delegate InputChange
-    public delegate void InputChange(InputTypes _Input, Int32 _iDeviceIndex);
-    #endregion
-    #region Enum InputTypes
-    public enum InputTypes
-    {
-        None = 0,
-        Keyboard = 1,
-        Mouse = 2,
-        Gamepad = 3,
-    }
-    #endregion
     #region Enum MapTypes
     /// <summary>
     /// Values are what GetMapType and SetMapType exchange. The 65c816 map never produces Data32 or
@@ -234,6 +115,31 @@ namespace Marmelade.Core
         private ModuleEmulatorMgr mEmu;
         unsafe private void* mHandle;
 
+        unsafe public ModuleCallstack(ModuleEmulatorMgr _Emu, void* _hCPU)
+        {
+            mEmu = _Emu;
+            mHandle = _hCPU;
+        }
+
+        unsafe public override uint GetCallCount()
+        {
+            return ((delegate*<void*, uint>)mEmu.GetAPI()->vCallstack_GetCount)(mHandle);
+        }
+
+        /// <summary>
+        /// An index at or past the call count yields null, as for the built-in CPUs.
+        /// </summary>
+        unsafe public override CallInfo GetCallInfo(uint _uiIndex)
+        {
+            uint uiRoot, uiCall, uiStackPos;
+            if (!((delegate*<void*, uint, uint*, uint*, uint*, bool>)mEmu.GetAPI()->vCallstack_GetInfo)(mHandle, _uiIndex, &uiRoot, &uiCall, &uiStackPos))
+                return null;
+            CallInfo info = new CallInfo();
+            info.uiRootAddress = uiRoot;
+            info.uiCallAddress = uiCall;
+            info.uiStackPos = uiStackPos;
+            return info;
+        }
     }
     #endregion
     #region Class ModuleRegister
@@ -243,6 +149,44 @@ namespace Marmelade.Core
         unsafe private void* mHandle;
         private UInt32 muiCPUIndex;
 
+        unsafe public ModuleRegister(ModuleEmulatorMgr _Emu, void* _hCPU, UInt32 _uiCPUIndex)
+        {
+            mEmu = _Emu;
+            mHandle = _hCPU;
+            muiCPUIndex = _uiCPUIndex;
+        }
+
+        unsafe public override int GetRegisterCount()
+        {
+            return ((delegate*<void*, int>)mEmu.GetAPI()->vRegister_GetCount)(mHandle);
+        }
+
+        unsafe public override String GetRegisterName(int _iRegisterIndex)
+        {
+            return new String(((delegate*<void*, int, sbyte*>)mEmu.GetAPI()->vRegister_GetName)(mHandle, _iRegisterIndex));
+        }
+
+        unsafe public override String GetRegisterValue(int _iRegisterIndex)
+        {
+            return new String(((delegate*<void*, int, sbyte*>)mEmu.GetAPI()->vRegister_GetValue)(mHandle, _iRegisterIndex));
+        }
+
+        unsafe public override void SetRegisterValue(int _iIndex, String _Value)
+        {
+            IntPtr pValue = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(_Value);
+            ((delegate*<void*, int, sbyte*, void>)mEmu.GetAPI()->vRegister_SetValue)(mHandle, _iIndex, (sbyte*)pValue.ToPointer());
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(pValue);
+        }
+
+        unsafe public override uint GetRunningAddr()
+        {
+            return ((delegate*<void*, uint>)mEmu.GetAPI()->vRegister_GetRunningAddr)(mHandle);
+        }
+
+        unsafe public override uint GetStackAddr()
+        {
+            return ((delegate*<void*, uint>)mEmu.GetAPI()->vRegister_GetStackAddr)(mHandle);
+        }
     }
     #endregion
     #region Class ModuleSettings
@@ -250,6 +194,20 @@ namespace Marmelade.Core
     {
         private EmulatorModule mInfo;
         private ModuleEmulatorMgr mEmuMgr;
+
+        /// <summary>
+        /// One page shows the settings the descriptor names; a descriptor without any gives no
+        /// page.
+        /// </summary>
+        public ModuleSettings(EmulatorModule _Info, ModuleEmulatorMgr _EmuMgr)
+        {
+            mInfo = _Info;
+            mEmuMgr = _EmuMgr;
+            if (mInfo.sSettinsNames != null && mInfo.sSettinsNames.Length > 0)
+                mPages = new SettingPage[] { new ModuleSettingPage(mInfo, mEmuMgr) };
+            else
+                mPages = new SettingPage[0];
+        }
     }
     #endregion
     #region Class ModuleTileInfo
@@ -257,6 +215,39 @@ namespace Marmelade.Core
     {
         private ModuleEmulatorMgr mEmuMgr;
         unsafe private void* mHandle;
+
+        unsafe public ModuleTileInfo(ModuleEmulatorMgr _EmuMgr, void* _hEmu)
+        {
+            mEmuMgr = _EmuMgr;
+            mHandle = _hEmu;
+        }
+
+        unsafe public override int GetContextCount()
+        {
+            return ((delegate*<void*, int>)mEmuMgr.GetAPI()->vTileInfo_GetContextCount)(mHandle);
+        }
+
+        unsafe public override String GetContext(int _uiIndex)
+        {
+            return new String(((delegate*<void*, int, sbyte*>)mEmuMgr.GetAPI()->vTileInfo_GetContext)(mHandle, _uiIndex));
+        }
+
+        unsafe public override String GetContextName(int _uiIndex)
+        {
+            return new String(((delegate*<void*, int, sbyte*>)mEmuMgr.GetAPI()->vTileInfo_GetContextName)(mHandle, _uiIndex));
+        }
+
+        unsafe public override Size GetPaletteGridSize()
+        {
+            int iWidth, iHeight;
+            ((delegate*<void*, int*, int*, void>)mEmuMgr.GetAPI()->vTileInfo_GetPaletteGridSize)(mHandle, &iWidth, &iHeight);
+            return new Size(iWidth, iHeight);
+        }
+
+        unsafe public override Color GetPaletteColor(int _iPalette, int _iColorIndex)
+        {
+            return Color.FromArgb((int)((delegate*<void*, int, int, uint>)mEmuMgr.GetAPI()->vTileInfo_GetPaletteColor)(mHandle, _iPalette, _iColorIndex));
+        }
     }
     #endregion
 

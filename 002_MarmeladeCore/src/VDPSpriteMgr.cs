@@ -4,8 +4,7 @@ namespace Marmelade.Core
 	using System.Runtime.InteropServices;
 
 	/// <summary>
-	/// Lists sprites for the viewer; mSprites starts null, so the count and lookup throw until it
-	/// is filled.
+	/// Lists the 80 sprites of the attribute table for the viewer.
 	/// </summary>
 	public class VDPSpriteMgr : SpriteMgr
 	{
@@ -19,6 +18,15 @@ namespace Marmelade.Core
 				"Tiles address",
 				"Link"
 			};
+
+		public VDPSpriteMgr()
+		{
+			mSprites = new Sprite[80];
+			for(UInt32 i = 0; i < mSprites.Length; i++)
+			{
+				mSprites[i] = new VDPSprite(i);
+			}
+		}
 
 		override public int GetSpriteCount()
 		{

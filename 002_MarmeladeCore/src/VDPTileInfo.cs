@@ -98,5 +98,29 @@ namespace Marmelade.Core
 		{
 			return new Size(16, 5);
 		}
+
+		/// <summary>
+		/// Rows 0-3 are the four CRAM palettes, converted as VDPTilesMap.GetPalette does; row 4
+		/// is a grey ramp for viewing tiles without a palette.
+		/// </summary>
+		override public Color GetPaletteColor(int _iPalette, int _iColorIndex)
+		{
+			if (_iPalette >= 4)
+			{
+				return Color.FromArgb(_iColorIndex * 17, _iColorIndex * 17, _iColorIndex * 17);
+			}
+
+			UInt32 uiOffset = (UInt32)(_iPalette * 16 + _iColorIndex) * 2;
+			UInt32 uiRes = (UInt32)Gens.VDP_Ram_R_Get( uiOffset + 1 ) << 4;
+			uiRes |= ((UInt32)Gens.VDP_Ram_R_Get( uiOffset ) & 0x0f0) << 8;
+			uiRes |= ((UInt32)Gens.VDP_Ram_R_Get( uiOffset ) & 0x00f) << 20;
+
+			if(uiRes == 0xE0E0E0)
+			{
+				uiRes = 0xffffff;
+			}
+
+			return Color.FromArgb((int)(uiRes | 0xff000000));
+		}
 	}
 }

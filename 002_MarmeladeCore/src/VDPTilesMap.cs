@@ -42,6 +42,51 @@ namespace Marmelade.Core
 		}
 
 		/// <summary>
+		/// Scroll A and B take the plane size of register 16 (32, 64 or 128 cells each way); the
+		/// window is 64 cells wide in H40 mode (register 12 bit 0), else 32, and 32 high.
+		/// </summary>
+		public override unsafe Size GetMapSize(int _iIndex)
+		{
+			Gens.VDPProperties sRegs;
+			Int32[] iCells = { 32, 64, 32, 128 };
+
+			Gens.vdp_get_registers(&sRegs);
+			if(_iIndex == 2)
+			{
+				return new Size(((sRegs.Reg[12] & 1) != 0 ? 64 : 32) * 8, 32 * 8);
+			}
+
+			return new Size(iCells[sRegs.Reg[16] & 3] * 8, iCells[(sRegs.Reg[16] >> 4) & 3] * 8);
+		}
+
+		/// <summary>
+		/// Draws the whole plane from its name table in VRAM, indexed [x, y]. Each 2-byte entry
+		/// (read in the core's byte-swapped word order) gives the tile (bits 0-10), flip X (11),
+		/// flip Y (12) and palette (13-14).
+		/// </summary>
+		public override unsafe UInt32[,] GetVisualMap(int _iIndex)
+		{
+			Gens.VDPProperties sRegs;
+			Size sSize = GetMapSize(_iIndex);
+			UInt32 uiWidth = (UInt32)sSize.Width / 8, uiHeight = (UInt32)sSize.Height / 8;
+			UInt32[,] pMap = new UInt32[sSize.Width, sSize.Height];
+
+			Gens.vdp_get_registers(&sRegs);
+			UInt32 uiBase = GetTileBasePos(&sRegs, _iIndex);
+			for(UInt32 y = 0; y < uiHeight; y++)
+			{
+				for(UInt32 x = 0; x < uiWidth; x++)
+				{
+					muiCurrentTilePos = (uiBase + (y * uiWidth + x) * 2) & 0xFFFF;
+					UInt32 uiEntry = Gens.VDP_Ram_8_Get(muiCurrentTilePos) | (UInt32)Gens.VDP_Ram_8_Get(muiCurrentTilePos + 1) << 8;
+					DrawTile(pMap, x * 8, y * 8, uiEntry & 0x7FF, (uiEntry >> 13) & 3, (uiEntry & 0x800) != 0, (uiEntry & 0x1000) != 0);
+				}
+			}
+
+			return pMap;
+		}
+
+		/// <summary>
 		/// Plane base addresses come from VDP register fields. For example, Reg[2] = 0x30 gives
 		/// (0x30 &amp; 0x38) &lt;&lt; 10 = 0xC000; unknown indices give 0.
 		/// </summary>

@@ -10,6 +10,11 @@ namespace Marmelade.Core
 	{
 		string mName;
 
+		public VDP_CRAM()
+		{
+			mName = "CRAM";
+		}
+
 		public override string GetName()
 		{
 			return mName;

@@ -10,6 +10,11 @@ namespace Marmelade.Core
 	{
 		string mName;
 
+		public VDP_VRAM()
+		{
+			mName = "VRAM";
+		}
+
 		public override string GetName()
 		{
 			return mName;

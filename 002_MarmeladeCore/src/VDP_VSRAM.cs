@@ -10,6 +10,11 @@ namespace Marmelade.Core
 	{
 		string mName;
 
+		public VDP_VSRAM()
+		{
+			mName = "VSRAM";
+		}
+
 		public override string GetName()
 		{
 			return mName;
