@@ -8,7 +8,8 @@
 // an instruction except JSR abs.l, BSR and RTS, which push and pop the stack and the call stack;
 // on the Z80 every byte is one except CALL nn and RET. A frame stops where the exec break map
 // marks the PC (or a stack access hits a read/write break) and reports it through Module1.cx /
-// Module1.cw as the native core did.
+// Module1.cw as the native core did. A step is a request that the next frame carries out, then
+// it breaks the same way.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -124,6 +125,9 @@ internal static unsafe partial class Gens
 	internal static bool smb68KBreak, smbZ80Break;
 	static bool smb68KResumed, smbZ80Resumed, smbAccessBreak;
 	internal static HWND__* smhRender;
+	// A step request (null when none): the core does not need a break while it is pending and
+	// the next frame (Module1.ii) carries it out, which breaks.
+	internal static Action smPendingStep;
 
 	static readonly byte[] sm68KTypes = new byte[0x1000000];
 	static readonly byte[] smZ80Types = new byte[0x10000];
@@ -189,6 +193,7 @@ internal static unsafe partial class Gens
 
 		smb68KBreak = smbZ80Break = smbAccessBreak = false;
 		smb68KResumed = smbZ80Resumed = true;
+		smPendingStep = null;
 	}
 
 	/// <summary>
@@ -420,12 +425,14 @@ internal static unsafe partial class Gens
 	}
 
 	/// <summary>
-	/// Pauses on the 68000 and reports the break (Module1.cx raises OnBreak for CPU 0).
+	/// Pauses on the 68000 (a pending step is dropped) and reports the break (Module1.cx raises
+	/// OnBreak for CPU 0).
 	/// </summary>
 	static void m68k_stop()
 	{
 		smb68KBreak = true;
 		smbAccessBreak = false;
+		smPendingStep = null;
 		Module1.cx();
 	}
 
@@ -474,21 +481,30 @@ internal static unsafe partial class Gens
 
 	internal static void m68k_cpu_step_in()
 	{
-		m68k_exec();
-		m68k_stop();
+		smPendingStep = () =>
+		{
+			m68k_exec();
+			m68k_stop();
+		};
 	}
 
 	internal static void m68k_cpu_step_over()
 	{
-		if (m68k_exec() == EXEC_CALL)
-			m68k_run_to_return();
-		m68k_stop();
+		smPendingStep = () =>
+		{
+			if (m68k_exec() == EXEC_CALL)
+				m68k_run_to_return();
+			m68k_stop();
+		};
 	}
 
 	internal static void m68k_cpu_step_out()
 	{
-		m68k_run_to_return();
-		m68k_stop();
+		smPendingStep = () =>
+		{
+			m68k_run_to_return();
+			m68k_stop();
+		};
 	}
 
 	/// <summary>
@@ -582,12 +598,14 @@ internal static unsafe partial class Gens
 	}
 
 	/// <summary>
-	/// Pauses on the Z80 and reports the break (Module1.cw raises OnBreak for CPU 1).
+	/// Pauses on the Z80 (a pending step is dropped) and reports the break (Module1.cw raises
+	/// OnBreak for CPU 1).
 	/// </summary>
 	static void z80_stop()
 	{
 		smbZ80Break = true;
 		smbAccessBreak = false;
+		smPendingStep = null;
 		Module1.cw();
 	}
 
@@ -628,21 +646,30 @@ internal static unsafe partial class Gens
 
 	internal static void z80_cpu_step_in()
 	{
-		z80_exec();
-		z80_stop();
+		smPendingStep = () =>
+		{
+			z80_exec();
+			z80_stop();
+		};
 	}
 
 	internal static void z80_cpu_step_over()
 	{
-		if (z80_exec() == EXEC_CALL)
-			z80_run_to_return();
-		z80_stop();
+		smPendingStep = () =>
+		{
+			if (z80_exec() == EXEC_CALL)
+				z80_run_to_return();
+			z80_stop();
+		};
 	}
 
 	internal static void z80_cpu_step_out()
 	{
-		z80_run_to_return();
-		z80_stop();
+		smPendingStep = () =>
+		{
+			z80_run_to_return();
+			z80_stop();
+		};
 	}
 
 	/// <summary>
@@ -687,6 +714,7 @@ internal static unsafe partial class Gens
 	internal static void m68k_map_set_type(uint _uiPos, MapTypes_e _Type)
 	{
 		sm68KTypes[_uiPos & 0xFFFFFF] = (byte)_Type;
+		map_set_subcode(sm68KTypes, _uiPos & 0xFFFFFF, _Type);
 	}
 
 	internal static MapTypes_e z80_map_get_type(ushort _uiPos)
@@ -697,6 +725,23 @@ internal static unsafe partial class Gens
 	internal static void z80_map_set_type(ushort _uiPos, MapTypes_e _Type)
 	{
 		smZ80Types[_uiPos] = (byte)_Type;
+		map_set_subcode(smZ80Types, _uiPos, _Type);
+	}
+
+	/// <summary>
+	/// Marks the bytes after an item as its continuation (SubCode), once the continuation of the
+	/// item that was there is cleared: the instruction's length for code, 2/3/4 bytes for
+	/// Data16/24/32, an ASCII string up to and with its 0 terminator.
+	/// </summary>
+	static void map_set_subcode(byte[] _Types, uint _uiPos, MapTypes_e _Type)
+	{
+		bool bZ80 = _Types == smZ80Types;
+		uint ui, uiLength = _Type == MapTypes_e.MAP_CODE ? (bZ80 ? z80_debug_cpu_diasm_opcode_length((ushort)_uiPos) : m68k_debug_cpu_diasm_opcode_length(_uiPos))
+			: (_Type >= MapTypes_e.MAP_DATA16 && _Type <= MapTypes_e.MAP_DATA32) ? (uint)_Type - 2 : 1;
+		for (ui = _uiPos + 1; ui < _Types.Length && _Types[ui] == (byte)MapTypes_e.MAP_SUBCODE; ui++)
+			_Types[ui] = (byte)MapTypes_e.MAP_UNKNOWN;
+		for (ui = _uiPos + 1; ui < _Types.Length && (ui < _uiPos + uiLength || (_Type == MapTypes_e.MAP_DATA_ASCII && (bZ80 ? readbyte_Z80(ui - 1) : cpu_readmap_68K_Ptr(ui - 1)) != 0)); ui++)
+			_Types[ui] = (byte)MapTypes_e.MAP_SUBCODE;
 	}
 
 	/// <summary>
@@ -983,24 +1028,33 @@ internal static unsafe partial class Gens
 
 	internal static void MainStepIn()
 	{
-		m68k_exec();
-		m68k_run_to_source(false);
-		m68k_stop();
+		smPendingStep = () =>
+		{
+			m68k_exec();
+			m68k_run_to_source(false);
+			m68k_stop();
+		};
 	}
 
 	internal static void MainStepOver()
 	{
-		if (m68k_exec() == EXEC_CALL)
-			m68k_run_to_return();
-		m68k_run_to_source(true);
-		m68k_stop();
+		smPendingStep = () =>
+		{
+			if (m68k_exec() == EXEC_CALL)
+				m68k_run_to_return();
+			m68k_run_to_source(true);
+			m68k_stop();
+		};
 	}
 
 	internal static void MainStepOut()
 	{
-		m68k_run_to_return();
-		m68k_run_to_source(true);
-		m68k_stop();
+		smPendingStep = () =>
+		{
+			m68k_run_to_return();
+			m68k_run_to_source(true);
+			m68k_stop();
+		};
 	}
 
 	#endregion
@@ -1046,11 +1100,14 @@ internal partial class Module1
 		Gens.smhRender = _hRender;
 	}
 
-	// ii: emulate one frame: poll the pads, walk the 68000 then the Z80 unless paused, draw.
+	// ii: emulate one frame: poll the pads, carry out a pending step (it breaks) or walk the
+	// 68000 then the Z80 unless paused, draw.
 	internal static void ii()
 	{
 		Gens.md_poll_input();
-		if (!il() && !ir() && !Gens.m68k_run(Gens.FRAME_INSTRUCTIONS))
+		if (Gens.smPendingStep != null)
+			Gens.smPendingStep();
+		else if (!il() && !ir() && !Gens.m68k_run(Gens.FRAME_INSTRUCTIONS))
 			Gens.z80_run(Gens.FRAME_INSTRUCTIONS);
 		ik();
 	}
@@ -1093,16 +1150,16 @@ internal partial class Module1
 		return true;
 	}
 
-	// il: the 68000 needs a break (it is paused).
+	// il: the 68000 needs a break (it is paused and no step is pending).
 	internal static bool il()
 	{
-		return Gens.smb68KBreak;
+		return Gens.smb68KBreak && Gens.smPendingStep == null;
 	}
 
-	// ir: the Z80 needs a break (it is paused).
+	// ir: the Z80 needs a break (it is paused and no step is pending).
 	internal static bool ir()
 	{
-		return Gens.smbZ80Break;
+		return Gens.smbZ80Break && Gens.smPendingStep == null;
 	}
 
 	// iw: resume the 68000.

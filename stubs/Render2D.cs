@@ -109,6 +109,7 @@ internal unsafe struct Render2D
 		internal float mfOffsetZ;
 		internal bool mbClamp;
 		internal Bitmap mFrame;
+		internal bool mbDrawing;
 
 		internal void SetSize(int _iWidth, int _iHeight)
 		{
@@ -267,8 +268,15 @@ internal unsafe struct Render2D
 				}
 			}
 
-			mTarget.Invalidate();
-			mTarget.Update();
+			// Update paints the control at once, and a Paint handler may call Render again
+			// (TilesViewer does): that nested Draw refreshes the bitmap only.
+			if (!mbDrawing)
+			{
+				mbDrawing = true;
+				mTarget.Invalidate();
+				mTarget.Update();
+				mbDrawing = false;
+			}
 		}
 	}
 }

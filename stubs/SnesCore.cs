@@ -3,11 +3,14 @@
 // LoROM bus, APU RAM, VRAM, OAM, CGRAM), the 65816 registers as values, the code/data map, labels,
 // break maps, a call stack and the controller ports. It does not emulate the machine: running walks
 // the PC from instruction to instruction (following JSR/JSL/RTS/RTL and the width flags) and stops
-// where the exec break map marks the PC; breaks reach the program through Module1.cy.
+// where the exec break map marks the PC; breaks reach the program through Module1.cy. A step is
+// a request that the next frame carries out before it breaks.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Windows.Forms;
 
 /// <summary>
 /// The 65816 registers as the debugger reads and writes them; PC holds the program bank.
@@ -74,6 +77,10 @@ internal partial class Module1
 	private static bool mbSnesRunning;
 	private static bool mbSnesPaused;
 	private static bool mbSnesPauseRequest;
+	// A step request, carried out by the next frame: run until the call stack holds fewer than
+	// miSnesStepDepth frames, or one instruction when it is 0.
+	private static bool mbSnesStep;
+	private static int miSnesStepDepth;
 	private static unsafe HWND__* mpSnesWindow;
 	private static uint[] muiSnesPortDevice = { 1, 1 };
 
@@ -272,6 +279,20 @@ internal partial class Module1
 		}
 	}
 
+	/// <summary>
+	/// Draws the frame: the stand-in has no PPU, so the window shows the backdrop colour, CGRAM
+	/// entry 0 (BGR555).
+	/// </summary>
+	internal static unsafe void snes_video_refresh()
+	{
+		Control pWindow = Control.FromHandle((IntPtr)mpSnesWindow);
+		if (pWindow != null)
+		{
+			uint uiColor = (uint)(mpSnesCgram[0] | mpSnesCgram[1] << 8);
+			pWindow.BackColor = Color.FromArgb((int)(uiColor & 0x1F) << 3, (int)(uiColor >> 5 & 0x1F) << 3, (int)(uiColor >> 10 & 0x1F) << 3);
+		}
+	}
+
 	internal static unsafe void snes_init()
 	{
 		mbSnesInit = true;
@@ -341,6 +362,7 @@ internal partial class Module1
 
 		mbSnesRunning = true;
 		mbSnesPaused = mbSnesPauseRequest = false;
+		mbSnesStep = false;
 	}
 
 	internal static void snes_set_controller_port_device(bool _bPort, uint _uiDevice)
@@ -647,11 +669,11 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The core stops and reports the break to the running emulator.
+	/// The core stops (a pending step is dropped) and reports the break to the running emulator.
 	/// </summary>
 	private static void SnesBreak()
 	{
-		mbSnesRunning = mbSnesPauseRequest = false;
+		mbSnesRunning = mbSnesPauseRequest = mbSnesStep = false;
 		mbSnesPaused = true;
 		cy(0);
 	}
@@ -685,8 +707,8 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// One frame: serves a pause request, or reads the pads and walks up to
-	/// SNES_INSTRUCTIONS_PER_FRAME instructions, stopping on an exec break.
+	/// One frame: serves a pause request, or carries out a step request and breaks, or reads the
+	/// pads and walks up to SNES_INSTRUCTIONS_PER_FRAME instructions, stopping on an exec break.
 	/// </summary>
 	internal static void snes_run()
 	{
@@ -695,6 +717,17 @@ internal partial class Module1
 		if (mbSnesPauseRequest)
 		{
 			SnesBreak();
+			return;
+		}
+		if (mbSnesStep)
+		{
+			if (miSnesStepDepth == 0)
+			{
+				SnesExecute();
+				SnesBreak();
+			}
+			else
+				SnesRunToDepth(miSnesStepDepth);
 			return;
 		}
 
@@ -708,6 +741,7 @@ internal partial class Module1
 				return;
 			}
 		}
+		snes_video_refresh();
 	}
 
 	internal static void snes_cpu_play()
@@ -727,10 +761,21 @@ internal partial class Module1
 		return mbSnesPaused;
 	}
 
+	/// <summary>
+	/// A step is a request: the core runs on (it does not need a break) and the next frame
+	/// carries the step out, then breaks; it takes the place of a pause request.
+	/// </summary>
+	private static void SnesRequestStep(int _iDepth)
+	{
+		mbSnesStep = true;
+		miSnesStepDepth = _iDepth;
+		mbSnesRunning = true;
+		mbSnesPaused = mbSnesPauseRequest = false;
+	}
+
 	internal static void snes_cpu_step_in()
 	{
-		SnesExecute();
-		SnesBreak();
+		SnesRequestStep(0);
 	}
 
 	/// <summary>
@@ -740,14 +785,14 @@ internal partial class Module1
 	{
 		byte uiOp = (byte)SnesRead8(mSnesRegs.PC);
 		if (uiOp == 0x20 || uiOp == 0x22)
-			SnesRunToDepth(mSnesCallstack.Count + 1);
+			SnesRequestStep(mSnesCallstack.Count + 1);
 		else
 			snes_cpu_step_in();
 	}
 
 	internal static void snes_cpu_step_out()
 	{
-		SnesRunToDepth(mSnesCallstack.Count);
+		SnesRequestStep(mSnesCallstack.Count);
 	}
 
 	#endregion

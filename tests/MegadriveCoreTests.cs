@@ -100,7 +100,7 @@ namespace Marmelade.Tests
 			pMap.SetLabel(0x100, "Sub");
 			pMap.SetComment(0x202, "call\nit");
 			pMap.SetMapType(0x202, MapTypes.Code);
-			pMap.SetMapType(0x203, MapTypes.SubCode);
+			Assert.Equal(MapTypes.SubCode, pMap.GetMapType(0x203));	// the rest of the 6-byte JSR
 			string sListing = Path.Combine(mDir, "a.lst");
 			File.WriteAllText(sListing, "00000200  4E71  nop\n");
 			mMD.GetSourceMgr().AddFile(sListing);
@@ -115,8 +115,8 @@ namespace Marmelade.Tests
 			Assert.Equal(0x100u, pMap.FindLabel("Sub"));
 			Assert.Equal("call\nit", pMap.GetComment(0x202));
 			Assert.Equal(MapTypes.Code, pMap.GetMapType(0x202));
-			Assert.Equal(MapTypes.SubCode, pMap.GetMapType(0x203));
-			Assert.Equal(MapTypes.Unknow, pMap.GetMapType(0x204));
+			Assert.Equal(MapTypes.SubCode, pMap.GetMapType(0x207));
+			Assert.Equal(MapTypes.Unknow, pMap.GetMapType(0x208));
 			uint[] pLabels = new uint[pMap.GetLabelCount()];
 			pMap.FillLabelPosition(pLabels);
 			Assert.Equal(new uint[] { 0x100 }, pLabels);
@@ -170,12 +170,14 @@ namespace Marmelade.Tests
 			{
 				mMD.Play();
 				pCPU.StepIn();
+				mMD.DoFrame();
 				Assert.Equal(1, iBreaks);
 				Assert.Equal(0x202u, uiBreakPC);
 				Assert.True(mMD.IsNeedBreak());
 
 				// JSR $100 at 202 opens a call-stack entry for 100, called from 202.
 				pCPU.StepIn();
+				mMD.DoFrame();
 				Assert.Equal(0x100u, uiBreakPC);
 				Assert.Equal(2u, pStack.GetCallCount());
 				Assert.Equal(0x100u, pStack.GetCallInfo(1).uiRootAddress);
@@ -185,9 +187,11 @@ namespace Marmelade.Tests
 
 				// RTS returns after the JSR; a step over runs the second call to its return.
 				pCPU.StepIn();
+				mMD.DoFrame();
 				Assert.Equal(0x208u, uiBreakPC);
 				Assert.Equal(1u, pStack.GetCallCount());
 				pCPU.StepOver();
+				mMD.DoFrame();
 				Assert.Equal(0x20Eu, uiBreakPC);
 				Assert.Equal(1u, pStack.GetCallCount());
 				Assert.Equal(0xFFFE00u, pCPU.GetRegisters().GetStackAddr());

@@ -123,6 +123,7 @@ namespace Marmelade.Tests
 				Assert.NotNull(oState);
 				oBus.SetByte(0x8000, 0xAA);
 				oEmu.GetCPU()[0].StepIn();
+				oEmu.DoFrame();
 				Assert.True(oEmu.SetSaveState(oState));
 				Assert.Equal(0x55, oBus.GetByte(0x8000));
 				Assert.Equal("0000", PC(oEmu));
@@ -145,7 +146,9 @@ namespace Marmelade.Tests
 			try
 			{
 				oCPU.StepIn();
+				oEmu.DoFrame();
 				oCPU.StepIn();
+				oEmu.DoFrame();
 				Assert.Equal(new[] { "0002", "0005" }, rBreakPCs);
 				// STA $F000 drew the top row of the first tile; the map is [row, column].
 				uint[,] aScreen = oEmu.GetTileMapMgr().GetVisualMap(0);
@@ -154,10 +157,12 @@ namespace Marmelade.Tests
 				Assert.Equal(0xFF000000u, aScreen[0, 2]);
 
 				oCPU.StepIn();
+				oEmu.DoFrame();
 				Assert.Equal("0010", rBreakPCs[2]);
 				Assert.Equal(5u, oCPU.GetCallstack().GetCallInfo(0).uiCallAddress);
 				Assert.Null(oCPU.GetCallstack().GetCallInfo(1));
 				oCPU.StepOut();
+				oEmu.DoFrame();
 				Assert.Equal("0008", rBreakPCs[3]);
 				Assert.Equal(0u, oCPU.GetCallstack().GetCallCount());
 

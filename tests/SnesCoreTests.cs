@@ -87,25 +87,59 @@ namespace Marmelade.Tests
 			try
 			{
 				oCPU.StepIn();
+				oEmu.DoFrame();
 				Assert.Equal("008001", sBreakPC);
 				Assert.True(oEmu.IsNeedBreak());
 
 				// xce leaves emulation mode and rep #$30 widens the registers, so lda #$1234
 				// takes three bytes.
 				oCPU.StepIn();
+				oEmu.DoFrame();
 				oCPU.StepIn();
+				oEmu.DoFrame();
 				oCPU.StepIn();
+				oEmu.DoFrame();
 				Assert.Equal("008007", sBreakPC);
 
 				// A step into jsr enters the call with a frame; a step out returns past it.
 				oCPU.StepIn();
+				oEmu.DoFrame();
 				Assert.Equal("009000", sBreakPC);
 				Assert.Equal(2u, oCPU.GetCallstack().GetCallCount());
 				Assert.Equal(0x8007u, oCPU.GetCallstack().GetCallInfo(1).uiCallAddress);
 				Assert.Null(oCPU.GetCallstack().GetCallInfo(2));
 				oCPU.StepOut();
+				oEmu.DoFrame();
 				Assert.Equal("00800A", sBreakPC);
 				Assert.Equal(1u, oCPU.GetCallstack().GetCallCount());
+			}
+			finally
+			{
+				oEmu.OnBreak -= OnBreak;
+			}
+		}
+
+		[Fact]
+		public void StepIsARequestTheNextFrameCarriesOut()
+		{
+			EmulatorMgr oEmu = Open("game.sfc", MakeRom(0));
+			int iBreaks = 0;
+			EmulatorMgr.OnBreakDelegate OnBreak = _CPU => iBreaks++;
+
+			oEmu.OnBreak += OnBreak;
+			try
+			{
+				// As the UI does it: play, then step. The core runs on until its next frame,
+				// which runs the one instruction and nothing more.
+				oEmu.Play();
+				oEmu.GetCPU()[0].StepIn();
+				Assert.Equal(0, iBreaks);
+				Assert.False(oEmu.IsNeedBreak());
+				Assert.Equal("008000", PC(oEmu));
+				oEmu.DoFrame();
+				Assert.Equal(1, iBreaks);
+				Assert.True(oEmu.IsNeedBreak());
+				Assert.Equal("008001", PC(oEmu));
 			}
 			finally
 			{
@@ -192,6 +226,7 @@ namespace Marmelade.Tests
 
 			oBus.SetByte(0x7E0010, 0xAA);
 			oEmu.GetCPU()[0].StepIn();
+			oEmu.DoFrame();
 			Assert.True(oEmu.SetSaveState(oState));
 			Assert.Equal(0x55, oBus.GetByte(0x7E0010));
 			Assert.Equal(0x55, oBus.GetByte(0x000010));	// WRAM is mirrored in bank 00

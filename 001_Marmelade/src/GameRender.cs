@@ -110,7 +110,7 @@ namespace Marmelade
 					// every device and input count that the InputMgr reports.
 					switch (Emulator.InputMaps[pI][deviceIndex][ii].inputType)
 					{
-						case InputTypes.TYPE_KEYBOARD:
+						case InputTypes.HW_INPUT_TYPE_KEYBOARD:
 						{
 							bool pressed = Input.IsKeyPressed(Emulator.InputMaps[pI][deviceIndex][ii].inputTypeIndex, (HWKey)Emulator.InputMaps[pI][deviceIndex][ii].inputIndex);
 							
@@ -118,7 +118,7 @@ namespace Marmelade
 							
 							break;
 						}
-						case InputTypes.TYPE_JOYPAD:
+						case InputTypes.HW_INPUT_TYPE_GAMEPAD:
 						{
 							float pressed = Input.GetGamePadInput(Emulator.InputMaps[pI][deviceIndex][ii].inputTypeIndex, Emulator.InputMaps[pI][deviceIndex][ii].inputIndex);
 							
@@ -136,7 +136,7 @@ namespace Marmelade
 							
 							break;
 						}
-						case InputTypes.TYPE_MOUSE:
+						case InputTypes.HW_INPUT_TYPE_MOUSE:
 						{
 							bool pressed = Input.IsMouseButtonPressed(Emulator.InputMaps[pI][deviceIndex][ii].inputTypeIndex, (HWMouse)Emulator.InputMaps[pI][deviceIndex][ii].inputIndex);
 							inputMgr.SetInputOnPort(pI, ii, pressed ? 1f : 0f);

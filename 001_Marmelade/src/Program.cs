@@ -13,7 +13,9 @@ namespace Marmelade
 		{
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
-			Application.Run(new MainForm());
+			MainForm form = new MainForm();
+			form.HoldOnBreak = true;
+			Application.Run(form);
 		}
 	}
 }

@@ -1,3 +1,5 @@
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Mini8Module")]
+
 /// <summary>
 /// The table of entry points an external emulator module hands to the core: one entry per call
 /// the Module* wrappers make. The module fills it from its GetAPI entry point; the core fills the
@@ -157,8 +159,10 @@ public unsafe struct EmulatorModuleAPI
 
 /// <summary>
 /// One node of a module's property tree: siblings through pNext, children through pSubTree.
+/// Internal, as the native type was: public, it would hide Marmelade.Core.TextProperty from
+/// every file that imports Marmelade.Core. The stand-in module (Mini8Module) sees it.
 /// </summary>
-public unsafe struct TextProperty
+internal unsafe struct TextProperty
 {
 	public sbyte* sName;
 	public sbyte* sValue;

@@ -88,10 +88,14 @@ namespace Marmelade.Core
 		}
 
 		/// <summary>
-		/// The stand-in core draws no picture, so a paused frame has nothing to redraw.
+		/// Redraws the last frame while paused.
 		/// </summary>
 		public override void DoBreakFrame()
 		{
+			if (mbInit)
+			{
+				Module1.snes_video_refresh();
+			}
 		}
 
 		/// <summary>

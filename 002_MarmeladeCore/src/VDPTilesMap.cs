@@ -60,7 +60,8 @@ namespace Marmelade.Core
 		}
 
 		/// <summary>
-		/// Draws the whole plane from its name table in VRAM, indexed [x, y]. Each 2-byte entry
+		/// Draws the whole plane from its name table in VRAM, indexed [row, column] as the other
+		/// consoles' maps and the frame buffer are (DrawTile draws it [x, y]). Each 2-byte entry
 		/// (read in the core's byte-swapped word order) gives the tile (bits 0-10), flip X (11),
 		/// flip Y (12) and palette (13-14).
 		/// </summary>
@@ -83,7 +84,11 @@ namespace Marmelade.Core
 				}
 			}
 
-			return pMap;
+			UInt32[,] pRows = new UInt32[sSize.Height, sSize.Width];
+			for(Int32 y = 0; y < sSize.Height; y++)
+				for(Int32 x = 0; x < sSize.Width; x++)
+					pRows[y, x] = pMap[x, y];
+			return pRows;
 		}
 
 		/// <summary>

@@ -183,6 +183,10 @@ namespace Mini8
 		/// </summary>
 		public List<uint[]> rCalls = new List<uint[]>();
 		public bool bRunning;
+		/// <summary>
+		/// A step request (null when none), carried out by the next frame, which then breaks.
+		/// </summary>
+		public Action rStep;
 		public void* hWnd;
 		/// <summary>
 		/// Counts the changes of the machine, so the properties know when to refresh.
@@ -217,6 +221,7 @@ namespace Mini8
 			S = 0xFF;
 			rCalls.Clear();
 			bRunning = false;
+			rStep = null;
 			++uiChanges;
 			return true;
 		}
@@ -315,17 +320,35 @@ namespace Mini8
 			((delegate*<uint, void>)pAPI->vCallback_Break)(0);
 		}
 
+		/// <summary>
+		/// The machine runs on (it does not need a break) until its next frame carries the step
+		/// out and reports the break.
+		/// </summary>
+		public void RequestStep(Action _rStep)
+		{
+			rStep = _rStep;
+			bRunning = true;
+		}
+
 		#endregion
 
 		#region Frame
 
 		/// <summary>
-		/// Runs a frame's worth of instructions, stopping on an exec or write breakpoint; then
-		/// reads the joypad of port 0 into $FF00 and counts the beeper timer down.
+		/// Carries out a step request and breaks, or runs a frame's worth of instructions,
+		/// stopping on an exec or write breakpoint; then reads the joypad of port 0 into $FF00
+		/// and counts the beeper timer down.
 		/// </summary>
 		public void DoFrame()
 		{
-			if (bRunning)
+			if (rStep != null)
+			{
+				Action rRun = rStep;
+				rStep = null;
+				rRun();
+				ReportBreak();
+			}
+			else if (bRunning)
 			{
 				for (int i = 0; i < INSTRUCTIONS_PER_FRAME; ++i)
 				{

@@ -247,6 +247,7 @@ namespace Mini8
 		static void Break(void* _hEmu)
 		{
 			Emu(_hEmu).bRunning = false;
+			Emu(_hEmu).rStep = null;
 		}
 
 		static uint GetMemoryCount(void* _hEmu)
@@ -336,11 +337,13 @@ namespace Mini8
 		static uint CPUGetBusIndex(void* _hCPU) { return 0; }
 		static uint CPUGetValidStep(void* _hCPU) { return 1; }
 
+		/// <summary>
+		/// Steps are requests that the machine's next frame carries out (Mini8Machine.RequestStep).
+		/// </summary>
 		static void CPUStepIn(void* _hCPU)
 		{
 			Mini8Machine rEmu = Emu(_hCPU);
-			rEmu.Execute();
-			rEmu.ReportBreak();
+			rEmu.RequestStep(() => rEmu.Execute());
 		}
 
 		/// <summary>
@@ -349,17 +352,18 @@ namespace Mini8
 		static void CPUStepOver(void* _hCPU)
 		{
 			Mini8Machine rEmu = Emu(_hCPU);
-			int iDepth = rEmu.rCalls.Count;
-			if (rEmu.Execute() && rEmu.rCalls.Count > iDepth)
-				rEmu.RunWhileDeeper(iDepth + 1);
-			rEmu.ReportBreak();
+			rEmu.RequestStep(() =>
+			{
+				int iDepth = rEmu.rCalls.Count;
+				if (rEmu.Execute() && rEmu.rCalls.Count > iDepth)
+					rEmu.RunWhileDeeper(iDepth + 1);
+			});
 		}
 
 		static void CPUStepOut(void* _hCPU)
 		{
 			Mini8Machine rEmu = Emu(_hCPU);
-			rEmu.RunWhileDeeper(rEmu.rCalls.Count);
-			rEmu.ReportBreak();
+			rEmu.RequestStep(() => rEmu.RunWhileDeeper(rEmu.rCalls.Count));
 		}
 
 		static string[] gRegisterNames = { "PC", "A", "S" };

@@ -17,6 +17,10 @@ namespace Marmelade.Tools.Breakpoints
             {
                 components.Dispose();
             }
+            if ( disposing )
+            {
+                mAddBreakDiag.Dispose();
+            }
             base.Dispose( disposing );
         }
 

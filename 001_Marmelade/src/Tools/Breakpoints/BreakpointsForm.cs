@@ -30,6 +30,8 @@ namespace Marmelade.Tools.Breakpoints
 
         private static BreakpointsForm mBreakForm = null;
 
+        private const string BREAKPOINTS_FILTER = "Breakpoints (*.xml)|*.xml|All files (*.*)|*.*";
+
         #region Tricks XP for sorting right item to delete
         private SortDescending mSortDescending = new SortDescending();
 
@@ -123,7 +125,7 @@ namespace Marmelade.Tools.Breakpoints
         /// <param name="_uiPos"></param>
         /// <param name="_Zone"></param>
         /// <returns>BreakStatus</returns>
-        public BreakStatus NeedToBreakExec( uint _uiPos, Memory _Zone )
+        public BreakStatus NeedToBreakExec( uint _uiPos, Core.Memory _Zone )
         {
             // The first matching exec breakpoint wins, so a disabled range listed earlier hides an
             // enabled one that overlaps it.
@@ -140,6 +142,51 @@ namespace Marmelade.Tools.Breakpoints
                 }
             }
             return BreakStatus.None;
+        }
+
+        /// <summary>
+        /// Opens the add dialog on a range of a memory (Read and Write checked, Exec not) and
+        /// adds the breakpoint when the user confirms, as the Add button does.
+        /// </summary>
+        public void AddBreakpoint( Core.Memory _Zone, uint _uiStart, uint _uiEnd )
+        {
+            mAddBreakDiag.SetBreakpoint( _Zone, _uiStart, _uiEnd, false, true, true );
+            toolStripCmdAddBreak_Click( this, EventArgs.Empty );
+        }
+
+        /// <summary>
+        /// Writes the list to a file, each memory by name.
+        /// </summary>
+        private void SaveBreakpoints( string _sFile )
+        {
+            try
+            {
+                BreakpointsFile.Save( _sFile, mBreakpoints );
+            }
+            catch ( Exception e )
+            {
+                IDEFramework.ConsolePrint( "Cannot export the breakpoints: " + e.Message );
+            }
+        }
+
+        /// <summary>
+        /// Replaces the list with the breakpoints of a file whose memory the running console has.
+        /// </summary>
+        private void LoadBreakpoints( string _sFile )
+        {
+            List<Breakpoint> Breakpoints;
+            try
+            {
+                Breakpoints = BreakpointsFile.Load( _sFile, ( Emulator.Console != null ) ? Emulator.Console.GetMem() : new Core.Memory[0] );
+            }
+            catch ( Exception e )
+            {
+                IDEFramework.ConsolePrint( "Cannot import the breakpoints: " + e.Message );
+                return;
+            }
+            mBreakpoints.Clear();
+            mBreakpoints.AddRange( Breakpoints );
+            RefreshList();
         }
 
         #region events
@@ -192,12 +239,30 @@ namespace Marmelade.Tools.Breakpoints
 
         private void toolStripCmdSaveBreak_Click( object sender, EventArgs e )
         {
-
+            using ( SaveFileDialog SaveDialog = new SaveFileDialog() )
+            {
+                SaveDialog.Filter       = BREAKPOINTS_FILTER;
+                SaveDialog.DefaultExt   = "xml";
+                SaveDialog.InitialDirectory = Emulator.ROMFolder;
+                SaveDialog.FileName     = Emulator.ROMName;
+                if ( SaveDialog.ShowDialog( this ) == DialogResult.OK )
+                {
+                    SaveBreakpoints( SaveDialog.FileName );
+                }
+            }
         }
 
         private void toolStripCmdLoadBreak_Click( object sender, EventArgs e )
         {
-
+            using ( OpenFileDialog OpenDialog = new OpenFileDialog() )
+            {
+                OpenDialog.Filter       = BREAKPOINTS_FILTER;
+                OpenDialog.InitialDirectory = Emulator.ROMFolder;
+                if ( OpenDialog.ShowDialog( this ) == DialogResult.OK )
+                {
+                    LoadBreakpoints( OpenDialog.FileName );
+                }
+            }
         }
 
         private void listBreakpoints_KeyDown( object sender, KeyEventArgs e )
@@ -292,7 +357,11 @@ namespace Marmelade.Tools.Breakpoints
 
             // The manager gets a fresh array copy of the list after every rebuild, so later list
             // edits reach it only through another refresh.
-            Emulator.Console.GetBreakpointMgr().SetBreakpoint( mBreakpoints.ToArray() );
+            // With no game open there is no manager to tell.
+            if ( Emulator.Console != null )
+            {
+                Emulator.Console.GetBreakpointMgr().SetBreakpoint( mBreakpoints.ToArray() );
+            }
         }
     }
 }

@@ -68,7 +68,8 @@ namespace Marmelade.Tools.Console
 
             }
 
-            if (txtConsole.InvokeRequired)
+            // Before the window has its handle the text is only buffered; Load shows it.
+            if (txtConsole.IsHandleCreated && txtConsole.InvokeRequired)
             {
 
                 // Invoke blocks until the UI thread appends. It runs outside the lock, so the Load
@@ -80,6 +81,11 @@ namespace Marmelade.Tools.Console
 
                                                  });                
 
+            }
+            else if (txtConsole.IsHandleCreated)
+            {
+                // On the UI thread the text is shown at once.
+                txtConsole.AppendText(_sText + Environment.NewLine);
             }
 
         }

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Collections;
 
-using ScintillaNET;
 using Marmelade.Core;
 using Marmelade.Tools;
 using Marmelade.Util;

@@ -72,7 +72,7 @@ public class CPUDisassemblerForm : ToolForm
     private Bitmap mBmpEnableBreak;
     private Bitmap mBmpDisableBreak;
     private CPUMgr mCPU;
-    private Memory mBus;
+    private Core.Memory mBus;
     private MemoryMap mMap;
     private Diassembler mDisasm;
     private SourceMgr mSrc;
@@ -196,11 +196,12 @@ public class CPUDisassemblerForm : ToolForm
         Emulator.Console.OnBreak+=new EmulatorMgr.OnBreakDelegate(CPUOnBreak);
         Emulator.Console.OnRun+=new EmulatorMgr.OnRunDelegate(CPUOnRun);
         mParentControl.OnBeforeQuit+=new MainForm.EmulatorQuit(Quit);
-        toolStripButtonToggleCode.Visible = (mSrc!=null) && (mSrc.GetFileCount()!=0);
         // The map file ROMFolder\ROMName-CPUName.map is loaded automatically, the same path Quit
         // saves to.
         if (System.IO.File.Exists(Emulator.ROMFolder + "\\" + Emulator.ROMName + "-" + mCPU.GetName() + ".map"))
             mMap.Load(Emulator.ROMFolder + "\\" + Emulator.ROMName + "-" + mCPU.GetName() + ".map", false);
+        // After the map, which may bring the source files.
+        toolStripButtonToggleCode.Visible = (mSrc!=null) && (mSrc.GetFileCount()!=0);
         // One checkable "Flag as" item per map flag; item index i is bit i of the address flags.
         if (mMap.GetFlagCount()>0)
         {
@@ -232,6 +233,11 @@ public class CPUDisassemblerForm : ToolForm
         if (disposing && (components != null))
         {
             components.Dispose();
+            // The dialogs are made with the form, not in components.
+            mGoto.Dispose();
+            mComment.Dispose();
+            mLabel.Dispose();
+            mFind.Dispose();
         }
         base.Dispose(disposing);
     }
@@ -454,6 +460,7 @@ public class CPUDisassemblerForm : ToolForm
         this.aSCIIStringToolStripMenuItem.Name = "aSCIIStringToolStripMenuItem";
         this.aSCIIStringToolStripMenuItem.Size = new System.Drawing.Size(152, 22);
         this.aSCIIStringToolStripMenuItem.Text = "ASCII String";
+        this.aSCIIStringToolStripMenuItem.Click += new System.EventHandler(this.aSCIIStringToolStripMenuItem_Click);
         // 
         // unknownToolStripMenuItem
         // 
@@ -909,14 +916,14 @@ public class CPUDisassemblerForm : ToolForm
                 mText.Print(string.Format("  {1,4}:{0," + muiAddrDigitCount + ":X" + muiAddrDigitCount + "}  ", uiViewPos, mMap.GetMapName(uiViewPos)));
                 // Breakpoint icons are only collected here and drawn after the backgrounds, at x=4
                 // and centred vertically in the row.
-                BreakpointsForm.BreakStatus eBreakStatus = mParentControl.GetBreakpoints()!=null?mParentControl.GetBreakpoints().NeedToBreakExec(uiViewPos, mBus) : BreakpointsForm.BreakStatus.NoBreakPoint;
+                BreakpointsForm.BreakStatus eBreakStatus = mParentControl.GetBreakpoints()!=null?mParentControl.GetBreakpoints().NeedToBreakExec(uiViewPos, mBus) : BreakpointsForm.BreakStatus.None;
                 if (eBreakStatus == BreakpointsForm.BreakStatus.Active)
                     listBreakPointEnable.Add(new Point(4, (int)(uiLine * mText.LineHeight + (mText.LineHeight-mBmpEnableBreak.Height)/2)));
                 else if (eBreakStatus == BreakpointsForm.BreakStatus.Disable)
                     listBreakPointDisable.Add(new Point(4, (int)(uiLine * mText.LineHeight + (mText.LineHeight - mBmpDisableBreak.Height) / 2)));
                 switch (eType)
                 {
-                    case MapTypes.Instruction:
+                    case MapTypes.Code:
                         {
                             // The debug cursor is shown only while the emulator is stopped and
                             // only on the data row of the running address.
@@ -985,32 +992,32 @@ public class CPUDisassemblerForm : ToolForm
                             }
                             break;
                         }
-                    case MapTypes.Byte:
+                    case MapTypes.Data8:
                         {
                             mText.Print("  dc.8 ", Color.PaleVioletRed);
                             mText.Print(string.Format("${0,2:X2}", mBus.GetByte((uint)(uiViewPos))));
                             break;
                         }
-                    case MapTypes.Word:
+                    case MapTypes.Data16:
                         {
                             mText.Print("  dc.16 ", Color.PaleVioletRed);
                             // Both branches read the bytes at pos and pos+1. Only the order in
                             // which they are printed changes with the disassembler's endianness.
-                            if(mDisasm.GetEndiannessType()==EndiannessTypes.LittleEndian)
+                            if(mDisasm.GetEndiannessType()==EndiannessTypes.BigEndian)
                                 mText.Print(string.Format("${0,2:X2}{1,2:X2}", mBus.GetByte((uint)(uiViewPos)), mBus.GetByte((uint)(uiViewPos + 1))));
                             else
                                 mText.Print(string.Format("${0,2:X2}{1,2:X2}", mBus.GetByte((uint)(uiViewPos+1)), mBus.GetByte((uint)(uiViewPos))));
                             break;
                         }
-                    case MapTypes.Long:
+                    case MapTypes.Data24:
                         {
                             mText.Print("  dc.24 ", Color.PaleVioletRed);
                             string sLabel=null;
                             UInt32 uiAddr;
-                            if(mDisasm.GetEndiannessType()==EndiannessTypes.LittleEndian)
-                                uiAddr=(UInt32) (mBus.GetByte((uint)(uiViewPos))<<16) | (mBus.GetByte((uint)(uiViewPos + 1))<<8) | (mBus.GetByte((uint)(uiViewPos + 2)));
+                            if(mDisasm.GetEndiannessType()==EndiannessTypes.BigEndian)
+                                uiAddr=(UInt32) ((mBus.GetByte((uint)(uiViewPos))<<16) | (mBus.GetByte((uint)(uiViewPos + 1))<<8) | (mBus.GetByte((uint)(uiViewPos + 2))));
                             else
-                                uiAddr=(UInt32) (mBus.GetByte((uint)(uiViewPos+2))<<16) | (mBus.GetByte((uint)(uiViewPos+1))<<8) | (mBus.GetByte((uint)(uiViewPos)));
+                                uiAddr=(UInt32) ((mBus.GetByte((uint)(uiViewPos+2))<<16) | (mBus.GetByte((uint)(uiViewPos+1))<<8) | (mBus.GetByte((uint)(uiViewPos))));
                             // A label is looked up only when the disassembler's long size is 3, so
                             // 24-bit values are resolved as addresses only on such CPUs.
                             if(mDisasm.GetLongSize()==3)
@@ -1021,15 +1028,15 @@ public class CPUDisassemblerForm : ToolForm
                                 mText.Print(string.Format("${0,6:X6}", uiAddr));
                             break;
                         }
-                    case MapTypes.DWord:
+                    case MapTypes.Data32:
                         {
                             mText.Print("  dc.32 ", Color.PaleVioletRed);
                             string sLabel=null;
                             UInt32 uiAddr;
-                            if(mDisasm.GetEndiannessType()==EndiannessTypes.LittleEndian)
-                                uiAddr=(UInt32) (mBus.GetByte((uint)(uiViewPos))<<24) | (mBus.GetByte((uint)(uiViewPos + 1))<<16) | (mBus.GetByte((uint)(uiViewPos + 2))<<8) | (mBus.GetByte((uint)(uiViewPos + 3)));
+                            if(mDisasm.GetEndiannessType()==EndiannessTypes.BigEndian)
+                                uiAddr=(UInt32) ((mBus.GetByte((uint)(uiViewPos))<<24) | (mBus.GetByte((uint)(uiViewPos + 1))<<16) | (mBus.GetByte((uint)(uiViewPos + 2))<<8) | (mBus.GetByte((uint)(uiViewPos + 3))));
                             else
-                                uiAddr=(UInt32) (mBus.GetByte((uint)(uiViewPos+3))<<24) | (mBus.GetByte((uint)(uiViewPos+2))<<16) | (mBus.GetByte((uint)(uiViewPos+1))<<8) | (mBus.GetByte((uint)(uiViewPos)));
+                                uiAddr=(UInt32) ((mBus.GetByte((uint)(uiViewPos+3))<<24) | (mBus.GetByte((uint)(uiViewPos+2))<<16) | (mBus.GetByte((uint)(uiViewPos+1))<<8) | (mBus.GetByte((uint)(uiViewPos))));
                             // A label is looked up only when the disassembler's long size is 4.
                             if(mDisasm.GetLongSize()==4)
                                sLabel=mMap.GetLabel(uiAddr);
@@ -1042,7 +1049,7 @@ public class CPUDisassemblerForm : ToolForm
                     // Prints the start byte and every following ASCIIString byte. Runs of
                     // printable bytes (0x20..0x7E) are quoted and other bytes are shown as hex,
                     // all separated by commas. For example, 'H','i',0x0A give 'Hi', 0A.
-                    case MapTypes.ASCIIStringStart:
+                    case MapTypes.DataAscii:
                         {
                             mText.Print("  dc.8 ",Color.PaleVioletRed);
                             StringBuilder buffer=new StringBuilder(256);
@@ -1050,7 +1057,7 @@ public class CPUDisassemblerForm : ToolForm
                             bool bSeparator=false;
                             // uiOffset==0 makes the start byte always printed, even though its own
                             // type is ASCIIStringStart and not ASCIIString.
-                            for(UInt32 uiOffset=0;uiOffset==0 || mMap.GetMapType((UInt32) (uiViewPos+uiOffset))==MapTypes.ASCIIString;uiOffset++)
+                            for(UInt32 uiOffset=0;uiOffset==0 || mMap.GetMapType((UInt32) (uiViewPos+uiOffset))==MapTypes.SubCode;uiOffset++)
                             {
                                 char bValue=(char) mBus.GetByte((UInt32) (uiViewPos+uiOffset));
                                 if(bValue>=' ' && bValue<127)
@@ -1283,7 +1290,7 @@ public class CPUDisassemblerForm : ToolForm
                 _uiPos -= 1;
                 // Backs over ASCIIString continuation bytes to reach their ASCIIStringStart, which
                 // is the only address of a string that has rows of its own.
-                while (_uiPos > 0 && mMap.GetMapType(_uiPos) == MapTypes.ASCIIString)
+                while (_uiPos > 0 && mMap.GetMapType(_uiPos) == MapTypes.SubCode)
                     _uiPos -= 1;
                 _uiLine = GetLineCountByPos(_uiPos) - 1;
             }
@@ -1323,7 +1330,7 @@ public class CPUDisassemblerForm : ToolForm
             {
                 _uiLine = 0;
                 _uiPos++;
-                while (_uiPos < mBus.GetSize() && mMap.GetMapType(_uiPos) == MapTypes.ASCIIString)
+                while (_uiPos < mBus.GetSize() && mMap.GetMapType(_uiPos) == MapTypes.SubCode)
                     _uiPos++;
             }
         }
@@ -1504,7 +1511,7 @@ public class CPUDisassemblerForm : ToolForm
             if(uiLinePos>=mBus.GetSize())
                 break;
             uiLinePos ++;
-            while (uiLinePos< mBus.GetSize() && mMap.GetMapType(uiLinePos) == MapTypes.ASCIIString)
+            while (uiLinePos< mBus.GetSize() && mMap.GetMapType(uiLinePos) == MapTypes.SubCode)
                 uiLinePos ++;
         }
         return uiLinePos;
@@ -1518,7 +1525,7 @@ public class CPUDisassemblerForm : ToolForm
             {
                 uiLine ++;
                 uiLinePos ++;
-                while (uiLinePos < mBus.GetSize() && mMap.GetMapType(uiLinePos) == MapTypes.ASCIIString)
+                while (uiLinePos < mBus.GetSize() && mMap.GetMapType(uiLinePos) == MapTypes.SubCode)
                     uiLinePos ++;
             }
             return uiLine;
@@ -1533,7 +1540,7 @@ public class CPUDisassemblerForm : ToolForm
         UInt32 uiLastLinePos = GetLastLinePos();
         muiSelectedPos=muiDebugCursorPos=mCPU.GetRegisters().GetRunningAddr();
         if (muiViewPos<=muiDebugCursorPos && muiDebugCursorPos<=uiLastLinePos)
-            muiSelectedLine = mMap.GetLineCountByPos(muiDebugCursorPos) - 1;
+            muiSelectedLine = GetLineCountByPos(muiDebugCursorPos) - 1;
         else
         {
             muiViewPos = muiDebugCursorPos;
@@ -1548,10 +1555,10 @@ public class CPUDisassemblerForm : ToolForm
                     break;
                 }
                 muiViewPos--;
-                while (muiViewPos > 0 && mMap.GetMapType(muiViewPos) == MapTypes.ASCIIString)
+                while (muiViewPos > 0 && mMap.GetMapType(muiViewPos) == MapTypes.SubCode)
                     muiViewPos--;
             }
-            muiSelectedLine = mMap.GetLineCountByPos(muiDebugCursorPos) - 1;
+            muiSelectedLine = GetLineCountByPos(muiDebugCursorPos) - 1;
         }
         muiSelectedEndPos=muiSelectedPos;
         muiSelectedEndLine=muiSelectedLine;
@@ -1590,27 +1597,32 @@ public class CPUDisassemblerForm : ToolForm
 
     void codeToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        mMap.SetMapType(muiSelectedPos, MapTypes.Instruction);
+        mMap.SetMapType(muiSelectedPos, MapTypes.Code);
         panelASM.Invalidate();
     }
     void byteToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        mMap.SetMapType(muiSelectedPos, MapTypes.Byte);
+        mMap.SetMapType(muiSelectedPos, MapTypes.Data8);
         panelASM.Invalidate();
     }
     void wordToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        mMap.SetMapType(muiSelectedPos, MapTypes.Word);
+        mMap.SetMapType(muiSelectedPos, MapTypes.Data16);
         panelASM.Invalidate();
     }
     void longToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        mMap.SetMapType(muiSelectedPos, MapTypes.DWord);
+        mMap.SetMapType(muiSelectedPos, MapTypes.Data32);
+        panelASM.Invalidate();
+    }
+    void aSCIIStringToolStripMenuItem_Click(object sender, EventArgs e)
+    {
+        mMap.SetMapType(muiSelectedPos, MapTypes.DataAscii);
         panelASM.Invalidate();
     }
     void unknownToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        mMap.SetMapType(muiSelectedPos, MapTypes.Unknown);
+        mMap.SetMapType(muiSelectedPos, MapTypes.Unknow);
         panelASM.Invalidate();
     }
 
@@ -1622,7 +1634,7 @@ public class CPUDisassemblerForm : ToolForm
     {
         UInt32 uiLastLinePos = GetLastLinePos();
         if (muiViewPos <= muiSelectedPos && muiSelectedPos <= uiLastLinePos)
-            muiSelectedLine = mMap.GetLineCountByPos(muiSelectedPos) - 1;
+            muiSelectedLine = GetLineCountByPos(muiSelectedPos) - 1;
         else
         {
             muiViewPos = muiSelectedPos;
@@ -1635,10 +1647,10 @@ public class CPUDisassemblerForm : ToolForm
                     break;
                 }
                 muiViewPos--;
-                while (muiViewPos > 0 && mMap.GetMapType(muiViewPos) == MapTypes.ASCIIString)
+                while (muiViewPos > 0 && mMap.GetMapType(muiViewPos) == MapTypes.SubCode)
                     muiViewPos--;
             }
-            muiSelectedLine = mMap.GetLineCountByPos(muiSelectedPos) - 1;
+            muiSelectedLine = GetLineCountByPos(muiSelectedPos) - 1;
         }
         panelASM.Invalidate();
     }
@@ -1675,17 +1687,17 @@ public class CPUDisassemblerForm : ToolForm
         UInt32 uiSelectEnd = muiSelectedPos;
         switch (mMap.GetMapType(muiSelectedPos))
         {
-            case MapTypes.Instruction:
+            case MapTypes.Code:
             {
                 uiSelectEnd += mDisasm.GetOpcodeSize(mBus, muiSelectedPos, mMap.GetFlags(muiSelectedPos));
                 break;
             }
-            case MapTypes.Word:
+            case MapTypes.Data16:
             {
                 uiSelectEnd += 2;
                 break;
             }
-            case MapTypes.DWord:
+            case MapTypes.Data32:
             {
                 uiSelectEnd += 4;
                 break;

@@ -6,7 +6,7 @@ using BrightIdeasSoftware;
 
 namespace Marmelade.Tools.Disassembler
 {
-    public partial class CPUFindResultForm : Marmelade.ToolForm
+    public partial class CPUFindResultForm : Marmelade.Tools.ToolForm
     {
         private CPUDisassemblerForm mDisasmForm;
         private FindDiag mFindDiag;

@@ -138,7 +138,7 @@ namespace Marmelade.Tools.Disassembler
 			{
 				if (mRegEdit[i] == sender)
 				{
-					mReg.SetRegisterValue(i, mRegEdit[i].Text);
+					mReg.SetRegisterValue(i, mRegEdit[i].Value);
 					return;
 				}
 			}

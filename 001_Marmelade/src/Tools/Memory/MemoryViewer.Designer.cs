@@ -106,12 +106,14 @@ namespace Marmelade.Tools.Memory
             this.addBreakpointToolStripMenuItem.Name = "addBreakpointToolStripMenuItem";
             this.addBreakpointToolStripMenuItem.Size = new System.Drawing.Size(165, 22);
             this.addBreakpointToolStripMenuItem.Text = "Add breakpoint...";
+            this.addBreakpointToolStripMenuItem.Click += new System.EventHandler(this.addBreakpointToolStripMenuItem_Click);
             // 
             // copyToolStripMenuItem
             // 
             this.copyToolStripMenuItem.Name = "copyToolStripMenuItem";
             this.copyToolStripMenuItem.Size = new System.Drawing.Size(165, 22);
             this.copyToolStripMenuItem.Text = "Copy";
+            this.copyToolStripMenuItem.Click += new System.EventHandler(this.copyToolStripMenuItem_Click);
             // 
             // toolStripSeparator1
             // 

@@ -36,6 +36,7 @@ namespace Marmelade.Tools.Memory
             ResumeLayout(false);
 
             InitializeComponent();
+            memEditor.ContextMenuStrip = contextMenuData;
             // Must run after InitializeComponent creates the combo boxes; setting SelectedIndex
             // here already fires the change handler, which needs memEditor to exist.
             InitMemoryType();
@@ -196,6 +197,16 @@ namespace Marmelade.Tools.Memory
             }
 
             memEditor.Focus();
+        }
+
+        void copyToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Clipboard.SetText(memEditor.GetSelectionHex());
+        }
+
+        void addBreakpointToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            mParentControl.GetBreakpoints().AddBreakpoint(memEditor.Memory, memEditor.SelectionStart, memEditor.SelectionEnd);
         }
     }
 }

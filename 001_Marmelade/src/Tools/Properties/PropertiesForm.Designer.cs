@@ -107,6 +107,8 @@ namespace Marmelade.Tools.Properties
             this.treeListView.UseCompatibleStateImageBehavior = false;
             this.treeListView.View = System.Windows.Forms.View.Details;
             this.treeListView.VirtualMode = true;
+            this.treeListView.ContextMenuStrip = this.contextMenuProperties;
+            this.treeListView.DoubleClick += new System.EventHandler(this.treeListView_DoubleClick);
             // 
             // PropertiesForm
             // 

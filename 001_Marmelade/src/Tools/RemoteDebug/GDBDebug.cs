@@ -35,6 +35,7 @@ namespace Marmelade.Tools.RemoteDebug {
         }
 
         Socket mSocket;
+        Socket mListener;
         Thread mThread;
         RemoteCommand[] mCommands;
         /// <summary>
@@ -80,7 +81,7 @@ namespace Marmelade.Tools.RemoteDebug {
                 new RemoteCommand("m", MemoryRead),
                 new RemoteCommand("g", GetRegisters),
                 new RemoteCommand("p", GetRegister),
-                new RemoteCommand("m", SetRegister),
+                new RemoteCommand("P", SetRegister),
 
                 new RemoteCommand("s", ExecStep),
                 new RemoteCommand("c", ExecContinue),
@@ -235,6 +236,7 @@ namespace Marmelade.Tools.RemoteDebug {
             IPEndPoint localEndPoint = new IPEndPoint(IPAddress.Any, miPort);
 
             Socket listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            mListener = listener;
 
             try {
                 listener.Bind(localEndPoint);
@@ -273,12 +275,21 @@ namespace Marmelade.Tools.RemoteDebug {
             miPort = _iPort;
 
             mThread = new Thread(UpdateServerThread);
+            mThread.IsBackground = true;
             mThread.Start();
 
         }
 
+        /// <summary>
+        /// Closing the sockets ends the blocked Accept or Receive, and with it the server thread.
+        /// </summary>
         public void Stop() {
-
+            if (mListener != null) {
+                mListener.Close();
+            }
+            if (mSocket != null) {
+                mSocket.Close();
+            }
         }
 
     }

@@ -329,6 +329,8 @@ namespace Marmelade.Tools.Source
 					// A returned id of 0 means the name is unknown. The variable's value string
 					// must parse as a decimal long, or long.Parse throws.
 					var	= mSource.GetVarIdByName(mCPU, msName);
+					// Reads past the name, as for a number, so "a + 1" goes on with the '+'.
+					_iIndex	= ReadToken(_sStr, _iIndex);
 					if (var != 0)
 						return long.Parse(mSource.GetVarValue(var));
 

@@ -26,7 +26,7 @@ namespace Marmelade.Tools.Tiles
         /// </summary>
         private void InitializeComponent() {
             this.components = new System.ComponentModel.Container();
-            this.renderPanel = new Marmelade.Tools.RenderPanel();
+            this.renderPanel = new Marmelade.RenderPanel();
             this.imageRenderer1 = new BrightIdeasSoftware.ImageRenderer();
             this.panel1 = new System.Windows.Forms.Panel();
             this.lblMap = new System.Windows.Forms.Label();
@@ -46,7 +46,6 @@ namespace Marmelade.Tools.Tiles
             this.renderPanel.Size = new System.Drawing.Size(518, 479);
             this.renderPanel.TabIndex = 1;
             this.renderPanel.TabStop = true;                
-            this.renderPanel.SizeChanged += new System.EventHandler(this.renderPanel_SizeChanged);
             this.renderPanel.Enter += new System.EventHandler(this.renderPanel_Enter);       
             this.renderPanel.MouseDown += new System.Windows.Forms.MouseEventHandler(this.renderPanel_MouseDown);
             this.renderPanel.MouseMove += new System.Windows.Forms.MouseEventHandler(this.renderPanel_MouseMove);
@@ -117,7 +116,7 @@ namespace Marmelade.Tools.Tiles
         #endregion
 
         private BrightIdeasSoftware.ImageRenderer imageRenderer1;
-        private Marmelade.Tools.RenderPanel renderPanel;
+        private Marmelade.RenderPanel renderPanel;
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.Label lblMap;
         private System.Windows.Forms.ComboBox comboMap;

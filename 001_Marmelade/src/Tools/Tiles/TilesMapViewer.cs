@@ -31,6 +31,9 @@ namespace Marmelade.Tools.Tiles
             // SelectedIndex to 0 also raises SelectedIndexChanged, so RefreshRender already runs
             // inside this call.
             InitMapList();
+            // Wired once a map is chosen: the layout can resize renderPanel inside
+            // InitializeComponent, and UpdateBufferSize reads the map.
+            this.renderPanel.SizeChanged += new System.EventHandler(this.renderPanel_SizeChanged);
 
             mParentControl.OnPostUpdate += new MainForm.PostFrameUpdate(PaintTileMap);
             renderPanel.MouseWheel += new MouseEventHandler(renderPanel_MouseWheel);
@@ -71,8 +74,6 @@ namespace Marmelade.Tools.Tiles
 
         public override void RemoveBind()
         {
-            mFrameBuffer.Dispose();
-
             // Every event subscribed in the constructor is removed here, so this window stops
             // receiving frame, break and run events.
             mParentControl.OnPostUpdate -= new MainForm.PostFrameUpdate(PaintTileMap);
@@ -80,6 +81,9 @@ namespace Marmelade.Tools.Tiles
             Emulator.Console.OnRun -= new EmulatorMgr.OnRunDelegate(CPUOnRun);
 
             base.RemoveBind();
+
+            // Last: leaving the owner shows the window again under Mono, and that redraws.
+            mFrameBuffer.Dispose();
         }
 
         private void InitMapList()
@@ -105,7 +109,7 @@ namespace Marmelade.Tools.Tiles
             {
                 mFrameBuffer.ClearColor = Color.Pink;
                 mFrameBuffer.Init(renderPanel,  oMapSize.Width, oMapSize.Height, AspectRatio.R640x480,
-                                    ResizeTypes.Fixed, HAlign.LEFT, VAlign.TOP);
+                                    ResizeTypes.Fixed, HAlign.Left, VAlign.Top);
             }
         }
 
@@ -124,11 +128,11 @@ namespace Marmelade.Tools.Tiles
 
             uint[,] aPattern = mMap.GetVisualMap(comboMap.SelectedIndex);
 
-            // The visual map is indexed [row, column] and the buffer [x, y], so the indices swap:
-            // buffer pixel x=3, y=1 reads aPattern[1, 3].
+            // The visual map is indexed [row, column] as the buffer is, so it is copied as it
+            // stands (iSX runs over the rows here, iSY over the columns).
             for (int iSY = 0; iSY < aBuffer.GetLength(1); iSY++)
                 for (int iSX = 0; iSX < aBuffer.GetLength(0); iSX++)
-                    aBuffer[iSX, iSY] = aPattern[iSY, iSX];
+                    aBuffer[iSX, iSY] = aPattern[iSX, iSY];
 
             mFrameBuffer.EndPixelUpdate();
 

@@ -49,7 +49,6 @@ namespace Marmelade.Tools.Tiles
             this.renderTiles.TabIndex = 0;
             this.renderTiles.TabStop = true;
             this.renderTiles.OnKeyboardDown += new System.Windows.Forms.KeyEventHandler(this.renderTiles_OnKeyboardDown);
-            this.renderTiles.SizeChanged += new System.EventHandler(this.renderTiles_SizeChanged);
             this.renderTiles.Paint += new System.Windows.Forms.PaintEventHandler(this.renderTiles_Paint);
             this.renderTiles.Enter += new System.EventHandler(this.renderTiles_Enter);
             this.renderTiles.MouseDown += new System.Windows.Forms.MouseEventHandler(this.renderTiles_MouseDown);

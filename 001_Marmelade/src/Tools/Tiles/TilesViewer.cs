@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using Marmelade.Core;
 using Marmelade.Util;
-using ScintillaNET;
 using System.Drawing;
 
 namespace Marmelade.Tools.Tiles
@@ -54,7 +53,7 @@ namespace Marmelade.Tools.Tiles
         /// This is static because the static read and write callbacks have no instance.
         /// RefreshRender sets it to the memory area being drawn just before Convert reads from it.
         /// </summary>
-        private static Memory smSelectedMem = null;
+        private static Core.Memory smSelectedMem = null;
 
         public TilesViewer(MainForm _ParentWindow, ToolStripMenuItem _StripMenu, TileInfo _Info) : base(_ParentWindow, _StripMenu)
         {
@@ -64,13 +63,16 @@ namespace Marmelade.Tools.Tiles
             mTileInfo = _Info;
 
             //Memory Browser Init
-            Memory[] aMemories = Emulator.Console.GetMem();
+            Core.Memory[] aMemories = Emulator.Console.GetMem();
             // Each memory area keeps its own byte position, so switching areas and back returns to
             // the same place.
             mViewPos = new uint[aMemories.Length];
 
             InitializeComponent();
             InitMemoryType();
+            // Wired once a memory area is chosen: the layout can resize renderTiles inside
+            // InitializeComponent (the form scales to the system font), and sizing reads the area.
+            this.renderTiles.SizeChanged += new System.EventHandler(this.renderTiles_SizeChanged);
             InitTilesModes();
 
             // RemoveBind can detach this with a new delegate instance because delegates compare
@@ -147,6 +149,12 @@ namespace Marmelade.Tools.Tiles
         {
             mModes.Clear();
 
+            // The built-in presets come first, then the console's own contexts, then "Custom...".
+            mModes.Add(new TileMode("4BPP 8x8 SNES", "width: 16\nheight: 24\n\ndepth: 4\n\nblock: f(8,0,4)   0 + n\nblock: f(8,1,4)   8 + n\nblock: f(8,2,4) 128 + n\nblock: f(8,3,4) 136 + n\n\nblockWidth: 8\nblockHeight: 1\nblockStride: 16\n\ntileWidth: 1\ntileHeight: 8\ntileStride: 128\n\n"));
+            mModes.Add(new TileMode("4BPP 8x8 MEGADRIVE", "width: 16\nheight: 24\n\ndepth: 4\n\nblock: f(4)   12 + n\nblock: f(4)   8 + n\nblock: f(4)   4 + n\nblock: f(4)   0 + n\nblock: f(4)   28 + n\nblock: f(4)   24 + n\nblock: f(4)   20 + n\nblock: f(4)   16 + n\n\nendian: 0\n\nblockWidth: 8\nblockHeight: 1\nblockStride: 32\n\ntileWidth: 1\ntileHeight: 8\n\n"));
+            mModes.Add(new TileMode("4BPP 8x8 GBA", "width: 16\nheight: 24\n\ndepth: 4\n\nblock: f(4)   0 + n\nblock: f(4)   4 + n\nblock: f(4)   8 + n\nblock: f(4)   12 + n\nblock: f(4)  16 + n\nblock: f(4)   20 + n\nblock: f(4)   24 + n\nblock: f(4)   28 + n\n\nendian: 0\n\nblockWidth: 8\nblockHeight: 1\nblockStride: 32\n\ntileWidth: 1\ntileHeight: 8\n\n"));
+            mModes.Add(new TileMode("2BPP 8x8 SNES/GB", "width: 16\nheight: 24\n\ndepth: 2\n\nblock: f(8,0,2)   0 + n\nblock: f(8,1,2)   8 + n\n\nblockWidth: 8\nblockHeight: 1\nblockStride: 16\n\ntileWidth: 1\ntileHeight: 8\n"));
+            mModes.Add(new TileMode("1BPP 8x8", "width: 16\nheight: 24\n\ndepth: 1\n\nblock: f(8,0,1)   0 + n\nblockWidth: 8\nblockHeight: 1\nblockStride: 8\n\ntileWidth: 1\ntileHeight: 8\n"));
             if (mTileInfo != null)
             {
                 int iContextCount = mTileInfo.GetContextCount();
@@ -154,17 +162,9 @@ namespace Marmelade.Tools.Tiles
                 {
                     mModes.Add(new TileMode(mTileInfo.GetContextName(iContext), mTileInfo.GetContext(iContext)));
                 }
-                // The empty context is what the handlers test to recognise "Custom...".
-                mModes.Add(new TileMode("Custom...", ""));
             }
-            else
-            {
-                mModes.Add(new TileMode("4BPP 8x8 SNES", "width: 16\nheight: 24\n\ndepth: 4\n\nblock: f(8,0,4)   0 + n\nblock: f(8,1,4)   8 + n\nblock: f(8,2,4) 128 + n\nblock: f(8,3,4) 136 + n\n\nblockWidth: 8\nblockHeight: 1\nblockStride: 16\n\ntileWidth: 1\ntileHeight: 8\ntileStride: 128\n\n"));
-                mModes.Add(new TileMode("4BPP 8x8 MEGADRIVE", "width: 16\nheight: 24\n\ndepth: 4\n\nblock: f(4)   12 + n\nblock: f(4)   8 + n\nblock: f(4)   4 + n\nblock: f(4)   0 + n\nblock: f(4)   28 + n\nblock: f(4)   24 + n\nblock: f(4)   20 + n\nblock: f(4)   16 + n\n\nendian: 0\n\nblockWidth: 8\nblockHeight: 1\nblockStride: 32\n\ntileWidth: 1\ntileHeight: 8\n\n"));
-                mModes.Add(new TileMode("4BPP 8x8 GBA", "width: 16\nheight: 24\n\ndepth: 4\n\nblock: f(4)   0 + n\nblock: f(4)   4 + n\nblock: f(4)   8 + n\nblock: f(4)   12 + n\nblock: f(4)  16 + n\nblock: f(4)   20 + n\nblock: f(4)   24 + n\nblock: f(4)   28 + n\n\nendian: 0\n\nblockWidth: 8\nblockHeight: 1\nblockStride: 32\n\ntileWidth: 1\ntileHeight: 8\n\n"));
-                mModes.Add(new TileMode("2BPP 8x8 SNES/GB", "width: 16\nheight: 24\n\ndepth: 2\n\nblock: f(8,0,2)   0 + n\nblock: f(8,1,2)   8 + n\n\nblockWidth: 8\nblockHeight: 1\nblockStride: 16\n\ntileWidth: 1\ntileHeight: 8\n"));
-                mModes.Add(new TileMode("1BPP 8x8", "width: 16\nheight: 24\n\ndepth: 1\n\nblock: f(8,0,1)   0 + n\nblockWidth: 8\nblockHeight: 1\nblockStride: 8\n\ntileWidth: 1\ntileHeight: 8\n"));
-            }
+            // The empty context is what the handlers test to recognise "Custom...".
+            mModes.Add(new TileMode("Custom...", ""));
 
             comboModes.Items.Clear();
             foreach (TileMode Mode in mModes)
@@ -215,10 +215,10 @@ namespace Marmelade.Tools.Tiles
 
         private void InitMemoryType()
         {
-            Memory[] aMemories = Emulator.Console.GetMem();
+            Core.Memory[] aMemories = Emulator.Console.GetMem();
 
             comboMemTypes.Items.Clear();
-            foreach (Memory mem in aMemories)
+            foreach (Core.Memory mem in aMemories)
             {
                 comboMemTypes.Items.Add(mem.GetName());
             }
@@ -504,8 +504,9 @@ namespace Marmelade.Tools.Tiles
                     }
                     int iIndex = mPaletteStartIndex + i;
                     // The palette window starts at mPaletteStartIndex in the row-major grid. The
-                    // row is the index divided by the columns, and the column is the remainder.
-                    sPalette.AppendFormat("0x{0,8:X8}", mPalette[iIndex / mPalette.GetLength(1), iIndex % mPalette.GetLength(1)].ToArgb());
+                    // row is the index divided by the columns, and the column is the remainder; a
+                    // grid smaller than the format's colours is repeated.
+                    sPalette.AppendFormat("0x{0,8:X8}", mPalette[iIndex / mPalette.GetLength(1) % mPalette.GetLength(0), iIndex % mPalette.GetLength(1)].ToArgb());
                     if (i % 4 == 3 && i + 1 != imax)
                     {
                         sPalette.Append("\npalette: ");
@@ -869,64 +870,6 @@ namespace Marmelade.Tools.Tiles
             // The text panel is shown only while the button is checked. Double-clicking the
             // splitter hides it again without changing the button.
             splitContainer1.Panel2Collapsed = (chkEdit.Checked != true);
-
-            if (smSelectedMem != null)
-            {
-                int iAdd = 0xB560;
-                int iMax = 0x55;
-                int iTileSize = 10;
-                int iPixelSize = 16;
-                Bitmap mSavebmp = new Bitmap(16 * (iPixelSize + 1) - 1, (iMax / 16 + 1) * (iTileSize + 1) - 1);
-                for (int iX = 0; iX < mSavebmp.Width; iX++)
-                {
-                    for (int iY = 0; iY < mSavebmp.Height; iY++)
-                    {
-                        mSavebmp.SetPixel(iX, iY, Color.Black);
-                    }
-                }
-
-                for (int iX = 0; iX < 15; iX++)
-                {
-                    for (int iY = 0; iY < mSavebmp.Height; iY++)
-                    {
-                        mSavebmp.SetPixel(iX * (iPixelSize + 1) + (iPixelSize), iY, Color.White);
-                    }
-                }
-
-                for (int iX = 0; iX < iMax / 16; iX++)
-                {
-                    for (int iY = 0; iY < mSavebmp.Width; iY++)
-                    {
-                        mSavebmp.SetPixel(iY, iX * (iTileSize + 1) + (iTileSize), Color.White);
-                    }
-                }
-
-                for (int iLetterIndex = 0; iLetterIndex < iMax; iLetterIndex++)
-                {
-                    for (int iPixelX = 0; iPixelX < 8; iPixelX++)
-                    {
-                        for (int iPixelY = 0; iPixelY < 8; iPixelY++)
-                        {
-                            int[] aPix = new int[] { 1, 1, 0, 0, 3, 3, 2, 2 };
-                            int iByte = smSelectedMem.GetByte((uint)(iAdd + iLetterIndex * 32 + aPix[iPixelX] + iPixelY * 4));
-
-                            if ((iPixelX & 1) > 0)
-                            {
-                                iByte &= 0x0F;
-                            }
-                            else
-                            {
-                                iByte >>= 4;
-                            }
-
-                            int iOffsetX = iLetterIndex % 16;
-                            int iOffsetY = iLetterIndex / 16;
-                            mSavebmp.SetPixel(iOffsetX * (iPixelSize + 1) + iPixelX, iOffsetY * (iTileSize + 1) + iPixelY + (iTileSize - 8) / 2, mPalette[1, iByte]);
-                        }
-                    }
-                }
-                mSavebmp.Save("c:\\traduction\\shadowrun\\font_10x12.bmp");
-            }
         }
 
         private void txtCustom_TextChanged(object sender, EventArgs e)

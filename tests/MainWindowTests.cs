@@ -1,0 +1,293 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Windows.Forms;
+using Marmelade.Core;
+using Marmelade.Settings;
+using Marmelade.Tools;
+using Marmelade.Tools.RemoteDebug;
+using Marmelade.Tools.Rewinder;
+using Xunit;
+
+namespace Marmelade.Tests
+{
+	/// <summary>
+	/// The main window: opening a game, the frame loop, states, the rewinder, recent files,
+	/// hotkeys and the GDB server.
+	/// </summary>
+	public class MainWindowTests
+	{
+		/// <summary>
+		/// A Megadrive ROM whose reset vectors give SP FFFE00 and PC 000200.
+		/// </summary>
+		static string WriteMDRom()
+		{
+			return TestSupport.WriteRom(".bin", 0x1000, 0, 0x00, 0xFF, 0xFE, 0x00, 0x00, 0x00, 0x02, 0x00);
+		}
+
+		[Fact]
+		public void OpeningARomSetsTheEmulatorAndMakesTheTools()
+		{
+			string sRom = WriteMDRom();
+			MainForm form = TestSupport.OpenGame(TestSupport.MEGADRIVE, sRom);
+			try
+			{
+				Assert.Same(ConsoleMgr.Consoles[TestSupport.MEGADRIVE], Emulator.Console);
+				Assert.Same(Emulator.Console, ConsoleMgr.RunningEmulator);
+				Assert.Equal("game", Emulator.ROMName);
+				Assert.Equal(Path.GetDirectoryName(sRom), Emulator.ROMFolder);
+				// Port 1 is on the keyboard: Up on the arrow key.
+				Assert.Equal((int)HWKey.ARROW_UP, Emulator.InputMaps[0][1][0].inputIndex);
+				List<ToolForm> tools = TestSupport.Field<List<ToolForm>>(form, "mGameTools");
+				Assert.NotEmpty(tools);
+				Assert.Equal(Emulator.Console.GetMem().Length > 0, tools.Exists(t => t.Text.StartsWith("Memory")));
+
+				form.CloseGame();
+				Assert.Null(Emulator.Console);
+				Assert.Empty(tools);
+			}
+			finally
+			{
+				TestSupport.Close(form);
+			}
+		}
+
+		[Fact]
+		public void TheRenderViewsKeysDriveThePads()
+		{
+			MainForm form = TestSupport.OpenGame(TestSupport.SNES, TestSupport.WriteRom(".sfc", 0x8000, 0x7FFC, 0x00, 0x80));
+			try
+			{
+				GameRender render = TestSupport.Field<GameRender>(form, "mGameRender");
+				InputMgr input = Emulator.Console.GetInputMgr();
+				int iDevice = input.GetDeviceOnPort(0);
+				int iStart = Enumerable.Range(0, input.GetDeviceInputCount(iDevice)).First(i => input.GetDeviceInputName(iDevice, i) == "Start");
+
+				Message msg = Message.Create(render.GetRenderPanel().Handle, 0x100, (IntPtr)(int)HWKey.ENTER, IntPtr.Zero);
+				render.Input.Process(ref msg);
+				Assert.Equal(1f, input.GetInputOnPort(0, iStart));
+				msg = Message.Create(render.GetRenderPanel().Handle, 0x101, (IntPtr)(int)HWKey.ENTER, IntPtr.Zero);
+				render.Input.Process(ref msg);
+				Assert.Equal(0f, input.GetInputOnPort(0, iStart));
+			}
+			finally
+			{
+				TestSupport.Close(form);
+			}
+		}
+
+		[Fact]
+		public void AFailedOpenSaysSoAndLeavesNoGame()
+		{
+			MainForm form = new MainForm();
+			form.Show();
+			try
+			{
+				bool bOpened = true;
+				int iMessages = TestSupport.WhileModal(() => bOpened = form.OpenGame(ConsoleMgr.Consoles[TestSupport.SNES], "/nonexistent/none.sfc"), f => f.Close());
+				Assert.False(bOpened);
+				Assert.Equal(1, iMessages);
+				Assert.Null(Emulator.Console);
+				Assert.Null(ConsoleMgr.RunningEmulator);
+			}
+			finally
+			{
+				TestSupport.Close(form);
+			}
+		}
+
+		[Fact]
+		public void TheFrameLoopPausesOnABreakAndStepsWithHotkeys()
+		{
+			MainForm form = TestSupport.OpenGame(TestSupport.MEGADRIVE, WriteMDRom());
+			try
+			{
+				EmulatorMgr console = Emulator.Console;
+				Core.Memory bus = console.GetMem()[0];
+				bool? bLastBreak = null;
+				form.OnPostUpdate += b => bLastBreak = b;
+
+				// The window's own loop already ran the game: start again from 200.
+				console.Break();
+				console.GetCPU()[0].GetRegisters().SetRegisterValue(0, "00000200");
+				console.GetBreakpointMgr().SetBreakpoint(new Breakpoint[] { new Breakpoint(bus, 0x208, 0x208, true, false, false) });
+				console.Play();
+				form.RunFrame();
+				Assert.True(console.IsNeedBreak());
+				Assert.Equal(true, bLastBreak);
+				Assert.Equal(0x208u, console.GetCPU()[0].GetRegisters().GetRunningAddr());
+
+				// Paused, the loop only redraws; F11 asks for a step of one instruction, which the
+				// next frame carries out; F5 runs again.
+				form.RunFrame();
+				Assert.Equal(0x208u, console.GetCPU()[0].GetRegisters().GetRunningAddr());
+				Assert.True(form.GetGlobalCmd().ExecuteCommandByKey(Keys.F11));
+				form.RunFrame();
+				Assert.Equal(0x20Au, console.GetCPU()[0].GetRegisters().GetRunningAddr());
+				console.GetBreakpointMgr().SetBreakpoint(new Breakpoint[0]);
+				Assert.True(form.GetGlobalCmd().ExecuteCommandByKey(Keys.F5));
+				Assert.False(console.IsNeedBreak());
+				Assert.False(form.GetGlobalCmd().ExecuteCommandByKey(Keys.F8));
+			}
+			finally
+			{
+				TestSupport.Close(form);
+			}
+		}
+
+		[Fact]
+		public void ABreakHoldsTheProgramUntilTheGameResumes()
+		{
+			MainForm form = TestSupport.OpenGame(TestSupport.MEGADRIVE, WriteMDRom());
+			try
+			{
+				EmulatorMgr console = Emulator.Console;
+				int iBreaks = 0, iRuns = 0, iRunsWhilePaused = -1;
+				EmulatorMgr.OnBreakDelegate onBreak = c => iBreaks++;
+				EmulatorMgr.OnRunDelegate onRun = c => iRuns++;
+				console.OnBreak += onBreak;
+				console.OnRun += onRun;
+				form.HoldOnBreak = true;
+
+				Timer resume = new Timer();
+				resume.Interval = 200;
+				resume.Tick += delegate
+				{
+					resume.Stop();
+					iRunsWhilePaused = iRuns;
+					form.GetGlobalCmd().ExecuteCommandByKey(Keys.F5);
+				};
+				resume.Start();
+				// The Megadrive core stops at once and reports the break: it returns only once F5
+				// resumed the game, and OnRun comes after that.
+				console.Break();
+				resume.Dispose();
+
+				Assert.Equal(1, iBreaks);
+				Assert.Equal(0, iRunsWhilePaused);
+				Assert.Equal(1, iRuns);
+				Assert.False(console.IsNeedBreak());
+				console.OnBreak -= onBreak;
+				console.OnRun -= onRun;
+			}
+			finally
+			{
+				TestSupport.Close(form);
+			}
+		}
+
+		[Fact]
+		public void AStateSavedThenLoadedRestoresMemory()
+		{
+			MainForm form = TestSupport.OpenGame(TestSupport.MEGADRIVE, WriteMDRom());
+			try
+			{
+				Core.Memory bus = Emulator.Console.GetMem()[0];
+				bus.SetByte(0xFF0010, 0x12);
+				TestSupport.Call(form, "saveStateMenuItem_Click", null, EventArgs.Empty);
+				bus.SetByte(0xFF0010, 0x34);
+				TestSupport.Call(form, "loadStateMenuItem_Click", null, EventArgs.Empty);
+				Assert.Equal(0x12, bus.GetByte(0xFF0010));
+			}
+			finally
+			{
+				TestSupport.Close(form);
+			}
+		}
+
+		[Fact]
+		public void TheRewinderGivesTheNewestStateAtOrBeforeAFrame()
+		{
+			MainForm form = TestSupport.OpenGame(TestSupport.MEGADRIVE, WriteMDRom());
+			try
+			{
+				EmulatorMgr console = Emulator.Console;
+				Core.Memory bus = console.GetMem()[0];
+				RewinderManager rewinder = new RewinderManager(3, 10);
+				for (ulong ulFrame = 0; ulFrame <= 30; ulFrame += 10)
+				{
+					bus.SetByte(0xFF0000, (byte)ulFrame);
+					rewinder.Record(ulFrame, console);
+				}
+
+				// Three are kept, so frame 0 is gone and the oldest stands in for it.
+				Assert.Equal(30ul, rewinder.TopFrame);
+				Assert.Equal(10ul, rewinder.GetBefore(19).mFrameIndex);
+				Assert.Equal(10ul, rewinder.GetBefore(5).mFrameIndex);
+
+				form.LoadState(20, rewinder.GetBefore(25).mSaveState);
+				Assert.Equal(20, bus.GetByte(0xFF0000));
+				// Recording after a rewind drops what came after it.
+				rewinder.Record(20, console);
+				Assert.Equal(20ul, rewinder.TopFrame);
+			}
+			finally
+			{
+				TestSupport.Close(form);
+			}
+		}
+
+		[Fact]
+		public void RecentFilesPutTheLastOpenedFirstAndDropMissingFiles()
+		{
+			string sA = WriteMDRom(), sB = WriteMDRom(), sC = WriteMDRom();
+			RecentFileMgr.Add("Megadrive", "Gens KMod", sA);
+			RecentFileMgr.Add("Megadrive", "Gens KMod", sB);
+			RecentFileMgr.Add("Megadrive", "Gens KMod", sC);
+			RecentFileMgr.Add("Megadrive", "Gens KMod", sA);
+			Assert.Equal(new[] { sA, sC, sB }, RecentFileMgr.LastFiles.Select(f => f.File).Take(3));
+
+			File.Delete(sC);
+			RecentFileMgr.Add("Megadrive", "Gens KMod", sB);
+			Assert.Equal(new[] { sB, sA }, RecentFileMgr.LastFiles.Select(f => f.File).Take(2));
+		}
+
+		/// <summary>
+		/// Sends one packet and reads the reply.
+		/// </summary>
+		static string Exchange(NetworkStream _Stream, string _sMessage)
+		{
+			int iSum = 0;
+			foreach (byte b in Encoding.ASCII.GetBytes(_sMessage))
+				iSum = (iSum + b) & 0xFF;
+			byte[] packet = Encoding.ASCII.GetBytes("+$" + _sMessage + "#" + iSum.ToString("x2"));
+			_Stream.Write(packet, 0, packet.Length);
+			byte[] reply = new byte[256];
+			int iRead = _Stream.Read(reply, 0, reply.Length);
+			return Encoding.ASCII.GetString(reply, 0, iRead);
+		}
+
+		[Fact]
+		public void TheGDBServerAnswersAClientOnThisMachine()
+		{
+			GDBDebug gdb = new GDBDebug();
+			int iPort = 20000 + new Random().Next(20000);
+			gdb.Start(iPort);
+			try
+			{
+				using (TcpClient client = new TcpClient())
+				{
+					for (int iTry = 0; !client.Connected; iTry++)
+					{
+						try { client.Connect("127.0.0.1", iPort); }
+						catch (SocketException) { if (iTry > 50) throw; System.Threading.Thread.Sleep(50); }
+					}
+					NetworkStream stream = client.GetStream();
+					stream.ReadTimeout = 5000;
+					Assert.Equal("+$S05#B8", Exchange(stream, "?"));
+					Assert.Equal("+$OK#9A", Exchange(stream, "X100,4:abcd"));
+					Assert.Equal("+$OK#9A", Exchange(stream, "P1=00000000"));
+					Assert.Equal("+$00000000#80", Exchange(stream, "m100,4"));
+					Assert.Equal("+$#00", Exchange(stream, "vMustReplyEmpty"));
+				}
+			}
+			finally
+			{
+				gdb.Stop();
+			}
+		}
+	}
+}
