@@ -193,8 +193,9 @@ namespace Marmelade.Tools.Breakpoints
         private void Quit()
         {
             mBreakpoints.Clear();
-            // Passing the now empty array clears the manager's breakpoints as the emulator quits.
-            Emulator.Console.GetBreakpointMgr().SetBreakpoint( mBreakpoints.ToArray() );
+            // The refresh passes the now empty array, which clears the manager's breakpoints as
+            // the emulator quits, and empties the list on screen.
+            RefreshList();
         }
 
         private void toolStripCmdAddBreak_Click( object sender, EventArgs e )
