@@ -564,8 +564,9 @@ namespace Marmelade
 				foreach (IDockContent content in dockPanel.Contents)
 				{
 					DockContent dockContent = content as DockContent;
-					if (dockContent != null && dockContent.DockState != DockState.Hidden && dockContent.DockState != DockState.Unknown && GetLayoutKey(dockContent) != null)
-						lines.Add(dockContent.DockState + "|" + GetLayoutKey(dockContent));
+					string sKey = dockContent != null ? GetLayoutKey(dockContent) : null;
+					if (sKey != null && dockContent.DockState != DockState.Hidden && dockContent.DockState != DockState.Unknown)
+						lines.Add(dockContent.DockState + "|" + sKey);
 				}
 				Directory.CreateDirectory(Path.GetDirectoryName(sFile));
 				File.WriteAllLines(sFile, lines.ToArray());
