@@ -8,8 +8,11 @@ using System.Windows.Forms;
 using Marmelade.Core;
 using Marmelade.Settings;
 using Marmelade.Tools;
+using Marmelade.Tools.Disassembler;
+using Marmelade.Tools.Disassembler.UserCtrl;
 using Marmelade.Tools.RemoteDebug;
 using Marmelade.Tools.Rewinder;
+using WeifenLuo.WinFormsUI.Docking;
 using Xunit;
 
 namespace Marmelade.Tests
@@ -26,6 +29,20 @@ namespace Marmelade.Tests
 		static string WriteMDRom()
 		{
 			return TestSupport.WriteRom(".bin", 0x1000, 0, 0x00, 0xFF, 0xFE, 0x00, 0x00, 0x00, 0x02, 0x00);
+		}
+
+		static EmulatorMgr GetConsole(string _sName)
+		{
+			return Array.Find(ConsoleMgr.Consoles, c => c.GetConsoleName() == _sName);
+		}
+
+		/// <summary>
+		/// A key-down as Mono's DoEvents hands it on: through the message filters only.
+		/// </summary>
+		static void PressKey(Keys _Key)
+		{
+			Message msg = Message.Create(IntPtr.Zero, 0x100, (IntPtr)(int)_Key, IntPtr.Zero);
+			Application.FilterMessage(ref msg);
 		}
 
 		[Fact]
@@ -146,6 +163,7 @@ namespace Marmelade.Tests
 			{
 				EmulatorMgr console = Emulator.Console;
 				int iBreaks = 0, iRuns = 0, iRunsWhilePaused = -1;
+				bool bResumedByKey = false;
 				EmulatorMgr.OnBreakDelegate onBreak = c => iBreaks++;
 				EmulatorMgr.OnRunDelegate onRun = c => iRuns++;
 				console.OnBreak += onBreak;
@@ -158,14 +176,17 @@ namespace Marmelade.Tests
 				{
 					resume.Stop();
 					iRunsWhilePaused = iRuns;
-					form.GetGlobalCmd().ExecuteCommandByKey(Keys.F5);
+					PressKey(Keys.F5);
+					bResumedByKey = !console.IsNeedBreak();
+					console.Play();
 				};
 				resume.Start();
-				// The Megadrive core stops at once and reports the break: it returns only once F5
-				// resumed the game, and OnRun comes after that.
+				// The Megadrive core stops at once and reports the break: it returns only once F5,
+				// handed on as Mono's DoEvents does, resumed the game, and OnRun comes after that.
 				console.Break();
 				resume.Dispose();
 
+				Assert.True(bResumedByKey);
 				Assert.Equal(1, iBreaks);
 				Assert.Equal(0, iRunsWhilePaused);
 				Assert.Equal(1, iRuns);
@@ -176,6 +197,95 @@ namespace Marmelade.Tests
 			finally
 			{
 				TestSupport.Close(form);
+			}
+		}
+
+		/// <summary>
+		/// Mini8's pause is a break that the next frame reports; the break holds that frame, so
+		/// closing the game, or the window, waits until the frame has returned.
+		/// </summary>
+		[Fact]
+		public void ClosingDuringABreakWaitsUntilTheGamesFrameHasReturned()
+		{
+			EmulatorMgr mini8 = GetConsole("Mini8");
+			string sRom = TestSupport.WriteRom(".m8", 0x20, 0, 0x4C, 0x00, 0x00);
+			MainForm form = TestSupport.OpenGame(Array.IndexOf(ConsoleMgr.Consoles, mini8), sRom);
+			int iBreaks = 0;
+			EmulatorMgr.OnBreakDelegate onBreak = c => iBreaks++;
+			mini8.OnBreak += onBreak;
+			try
+			{
+				form.HoldOnBreak = true;
+				bool bOpenWhenAsked = false;
+				Timer close = new Timer();
+				close.Interval = 200;
+				close.Tick += delegate
+				{
+					close.Stop();
+					TestSupport.Call(form, "closeMenuItem_Click", null, EventArgs.Empty);
+					bOpenWhenAsked = Emulator.Console == mini8;
+				};
+				close.Start();
+				mini8.Break();
+				Assert.False(mini8.IsNeedBreak());
+				form.RunFrame();
+				close.Dispose();
+				Assert.Equal(1, iBreaks);
+				Assert.True(bOpenWhenAsked);
+				Assert.Null(Emulator.Console);
+
+				Assert.True(form.OpenGame(mini8, sRom));
+				Timer exit = new Timer();
+				exit.Interval = 200;
+				exit.Tick += delegate
+				{
+					exit.Stop();
+					form.Close();
+				};
+				exit.Start();
+				mini8.Break();
+				form.RunFrame();
+				exit.Dispose();
+				Assert.Equal(2, iBreaks);
+				Assert.True(form.IsDisposed);
+				Assert.Null(Emulator.Console);
+			}
+			finally
+			{
+				mini8.OnBreak -= onBreak;
+				if (!form.IsDisposed)
+					TestSupport.Close(form);
+			}
+		}
+
+		/// <summary>
+		/// The game's tools leave the dock panel before they are freed, and the layout saved at
+		/// the close brings every one back with the game.
+		/// </summary>
+		[Theory]
+		[InlineData("SNES")]
+		[InlineData("Megadrive")]
+		[InlineData("Mini8")]
+		public void EveryToolShownWhenTheGameClosesComesBackWithIt(string _sConsole)
+		{
+			EmulatorMgr console = GetConsole(_sConsole);
+			string sRom = TestSupport.WriteRom(".rom", 0x8000);
+			MainForm form = TestSupport.OpenGame(Array.IndexOf(ConsoleMgr.Consoles, console), sRom);
+			try
+			{
+				List<ToolForm> tools = TestSupport.Field<List<ToolForm>>(form, "mGameTools");
+				foreach (ToolForm tool in tools)
+					tool.Show(form.GetDockPanel(), DockState.DockBottom);
+				Application.DoEvents();
+				form.CloseGame();
+				Assert.True(form.OpenGame(console, sRom));
+				Assert.All(tools, t => Assert.Equal(DockState.DockBottom, t.DockState));
+			}
+			finally
+			{
+				TestSupport.Close(form);
+				// The other tests start from the default layout.
+				File.Delete(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Settings", "Layout." + _sConsole + ".txt"));
 			}
 		}
 
@@ -223,6 +333,48 @@ namespace Marmelade.Tests
 				// Recording after a rewind drops what came after it.
 				rewinder.Record(20, console);
 				Assert.Equal(20ul, rewinder.TopFrame);
+			}
+			finally
+			{
+				TestSupport.Close(form);
+			}
+		}
+
+		/// <summary>
+		/// Before the buffer is full each position of the bar is a snapshot, the oldest at the
+		/// left; a rewind while paused shows at once in the registers window.
+		/// </summary>
+		[Fact]
+		public void TheRewinderBarRewindsToEachSnapshotAndTheToolsShowIt()
+		{
+			MainForm form = TestSupport.OpenGame(TestSupport.MEGADRIVE, WriteMDRom());
+			try
+			{
+				EmulatorMgr console = Emulator.Console;
+				Core.Memory bus = console.GetMem()[0];
+				Registers registers = console.GetCPU()[0].GetRegisters();
+				RewinderManager rewinder = TestSupport.Field<RewinderManager>(form, "mRewinder");
+				RewinderBar bar = TestSupport.Field<RewinderBar>(form, "mRewinderBar");
+				TrackBar track = TestSupport.Field<TrackBar>(bar, "trackRewinder");
+				console.Break();
+				rewinder.Clear();
+				for (int iFrame = 0; iFrame <= 20; iFrame += 10)
+				{
+					bus.SetByte(0xFF0000, (byte)iFrame);
+					registers.SetRegisterValue(0, (0x200 + iFrame).ToString("X8"));
+					rewinder.Record((ulong)iFrame, console);
+				}
+				console.Break();
+
+				TextRegister pc = TestSupport.Field<TextRegister[]>(TestSupport.Field<List<ToolForm>>(form, "mGameTools").OfType<CPURegistersForm>().First(), "mRegEdit")[0];
+				Assert.Equal(2, track.Maximum);
+				for (int iValue = 0; iValue <= 2; iValue++)
+				{
+					track.Value = iValue;
+					TestSupport.Call(bar, "trackRewinder_Scroll", null, EventArgs.Empty);
+					Assert.Equal(iValue * 10, bus.GetByte(0xFF0000));
+					Assert.Equal((0x200 + iValue * 10).ToString("X8"), pc.Value);
+				}
 			}
 			finally
 			{

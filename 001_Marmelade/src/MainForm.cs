@@ -74,6 +74,12 @@ namespace Marmelade
 		private bool mbInBreak;
 		private ulong mulFrame;
 		private SaveState mSaveState;
+		/// <summary>
+		/// What the user asked for during a break (closing the game, opening another, exiting):
+		/// it waits until the break loop and the game's frame have returned.
+		/// </summary>
+		private MethodInvoker mAfterFrame;
+		private BreakKeyFilter mBreakKeys;
 
 		#endregion
 
@@ -97,6 +103,7 @@ namespace Marmelade
 			AddCommand("Step Over", StepOver, Keys.F10);
 			AddCommand("Step Out", StepOut, Keys.Shift | Keys.F11);
 
+			mBreakKeys = new BreakKeyFilter(mGlobalCmd);
 			mGameRender = new GameRender(this);
 			// Made once, before any disassembler: they bind to it only when it exists.
 			mBreakpoints = new BreakpointsForm(this, breakpointsMenuItem);
@@ -203,10 +210,24 @@ namespace Marmelade
 		/// </summary>
 		public void LoadState(ulong _ulFrame, SaveState _State)
 		{
-			if (Emulator.Console != null && _State != null && Emulator.Console.SetSaveState(_State))
+			if (Emulator.Console != null && _State != null && SetState(_State))
 			{
 				mulFrame = _ulFrame;
 			}
+		}
+
+		/// <summary>
+		/// Restores a state; while the game is paused the tools are told as at a break, so that
+		/// they show the state loaded.
+		/// </summary>
+		private bool SetState(SaveState _State)
+		{
+			EmulatorMgr console = Emulator.Console;
+			if (!console.SetSaveState(_State))
+				return false;
+			if (console.IsNeedBreak())
+				console.RaiseOnBreak(GetStepCPU());
+			return true;
 		}
 
 		#endregion
@@ -214,8 +235,8 @@ namespace Marmelade
 		#region Game
 
 		/// <summary>
-		/// Opens a ROM on a console and makes the game's tools. Says so and leaves the program as
-		/// it was when the console cannot take it.
+		/// Closes the open game, then opens a ROM on a console and makes the game's tools. Says so
+		/// and leaves no game open when the console cannot take it.
 		/// </summary>
 		public bool OpenGame(EmulatorMgr _Console, string _sFile)
 		{
@@ -270,6 +291,12 @@ namespace Marmelade
 			if (OnBeforeQuit != null)
 				OnBeforeQuit();
 
+			// The tools leave the dock panel while they are still bound and their controls live: the
+			// dock and visibility handlers run then, and not from Dispose on freed controls.
+			foreach (ToolForm tool in mGameTools)
+			{
+				tool.DockPanel = null;
+			}
 			foreach (ToolForm tool in mGameTools)
 			{
 				tool.RemoveBind();
@@ -339,13 +366,31 @@ namespace Marmelade
 			playPauseMenuItem.Checked = !bIsBreak;
 			if (OnPostUpdate != null)
 				OnPostUpdate(bIsBreak);
+
+			MethodInvoker afterFrame = mAfterFrame;
+			mAfterFrame = null;
+			if (afterFrame != null)
+				afterFrame();
+		}
+
+		/// <summary>
+		/// Runs _Action now, or, while a break holds the program inside the game's frame, once the
+		/// break loop and the frame have returned: a game is never closed under its own frame.
+		/// </summary>
+		private void RunOutsideFrame(MethodInvoker _Action)
+		{
+			if (mbInBreak)
+				mAfterFrame = _Action;
+			else
+				_Action();
 		}
 
 		/// <summary>
 		/// Every break of any CPU comes here, between the console's OnBreak and OnRun: the last
 		/// active tool gets the focus back, and while the game stays paused the program runs here,
 		/// redrawing and answering the user, until Play, a step or closing the game resumes it
-		/// (only with HoldOnBreak: the program's own message loop must be running).
+		/// (only with HoldOnBreak: the program's own message loop must be running). Mono's DoEvents
+		/// skips ProcessCmdKey, so the hotkeys reach the commands through a message filter here.
 		/// </summary>
 		private void OnGlobalBreak(CPUMgr _CPU)
 		{
@@ -360,9 +405,10 @@ namespace Marmelade
 
 			EmulatorMgr console = Emulator.Console;
 			mbInBreak = true;
+			Application.AddMessageFilter(mBreakKeys);
 			try
 			{
-				while (console != null && console == Emulator.Console && console.IsNeedBreak() && !IsDisposed)
+				while (console != null && console == Emulator.Console && console.IsNeedBreak() && !IsDisposed && mAfterFrame == null)
 				{
 					console.DoBreakFrame();
 					if (OnPostUpdate != null)
@@ -373,6 +419,7 @@ namespace Marmelade
 			}
 			finally
 			{
+				Application.RemoveMessageFilter(mBreakKeys);
 				mbInBreak = false;
 			}
 		}
@@ -628,6 +675,12 @@ namespace Marmelade
 
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
+			if (mbInBreak)
+			{
+				e.Cancel = true;
+				mAfterFrame = Close;
+				return;
+			}
 			timerFrame.Stop();
 			CloseGame();
 			mBreakpoints.RemoveBind();
@@ -653,7 +706,8 @@ namespace Marmelade
 				dialog.Title = "Open " + console.GetConsoleName() + " ROM";
 				if (dialog.ShowDialog(this) == DialogResult.OK)
 				{
-					OpenGame(console, dialog.FileName);
+					string sFile = dialog.FileName;
+					RunOutsideFrame(delegate { OpenGame(console, sFile); });
 				}
 			}
 		}
@@ -664,13 +718,13 @@ namespace Marmelade
 			EmulatorMgr console = ConsoleMgr.GetEmulator(file.Console, file.Emulator);
 			if (console != null)
 			{
-				OpenGame(console, file.File);
+				RunOutsideFrame(delegate { OpenGame(console, file.File); });
 			}
 		}
 
 		private void closeMenuItem_Click(object sender, EventArgs e)
 		{
-			CloseGame();
+			RunOutsideFrame(CloseGame);
 		}
 
 		private void saveStateMenuItem_Click(object sender, EventArgs e)
@@ -685,7 +739,7 @@ namespace Marmelade
 
 		private void loadStateMenuItem_Click(object sender, EventArgs e)
 		{
-			IDEFramework.ConsolePrint(Emulator.Console.SetSaveState(mSaveState) ? "State loaded." : "The state could not be loaded.");
+			IDEFramework.ConsolePrint(SetState(mSaveState) ? "State loaded." : "The state could not be loaded.");
 		}
 
 		private void settingsMenuItem_Click(object sender, EventArgs e)
@@ -722,5 +776,26 @@ namespace Marmelade
 		}
 
 		#endregion
+
+		/// <summary>
+		/// Hands the key-downs to the global commands while a break loop runs.
+		/// </summary>
+		private class BreakKeyFilter : IMessageFilter
+		{
+			const int WM_KEYDOWN = 0x100;
+			const int WM_SYSKEYDOWN = 0x104;
+
+			private CommandManager mCmd;
+
+			public BreakKeyFilter(CommandManager _Cmd)
+			{
+				mCmd = _Cmd;
+			}
+
+			public bool PreFilterMessage(ref Message m)
+			{
+				return (m.Msg == WM_KEYDOWN || m.Msg == WM_SYSKEYDOWN) && mCmd.ExecuteCommandByKey((Keys)(int)m.WParam | Control.ModifierKeys);
+			}
+		}
 	}
 }

@@ -71,7 +71,7 @@ namespace Marmelade.Core
 			remove { mOnBreak = (OnBreakDelegate)Delegate.Remove(mOnBreak, value); }
 		}
 
-		internal void RaiseOnBreak(CPUMgr _CPU)
+		public void RaiseOnBreak(CPUMgr _CPU)
 		{
 			// Copies the delegate before testing it, so a handler removed on another thread
 			// between the test and the call cannot leave a null to invoke.

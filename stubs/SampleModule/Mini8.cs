@@ -184,6 +184,10 @@ namespace Mini8
 		public List<uint[]> rCalls = new List<uint[]>();
 		public bool bRunning;
 		/// <summary>
+		/// A pause asked for while running, which the next frame turns into a break.
+		/// </summary>
+		public bool bPauseRequest;
+		/// <summary>
 		/// A step request (null when none), carried out by the next frame, which then breaks.
 		/// </summary>
 		public Action rStep;
@@ -220,7 +224,7 @@ namespace Mini8
 			A = 0;
 			S = 0xFF;
 			rCalls.Clear();
-			bRunning = false;
+			bRunning = bPauseRequest = false;
 			rStep = null;
 			++uiChanges;
 			return true;
@@ -316,7 +320,7 @@ namespace Mini8
 
 		public void ReportBreak()
 		{
-			bRunning = false;
+			bRunning = bPauseRequest = false;
 			((delegate*<uint, void>)pAPI->vCallback_Break)(0);
 		}
 
@@ -335,13 +339,15 @@ namespace Mini8
 		#region Frame
 
 		/// <summary>
-		/// Carries out a step request and breaks, or runs a frame's worth of instructions,
-		/// stopping on an exec or write breakpoint; then reads the joypad of port 0 into $FF00
-		/// and counts the beeper timer down.
+		/// Serves a pause request, or carries out a step request and breaks, or runs a frame's
+		/// worth of instructions, stopping on an exec or write breakpoint; then reads the joypad
+		/// of port 0 into $FF00 and counts the beeper timer down.
 		/// </summary>
 		public void DoFrame()
 		{
-			if (rStep != null)
+			if (bPauseRequest)
+				ReportBreak();
+			else if (rStep != null)
 			{
 				Action rRun = rStep;
 				rStep = null;

@@ -242,11 +242,12 @@ namespace Mini8
 		static void Play(void* _hEmu)
 		{
 			Emu(_hEmu).bRunning = true;
+			Emu(_hEmu).bPauseRequest = false;
 		}
 
 		static void Break(void* _hEmu)
 		{
-			Emu(_hEmu).bRunning = false;
+			Emu(_hEmu).bPauseRequest = Emu(_hEmu).bRunning;
 			Emu(_hEmu).rStep = null;
 		}
 

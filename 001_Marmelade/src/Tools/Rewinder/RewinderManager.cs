@@ -89,6 +89,9 @@ namespace Marmelade.Tools.Rewinder
 			info.mFrameIndex = _ulFrame;
 			mInfos.Add(info);
 
+			// The bar has one position per snapshot kept, the newest at its right end.
+			if (OnResizeBuffer != null)
+				OnResizeBuffer(mInfos.Count - 1);
 			if (OnFrameChange != null)
 				OnFrameChange(_ulFrame);
 		}
