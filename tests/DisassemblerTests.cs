@@ -123,7 +123,7 @@ namespace Marmelade.Tests
 		[Fact]
 		public void MegadriveMapsLongAndAsciiAndTogglesItsSourceLines()
 		{
-			MainForm form = TestSupport.OpenGame(TestSupport.MEGADRIVE, TestSupport.WriteRom(".bin", 0x1000));
+			MainForm form = TestSupport.OpenGame(TestSupport.MEGADRIVE, TestSupport.WriteRom(".bin", 0x1000, 0x200, (byte)'H', (byte)'i', 0));
 			CPUDisassemblerForm disasm = null;
 			try
 			{
@@ -139,6 +139,10 @@ namespace Marmelade.Tests
 				Assert.Equal(MapTypes.Data32, map.GetMapType(0x200));
 				TestSupport.Call(disasm, "aSCIIStringToolStripMenuItem_Click", null, EventArgs.Empty);
 				Assert.Equal(MapTypes.DataAscii, map.GetMapType(0x200));
+				// The terminator is drawn in hex.
+				TestSupport.Call(disasm, "panelASM_Paint", null, new PaintEventArgs(System.Drawing.Graphics.FromImage(new System.Drawing.Bitmap(600, 400)), System.Drawing.Rectangle.Empty));
+				TextDrawer text = TestSupport.Field<TextDrawer>(disasm, "mText");
+				Assert.Contains("'Hi', 00", (string)TestSupport.Call(text, "GenerateTextMatrix", TestSupport.Field<System.Collections.IDictionary>(text, "mTexts")[System.Drawing.Color.Black]));
 
 				// The selection goes on the data row, after the source rows; the button hides them.
 				Assert.True(TestSupport.Field<ToolStripButton>(disasm, "toolStripButtonToggleCode").Available);
@@ -206,6 +210,13 @@ namespace Marmelade.Tests
 				Assert.Equal(1, TestSupport.WhileModal(() => TestSupport.Call(findDiag, "btnOK_Click", null, EventArgs.Empty), f => f.Close()));
 				Assert.Equal(DialogResult.None, findDiag.DialogResult);
 				Assert.Equal(0x8030u, disasm.GetSelectedPos());
+				// The Z80 keeps no labels: a number is its address, anything else is refused.
+				GotoDiag gotoZ80 = new GotoDiag { CPU = ConsoleMgr.Consoles[TestSupport.MEGADRIVE].GetCPU()[1] };
+				gotoZ80.Controls["txtAddress"].Text = "1234";
+				TestSupport.Call(gotoZ80, "btnOK_Click", null, EventArgs.Empty);
+				Assert.Equal(0x1234u, gotoZ80.Position);
+				gotoZ80.Controls["txtAddress"].Text = "zz";
+				Assert.Equal(1, TestSupport.WhileModal(() => TestSupport.Call(gotoZ80, "btnOK_Click", null, EventArgs.Empty), f => f.Close()));
 				map.Clear();
 			}
 			finally
@@ -292,6 +303,7 @@ namespace Marmelade.Tests
 				map.SetMapType(0xFDFC, MapTypes.Code);
 				map.SetMapType(0xFDFF, MapTypes.Data8);
 				map.SetLabel(0x9000, "Main");
+				map.SetComment(0xFDFC, "call\nmain");
 				disasm.SetSelectedPos(0xFDFF);
 				// Shift+Up moves the selection start up to the JSR, its end stays.
 				TestSupport.Call(disasm, "panelASM_OnKeyDown", null, new KeyEventArgs(Keys.Up | Keys.Shift));
@@ -301,7 +313,10 @@ namespace Marmelade.Tests
 				ToolStripMenuItem[] dumpItems = TestSupport.Field<ToolStripMenuItem[]>(disasm, "mDumpMenuItem");
 				Assert.Equal("Bass", dumpItems[0].Text);
 				TestSupport.WhileModal(() => TestSupport.Call(disasm, "DumpMenuItem_Click", dumpItems[0], EventArgs.Empty), f => SaveAs(f, sFile));
-				Assert.Equal("\n{util::patch $00FDFC}\n\tjsr Main\n\tdb $FF\n", File.ReadAllText(sFile));
+				Assert.Equal("\n{util::patch $00FDFC}\n//call\n\tjsr Main\t\t//main\n\tdb $FF\n", File.ReadAllText(sFile));
+				File.Delete(sFile);
+				TestSupport.WhileModal(() => TestSupport.Call(disasm, "DumpMenuItem_Click", dumpItems[1], EventArgs.Empty), f => SaveAs(f, sFile));
+				Assert.Equal("\norg $00FDFC\n;call\n\tjsr Main\t\t;main\n\tdb $FF\n", File.ReadAllText(sFile));
 				File.Delete(sFile);
 				map.Clear();
 			}

@@ -71,7 +71,10 @@ namespace Marmelade.Tests
 				Key(editor, Keys.Right);
 				Assert.Equal(0x31u, editor.CursorPosition);
 				// Two digits per byte, then the cursor moves on; a key that is no hex digit writes nothing.
-				Type(editor, "4g1");
+				Type(editor, "4g");
+				// The second digit joins the first one typed, whatever the byte reads back.
+				vram.SetByte(0x31, 0xFF);
+				Type(editor, "1");
 				Type(editor, "B");
 				Assert.Equal(0x41, vram.GetByte(0x31));
 				Assert.Equal(0xB0, vram.GetByte(0x32) & 0xF0);

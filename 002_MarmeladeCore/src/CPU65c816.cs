@@ -127,12 +127,14 @@ namespace Marmelade.Core
         /// </summary>    
         public override void DumpFormat(uint _uiIndex, Memory _pMem, uint _uiStartPosition, uint _uiEndPosition, string _sFile)
         {
-            // Only index 0 writes a file; index 1 is listed by name but this switch does nothing
-            // for it.
+            // Index 1, xkas 0.06, goes through the Bass writer with its own header and comments.
             switch (_uiIndex)
             {
                 case 0:
                     this.DumpBass(_pMem, _uiStartPosition, _uiEndPosition, _sFile);
+                    break;
+                case 1:
+                    this.DumpBass(_pMem, _uiStartPosition, _uiEndPosition, _sFile, true);
                     break;
             }
         }
@@ -140,8 +142,9 @@ namespace Marmelade.Core
         /// <summary>
         /// Writes the range as Bass assembly: comment lines, label, then one directive or
         /// instruction per map entry, with the last comment line appended at the end of the line.
+        /// With _bXkas it is xkas 0.06 source: an "org $008000" header and ';' comments.
         /// </summary>
-        private void DumpBass(Memory _pMem, uint _uiStartPos, uint _uiEndPos, string _sFile)
+        private void DumpBass(Memory _pMem, uint _uiStartPos, uint _uiEndPos, string _sFile, bool _bXkas = false)
         {
             System.Text.StringBuilder sBuild = new StringBuilder(8192);
             string sInst;
@@ -159,9 +162,9 @@ namespace Marmelade.Core
 
             // The patch header uses the lower bound as a six-digit hex address, e.g. 0x8000
             // becomes "$008000".
-            sBuild.Append("\n{util::patch $");
+            sBuild.Append(_bXkas ? "\norg $" : "\n{util::patch $");
             sBuild.AppendFormat("{0,6:X6}", sMinStrPos);
-            sBuild.Append("}\n");
+            sBuild.Append(_bXkas ? "\n" : "}\n");
 
             sCurStrPos = sMinStrPos;
             // With sMaxStrPos equal to 0xFFFFFFFF this condition never fails, since the position
@@ -204,7 +207,7 @@ namespace Marmelade.Core
                         // kept.
                         if (sSubs[i].Length > 0)
                         {
-                            sBuild.Append("//");
+                            sBuild.Append(_bXkas ? ";" : "//");
                             sBuild.Append(sSubs[i]);
                         }
                         sBuild.Append("\n");
@@ -359,7 +362,7 @@ namespace Marmelade.Core
 
                 if (sCommentEnd != null && sCommentEnd.Length > 0)
                 {
-                    sBuild.Append("\t\t//");
+                    sBuild.Append(_bXkas ? "\t\t;" : "\t\t//");
                     sBuild.Append(sCommentEnd);
                 }
 

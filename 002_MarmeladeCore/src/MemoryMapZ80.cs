@@ -156,7 +156,7 @@ namespace Marmelade.Core
 
         public override uint FindLabel(String _sLabelName)
         {
-            return 0;
+            return 0xFFFFFFFF;
         }
 
         public override String GetLabel(uint _uiPosition)

@@ -1080,7 +1080,7 @@ public class CPUDisassemblerForm : ToolForm
                                     }
                                     if(bSeparator)
                                         buffer.Append(", ");
-                                    buffer.AppendFormat("{0,2:X2}",bValue);
+                                    buffer.AppendFormat("{0,2:X2}",(byte)bValue);
                                 }
                                 bSeparator=true;
                             }

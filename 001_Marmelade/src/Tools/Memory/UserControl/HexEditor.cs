@@ -62,6 +62,8 @@ namespace Marmelade.Tools.Memory.UserControl
         private uint muiSelectStart;
         /// <summary>Set once the high digit of the byte under the cursor was typed.</summary>
         private bool mbLowNibble;
+        /// <summary>The high digit typed, shifted in place, joined to the low digit.</summary>
+        private int miHighNibble;
         private bool mbDragging;
 
         private VScrollBar mScrollBar = new NoFocusScrollBar();
@@ -404,11 +406,12 @@ namespace Marmelade.Tools.Memory.UserControl
             int iValue = mMemory.GetByte(muiCursor) & 0xFF;
             if (mbLowNibble)
             {
-                mMemory.SetByte(muiCursor, (byte)((iValue & 0xF0) | iDigit));
+                mMemory.SetByte(muiCursor, (byte)(miHighNibble | iDigit));
                 MoveCursor(muiCursor + 1L, false);
             }
             else
             {
+                miHighNibble = iDigit << 4;
                 mMemory.SetByte(muiCursor, (byte)((iValue & 0x0F) | (iDigit << 4)));
                 muiSelectStart = muiCursor;
                 mbLowNibble = true;
