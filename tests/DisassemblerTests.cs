@@ -217,6 +217,7 @@ namespace Marmelade.Tests
 				Assert.Equal(0x1234u, gotoZ80.Position);
 				gotoZ80.Controls["txtAddress"].Text = "zz";
 				Assert.Equal(1, TestSupport.WhileModal(() => TestSupport.Call(gotoZ80, "btnOK_Click", null, EventArgs.Empty), f => f.Close()));
+				gotoZ80.Dispose();
 				map.Clear();
 			}
 			finally

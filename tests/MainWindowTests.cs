@@ -412,33 +412,52 @@ namespace Marmelade.Tests
 			return Encoding.ASCII.GetString(reply, 0, iRead);
 		}
 
+		/// <summary>
+		/// A server made as MainForm makes its own (on a port of its own) serves a client on this
+		/// machine from the open game: m gives the bytes of the 68000 bus, g its registers in
+		/// GDB's m68k order. The client talks on another thread while this one pumps the window's
+		/// messages, through which the server reaches the game.
+		/// </summary>
 		[Fact]
-		public void TheGDBServerAnswersAClientOnThisMachine()
+		public void TheGDBServerReadsTheOpenGamesMemoryAndRegisters()
 		{
-			GDBDebug gdb = new GDBDebug();
+			MainForm form = TestSupport.OpenGame(TestSupport.MEGADRIVE, WriteMDRom());
+			GDBDebug gdb = new GDBDebug(form);
 			int iPort = 20000 + new Random().Next(20000);
 			gdb.Start(iPort);
 			try
 			{
-				using (TcpClient client = new TcpClient())
+				Emulator.Console.Break();
+				CPUMgr cpu = Emulator.Console.GetCPU()[0];
+				Registers regs = cpu.GetRegisters();
+				string sMemory = string.Concat(Enumerable.Range(0x200, 0x10).Select(i => (cpu.GetBusMem().GetByte((uint)i) & 0xFF).ToString("X2")));
+				string sRegisters = string.Concat("D0 D1 D2 D3 D4 D5 D6 D7 A0 A1 A2 A3 A4 A5 A6 A7 SR PC".Split(' ').Select(sName =>
+					regs.GetRegisterValue(Enumerable.Range(0, regs.GetRegisterCount()).First(i => regs.GetRegisterName(i) == sName)).PadLeft(8, '0')));
+
+				System.Threading.Tasks.Task<string[]> client = System.Threading.Tasks.Task.Run(() =>
 				{
-					for (int iTry = 0; !client.Connected; iTry++)
+					using (TcpClient tcp = new TcpClient())
 					{
-						try { client.Connect("127.0.0.1", iPort); }
-						catch (SocketException) { if (iTry > 50) throw; System.Threading.Thread.Sleep(50); }
+						for (int iTry = 0; !tcp.Connected; iTry++)
+						{
+							try { tcp.Connect("127.0.0.1", iPort); }
+							catch (SocketException) { if (iTry > 50) throw; System.Threading.Thread.Sleep(50); }
+						}
+						NetworkStream stream = tcp.GetStream();
+						stream.ReadTimeout = 5000;
+						return new[] { Exchange(stream, "m200,10"), Exchange(stream, "g") };
 					}
-					NetworkStream stream = client.GetStream();
-					stream.ReadTimeout = 5000;
-					Assert.Equal("+$S05#B8", Exchange(stream, "?"));
-					Assert.Equal("+$OK#9A", Exchange(stream, "X100,4:abcd"));
-					Assert.Equal("+$OK#9A", Exchange(stream, "P1=00000000"));
-					Assert.Equal("+$00000000#80", Exchange(stream, "m100,4"));
-					Assert.Equal("+$#00", Exchange(stream, "vMustReplyEmpty"));
-				}
+				});
+				while (!client.Wait(10))
+					Application.DoEvents();
+
+				Assert.StartsWith("+$" + sMemory + "#", client.Result[0]);
+				Assert.StartsWith("+$" + sRegisters + "#", client.Result[1]);
 			}
 			finally
 			{
 				gdb.Stop();
+				TestSupport.Close(form);
 			}
 		}
 	}

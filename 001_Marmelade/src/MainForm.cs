@@ -128,7 +128,7 @@ namespace Marmelade
 			RefreshRecentFiles();
 			RefreshGameMenus();
 
-			mGDB = new GDBDebug();
+			mGDB = new GDBDebug(this);
 			mGDB.Start(GetGDBPort());
 		}
 

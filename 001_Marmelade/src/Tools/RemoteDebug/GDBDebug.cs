@@ -7,11 +7,15 @@ using System.Net.Sockets;
 using System.Threading;
 
 using Marmelade.Core;
+using Marmelade.Tools.Disassembler;
 
 namespace Marmelade.Tools.RemoteDebug {
     /// <summary>
     /// Minimal remote debugger server in the GDB remote protocol. It accepts one client at a time
-    /// on a background thread and answers each packet with a fixed stub reply.
+    /// on a background thread and serves its packets from the open game's first CPU (the one its
+    /// first disassembler shows): the memory of its bus, its registers, breakpoints through the
+    /// Breakpoints window, stepping and running. Every call into the game or a window goes
+    /// through the main window's thread.
     /// </summary>
     public class GDBDebug {
         private class RemoteCommand {
@@ -36,6 +40,12 @@ namespace Marmelade.Tools.RemoteDebug {
 
         Socket mSocket;
         Socket mListener;
+        MainForm mMainForm;
+        /// <summary>
+        /// Set at each break of the game, as the main window tells after a frame or a redraw while
+        /// paused. Step and continue reset it on the main window's thread before the game goes on.
+        /// </summary>
+        ManualResetEvent mBreakEvent = new ManualResetEvent(false);
         Thread mThread;
         RemoteCommand[] mCommands;
         /// <summary>
@@ -46,10 +56,25 @@ namespace Marmelade.Tools.RemoteDebug {
         byte[] RESPONSE_OK = System.Text.Encoding.ASCII.GetBytes("+$OK#9A");
         byte[] RESPONSE_EMPTY = System.Text.Encoding.ASCII.GetBytes("+$#00");
         /// <summary>
-        /// S05 is a stop reply with SIGTRAP. Step and continue send it at once, so the client
-        /// always sees the target stopped again.
+        /// S05 is a stop reply with SIGTRAP. Step and continue send it once the game has broken
+        /// again (after the step, or at a breakpoint or a pause), so the client sees it stopped.
         /// </summary>
         byte[] RESPONSE_SIG = System.Text.Encoding.ASCII.GetBytes("+$S05#B8");
+        /// <summary>
+        /// E01 answers a command that needs a game when none is open: 'E'+'0'+'1' = 0x45+0x30+0x31
+        /// = 0xA6.
+        /// </summary>
+        byte[] RESPONSE_ERROR = System.Text.Encoding.ASCII.GetBytes("+$E01#A6");
+        /// <summary>
+        /// Packets are read and summed byte for byte as characters 0-255, so the binary data of X
+        /// keeps its values.
+        /// </summary>
+        static readonly Encoding LATIN1 = Encoding.GetEncoding(28591);
+        /// <summary>
+        /// For each register in the order of GDB's m68k target (D0-D7, A0-A7, SR, PC), its index
+        /// in the 68000 registers window (PC, A0-A7, D0-D7, SR).
+        /// </summary>
+        static readonly int[] M68K_REGISTERS = { 9, 10, 11, 12, 13, 14, 15, 16, 1, 2, 3, 4, 5, 6, 7, 8, 17, 0 };
 
         int miPort = 11000;
 
@@ -58,7 +83,7 @@ namespace Marmelade.Tools.RemoteDebug {
         /// </summary>
         private static int Checksum(string _sMessage) {
             int iSum = 0;
-            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(_sMessage);
+            byte[] bytes = LATIN1.GetBytes(_sMessage);
             for (int i = 0; i < bytes.Length; i++) {
                 iSum += bytes[i];
                 iSum &= 0xFF;
@@ -73,7 +98,12 @@ namespace Marmelade.Tools.RemoteDebug {
         StringBuilder mReceiveBuffer = new StringBuilder(2048);
 
 
-        public GDBDebug() {
+        /// <summary>
+        /// The server reaches the game through _MainForm, and learns of its breaks there.
+        /// </summary>
+        public GDBDebug(MainForm _MainForm) {
+            mMainForm = _MainForm;
+            mMainForm.OnPostUpdate += new MainForm.PostFrameUpdate(OnGameUpdate);
 
             mCommands = new RemoteCommand[] {
                 new RemoteCommand("?", delegate(string _sParams) { mSocket.Send(RESPONSE_SIG); }),
@@ -111,7 +141,7 @@ namespace Marmelade.Tools.RemoteDebug {
                     continue;
                 }
 
-                mReceiveBuffer.Append(Encoding.ASCII.GetString(inBytes, 0, iReceivedBytes));
+                mReceiveBuffer.Append(LATIN1.GetString(inBytes, 0, iReceivedBytes));
                 int iStartPos;
                 int iEndPos = iStartPos = mReceiveBuffer.SkipTo(0, "+$");
                 int iMsgEnd = iEndPos = mReceiveBuffer.SkipTo(iEndPos, '#');
@@ -192,40 +222,202 @@ namespace Marmelade.Tools.RemoteDebug {
             }
         }
 
-        private void MemoryRead(string _sParams) {
-            mSocket.Send(WriteMessage("00000000"));
+        /// <summary>
+        /// Runs _Call on the main window's thread with the first CPU of the open game. With no
+        /// game open it answers E01 instead and returns false.
+        /// </summary>
+        private bool CallGame(Action<CPUMgr> _Call) {
+            bool bGameOpen = (bool)mMainForm.Invoke(new Func<bool>(delegate() {
+                if (mMainForm.CurrentEmulator == null) {
+                    return (false);
+                }
+                _Call(mMainForm.CurrentEmulator.GetCPU()[0]);
+                return (true);
+            }));
+
+            if (!bGameOpen) {
+                mSocket.Send(RESPONSE_ERROR);
+            }
+            return (bGameOpen);
         }
 
+        /// <summary>
+        /// The hex numbers after the command letter, split at ',' and '=', up to X's ':'. For
+        /// example "Z0,200,2" gives 0, 0x200 and 2.
+        /// </summary>
+        private static uint[] GetHexParams(string _sParams) {
+            return (_sParams.Substring(1).Split(':')[0].Split(',', '=').Select(sHex => Convert.ToUInt32(sHex, 16)).ToArray());
+        }
+
+        /// <summary>
+        /// Index in the registers window of GDB's register _iIndex: the 68000 in the order of
+        /// GDB's m68k target, other CPUs in the window's own order.
+        /// </summary>
+        private static int GetRegisterIndex(Registers _Reg, int _iIndex) {
+            return ((_Reg is Registers68000) ? M68K_REGISTERS[_iIndex] : _iIndex);
+        }
+
+        /// <summary>
+        /// A register as 8 hex digits: its value as the registers window shows it.
+        /// </summary>
+        private static string GetRegisterText(Registers _Reg, int _iIndex) {
+            return (_Reg.GetRegisterValue(GetRegisterIndex(_Reg, _iIndex)).PadLeft(8, '0'));
+        }
+
+        /// <summary>
+        /// The breakpoint of a Z or z packet (type,addr,kind) on the CPU's bus: type 0 (and 1,
+        /// GDB's hardware breakpoint) breaks on execution at addr, as the disassembler sets one;
+        /// 2 on write, 3 on read and 4 on both, over the kind (length) bytes from addr.
+        /// </summary>
+        private static Breakpoint GetBreakpoint(CPUMgr _CPU, uint[] _uiParams) {
+            uint uiEnd = (_uiParams[0] < 2) ? _uiParams[1] : _uiParams[1] + _uiParams[2] - 1;
+            return (new Breakpoint(_CPU.GetBusMem(), _uiParams[1], uiEnd, _uiParams[0] < 2, _uiParams[0] > 2, _uiParams[0] == 2 || _uiParams[0] == 4));
+        }
+
+        /// <summary>
+        /// The main window raises it after each frame and each redraw while paused.
+        /// </summary>
+        private void OnGameUpdate(bool _bIsBreak) {
+            if (_bIsBreak) {
+                mBreakEvent.Set();
+            }
+        }
+
+        /// <summary>
+        /// m addr,length: the bytes of the bus from addr, as hex.
+        /// </summary>
+        private void MemoryRead(string _sParams) {
+            uint[] uiParams = GetHexParams(_sParams);
+            StringBuilder sBytes = new StringBuilder();
+
+            if (CallGame(delegate(CPUMgr _CPU) {
+                for (uint i = 0; i < uiParams[1]; i++) {
+                    sBytes.Append((_CPU.GetBusMem().GetByte(uiParams[0] + i) & 0xFF).ToString("X2"));
+                }
+            })) {
+                mSocket.Send(WriteMessage(sBytes.ToString()));
+            }
+        }
+
+        /// <summary>
+        /// X addr,length:data writes the binary data to the bus from addr. In the data, '}'
+        /// escapes the next byte, which is sent xor 0x20.
+        /// </summary>
         private void MemoryWrite(string _sParams) {
-            mSocket.Send(RESPONSE_OK);
+            uint[] uiParams = GetHexParams(_sParams);
+            List<byte> data = new List<byte>();
+
+            for (int iPos = _sParams.IndexOf(':') + 1; iPos < _sParams.Length; iPos++) {
+                data.Add((byte)((_sParams[iPos] == '}') ? (_sParams[++iPos] ^ 0x20) : _sParams[iPos]));
+            }
+
+            if (CallGame(delegate(CPUMgr _CPU) {
+                for (int i = 0; i < data.Count; i++) {
+                    _CPU.GetBusMem().SetByte(uiParams[0] + (uint)i, data[i]);
+                }
+            })) {
+                mSocket.Send(RESPONSE_OK);
+            }
         }
 
         private void GetRegisters(string _sParams) {
-            mSocket.Send(WriteMessage("000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000"));
+            StringBuilder sRegisters = new StringBuilder();
+
+            if (CallGame(delegate(CPUMgr _CPU) {
+                for (int i = 0; i < _CPU.GetRegisters().GetRegisterCount(); i++) {
+                    sRegisters.Append(GetRegisterText(_CPU.GetRegisters(), i));
+                }
+            })) {
+                mSocket.Send(WriteMessage(sRegisters.ToString()));
+            }
         }
 
         private void GetRegister(string _sParams) {
-            mSocket.Send(WriteMessage("00000000"));
+            uint[] uiParams = GetHexParams(_sParams);
+            string sValue = null;
+
+            if (CallGame(delegate(CPUMgr _CPU) {
+                sValue = GetRegisterText(_CPU.GetRegisters(), (int)uiParams[0]);
+            })) {
+                mSocket.Send(WriteMessage(sValue));
+            }
         }
 
+        /// <summary>
+        /// P n=value sets the register as an edit in the registers window does, and the registers
+        /// windows show it.
+        /// </summary>
         private void SetRegister(string _sParams) {
-            mSocket.Send(RESPONSE_OK);
+            uint[] uiParams = GetHexParams(_sParams);
+
+            if (CallGame(delegate(CPUMgr _CPU) {
+                _CPU.GetRegisters().SetRegisterValue(GetRegisterIndex(_CPU.GetRegisters(), (int)uiParams[0]), uiParams[1].ToString("X"));
+                foreach (CPURegistersForm registers in mMainForm.GetDockPanel().Contents.OfType<CPURegistersForm>()) {
+                    registers.RefreshRegisters();
+                }
+            })) {
+                mSocket.Send(RESPONSE_OK);
+            }
         }
 
+        /// <summary>
+        /// Adds the breakpoint to the Breakpoints window's list, once.
+        /// </summary>
         private void AddBreakpoint(string _sParams) {
-            mSocket.Send(RESPONSE_OK);
+            uint[] uiParams = GetHexParams(_sParams);
+
+            if (CallGame(delegate(CPUMgr _CPU) {
+                Breakpoint breakpoint = GetBreakpoint(_CPU, uiParams);
+                if (mMainForm.GetBreakpoints().Find(breakpoint) < 0) {
+                    mMainForm.GetBreakpoints().Add(breakpoint);
+                }
+            })) {
+                mSocket.Send(RESPONSE_OK);
+            }
         }
 
+        /// <summary>
+        /// Removes the breakpoint from the Breakpoints window's list when it is there.
+        /// </summary>
         private void RemoveBreakpoint(string _sParams) {
-            mSocket.Send(RESPONSE_OK);
+            uint[] uiParams = GetHexParams(_sParams);
+
+            if (CallGame(delegate(CPUMgr _CPU) {
+                int iBreakIdx = mMainForm.GetBreakpoints().Find(GetBreakpoint(_CPU, uiParams));
+                if (iBreakIdx >= 0) {
+                    mMainForm.GetBreakpoints().Remove(iBreakIdx);
+                }
+            })) {
+                mSocket.Send(RESPONSE_OK);
+            }
         }
 
+        /// <summary>
+        /// One step in on the first CPU, as the main window's Step in does, then S05 once it has
+        /// broken again.
+        /// </summary>
         private void ExecStep(string _sParams) {
-            mSocket.Send(RESPONSE_SIG);
+            if (CallGame(delegate(CPUMgr _CPU) {
+                mBreakEvent.Reset();
+                mMainForm.CurrentEmulator.Play();
+                _CPU.StepIn();
+            })) {
+                mBreakEvent.WaitOne();
+                mSocket.Send(RESPONSE_SIG);
+            }
         }
 
+        /// <summary>
+        /// Resumes the game, then S05 when it next breaks: a breakpoint, a pause or a step.
+        /// </summary>
         private void ExecContinue(string _sParams) {
-            mSocket.Send(RESPONSE_SIG);
+            if (CallGame(delegate(CPUMgr _CPU) {
+                mBreakEvent.Reset();
+                mMainForm.CurrentEmulator.Play();
+            })) {
+                mBreakEvent.WaitOne();
+                mSocket.Send(RESPONSE_SIG);
+            }
         }
 
         /// <summary>
