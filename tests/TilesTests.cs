@@ -133,6 +133,49 @@ namespace Marmelade.Tests
 		}
 
 		/// <summary>
+		/// Each memory keeps its position when another is shown; a typed position past the end is
+		/// refused, one inside the row shown is drawn at once.
+		/// </summary>
+		[Fact]
+		public void TilesViewerKeepsEachMemorysPositionAndRefusesOnePastTheEnd()
+		{
+			MainForm form = TestSupport.OpenGame(TestSupport.SNES, TestSupport.WriteRom(".sfc", 0x8000, 0x7FFC, 0x00, 0x80));
+			try
+			{
+				TilesViewer viewer = Tool<TilesViewer>(form);
+				viewer.ShowToolForm();
+				Application.DoEvents();
+				ComboBox comboMemTypes = TestSupport.Field<ComboBox>(viewer, "comboMemTypes");
+				TextBox txtPosition = TestSupport.Field<TextBox>(viewer, "txtPosition");
+				uint[] aViewPos = TestSupport.Field<uint[]>(viewer, "mViewPos");
+				Action<string> Type = sText =>
+				{
+					txtPosition.Text = sText;
+					TestSupport.Call(viewer, "txtPosition_KeyDown", txtPosition, new KeyEventArgs(Keys.Return));
+				};
+
+				comboMemTypes.SelectedIndex = 0;   // Bus
+				Type("1a200");
+				comboMemTypes.SelectedIndex = 3;   // VRAM
+				comboMemTypes.SelectedIndex = 0;
+				Assert.Equal(0x1A200u, aViewPos[0]);
+
+				comboMemTypes.SelectedIndex = 3;
+				Type("0");
+				Type("fffff");
+				Assert.Equal(0u, aViewPos[3]);
+				TestSupport.Field<HWFrameBuffer>(viewer, "mFrameBuffer").StartPixelUpdate()[0, 0] = 0x12345678;
+				Type("20");
+				Assert.Equal(0x20u, aViewPos[3]);
+				Assert.NotEqual(0x12345678u, TestSupport.Field<HWFrameBuffer>(viewer, "mFrameBuffer").StartPixelUpdate()[0, 0]);
+			}
+			finally
+			{
+				TestSupport.Close(form);
+			}
+		}
+
+		/// <summary>
 		/// A map 64 tiles wide and 32 high: the entry at tile (33, 1) shows tile 1 with palette 2,
 		/// every other entry tile 0 (blank) with palette 0. After a break the viewer holds it, and
 		/// the frame after draws it onto its panel.

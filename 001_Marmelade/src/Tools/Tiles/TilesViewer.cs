@@ -570,9 +570,9 @@ namespace Marmelade.Tools.Tiles
             if (mbAllowUpdate)
             {
                 RefreshScrollBar();
-                // The stored position is clamped against the new area's scroll range. Note that it
-                // compares a byte position with a row count.
-                mViewPos[comboMemTypes.SelectedIndex] = Math.Min(mViewPos[comboMemTypes.SelectedIndex], (uint)(vsbOffset.Maximum - vsbOffset.LargeChange + 1));
+                // The stored position is clamped against the byte position of the new area's last
+                // scroll row.
+                mViewPos[comboMemTypes.SelectedIndex] = Math.Min(mViewPos[comboMemTypes.SelectedIndex], ScrollToPos(vsbOffset.Maximum - vsbOffset.LargeChange + 1));
                 int iScrollPos = PosToScroll(mViewPos[comboMemTypes.SelectedIndex]);
                 // Setting the same value raises no ValueChanged, so an equal value must render
                 // directly.
@@ -737,10 +737,19 @@ namespace Marmelade.Tools.Tiles
                 {
                     // The entry is parsed as hex. On a parse failure the catch leaves the old
                     // position, and a value past the end moves nothing.
+                    uint uiOldPos = mViewPos[comboMemTypes.SelectedIndex];
                     mViewPos[comboMemTypes.SelectedIndex] = Convert.ToUInt32(txtPosition.Text, 16);
                     int value = PosToScroll(mViewPos[comboMemTypes.SelectedIndex]);
                     if (value < vsbOffset.Maximum - vsbOffset.LargeChange + 2)
-                        vsbOffset.Value = value;
+                    {
+                        // Within the row shown the scroll bar does not move: the view is drawn here.
+                        if (vsbOffset.Value != value)
+                            vsbOffset.Value = value;
+                        else
+                            RefreshRender();
+                    }
+                    else
+                        mViewPos[comboMemTypes.SelectedIndex] = uiOldPos;
                 }
                 catch (System.Exception)
                 {
