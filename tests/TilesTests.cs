@@ -157,11 +157,11 @@ namespace Marmelade.Tests
 				comboMemTypes.SelectedIndex = 0;   // Bus
 				Type("1a200");
 				comboMemTypes.SelectedIndex = 3;   // VRAM
+				Assert.Equal(0u, aViewPos[3]);
 				comboMemTypes.SelectedIndex = 0;
 				Assert.Equal(0x1A200u, aViewPos[0]);
 
 				comboMemTypes.SelectedIndex = 3;
-				Type("0");
 				Type("fffff");
 				Assert.Equal(0u, aViewPos[3]);
 				TestSupport.Field<HWFrameBuffer>(viewer, "mFrameBuffer").StartPixelUpdate()[0, 0] = 0x12345678;

@@ -569,7 +569,10 @@ namespace Marmelade.Tools.Tiles
         {
             if (mbAllowUpdate)
             {
+                // The scroll bar pulled into the new range must not overwrite the area's position.
+                mbAllowUpdate = false;
                 RefreshScrollBar();
+                mbAllowUpdate = true;
                 // The stored position is clamped against the byte position of the new area's last
                 // scroll row.
                 mViewPos[comboMemTypes.SelectedIndex] = Math.Min(mViewPos[comboMemTypes.SelectedIndex], ScrollToPos(vsbOffset.Maximum - vsbOffset.LargeChange + 1));
