@@ -217,16 +217,24 @@ namespace Marmelade
 		}
 
 		/// <summary>
-		/// Restores a state; while the game is paused the tools are told as at a break, so that
-		/// they show the state loaded.
+		/// While the game is paused the tools are told as at a break, so that they show a state
+		/// changed from outside them (a state loaded, a register set by the GDB server).
+		/// </summary>
+		public void RefreshPausedTools()
+		{
+			EmulatorMgr console = Emulator.Console;
+			if (console != null && console.IsNeedBreak())
+				console.RaiseOnBreak(GetStepCPU());
+		}
+
+		/// <summary>
+		/// Restores a state, and the paused tools show it.
 		/// </summary>
 		private bool SetState(SaveState _State)
 		{
-			EmulatorMgr console = Emulator.Console;
-			if (!console.SetSaveState(_State))
+			if (!Emulator.Console.SetSaveState(_State))
 				return false;
-			if (console.IsNeedBreak())
-				console.RaiseOnBreak(GetStepCPU());
+			RefreshPausedTools();
 			return true;
 		}
 

@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Threading;
 
 using Marmelade.Core;
-using Marmelade.Tools.Disassembler;
 
 namespace Marmelade.Tools.RemoteDebug {
     /// <summary>
@@ -344,17 +343,15 @@ namespace Marmelade.Tools.RemoteDebug {
         }
 
         /// <summary>
-        /// P n=value sets the register as an edit in the registers window does, and the registers
-        /// windows show it.
+        /// P n=value sets the register as an edit in the registers window does; while the game is
+        /// paused the tools show it.
         /// </summary>
         private void SetRegister(string _sParams) {
             uint[] uiParams = GetHexParams(_sParams);
 
             if (CallGame(delegate(CPUMgr _CPU) {
                 _CPU.GetRegisters().SetRegisterValue(GetRegisterIndex(_CPU.GetRegisters(), (int)uiParams[0]), uiParams[1].ToString("X"));
-                foreach (CPURegistersForm registers in mMainForm.GetDockPanel().Contents.OfType<CPURegistersForm>()) {
-                    registers.RefreshRegisters();
-                }
+                mMainForm.RefreshPausedTools();
             })) {
                 mSocket.Send(RESPONSE_OK);
             }
