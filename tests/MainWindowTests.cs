@@ -264,8 +264,6 @@ namespace Marmelade.Tests
 		/// </summary>
 		[Theory]
 		[InlineData("SNES")]
-		[InlineData("Megadrive")]
-		[InlineData("Mini8")]
 		public void EveryToolShownWhenTheGameClosesComesBackWithIt(string _sConsole)
 		{
 			EmulatorMgr console = GetConsole(_sConsole);

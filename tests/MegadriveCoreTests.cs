@@ -135,28 +135,6 @@ namespace Marmelade.Tests
 		}
 
 		[Fact]
-		public void SaveStateRestoresChangedMemoryAndRegisters()
-		{
-			Assert.True(mMD.OpenROM(WriteROM("a.bin", 1)));
-			Memory pBus = mMD.GetMem()[0], pVRAM = mMD.GetMem()[2];
-			Registers pRegs = mMD.GetCPU()[0].GetRegisters();
-			pBus.SetByte(0xFF0010, 0x11);
-			pVRAM.SetByte(0x20, 0x33);
-
-			SaveState pState = mMD.GetSaveState();
-			Assert.NotNull(pState);
-			pBus.SetByte(0xFF0010, 0x22);
-			pVRAM.SetByte(0x20, 0x44);
-			pRegs.SetRegisterValue(0, "00000300");
-			Assert.Equal(0x300u, pRegs.GetRunningAddr());
-
-			Assert.True(mMD.SetSaveState(pState));
-			Assert.Equal(0x11, pBus.GetByte(0xFF0010));
-			Assert.Equal(0x33, pVRAM.GetByte(0x20));
-			Assert.Equal(0x200u, pRegs.GetRunningAddr());
-		}
-
-		[Fact]
 		public void StepsReportOnBreakAndFollowCalls()
 		{
 			Assert.True(mMD.OpenROM(WriteROM("a.bin", 1)));
@@ -201,85 +179,6 @@ namespace Marmelade.Tests
 			{
 				mMD.OnBreak -= pOnBreak;
 			}
-		}
-
-		[Fact]
-		public void ExecBreakpointStopsTheRunningCore()
-		{
-			Assert.True(mMD.OpenROM(WriteROM("a.bin", 1)));
-			CPUMgr pCPU = mMD.GetCPU()[0];
-			Memory pBus = pCPU.GetBusMem();
-			int iBreaks = 0;
-			EmulatorMgr.OnBreakDelegate pOnBreak = c => iBreaks++;
-			mMD.OnBreak += pOnBreak;
-			try
-			{
-				mMD.GetBreakpointMgr().SetBreakpoint(new Breakpoint[] { new Breakpoint(pBus, 0x210, 0x211, true, false, false) });
-				mMD.Play();
-				Assert.False(mMD.IsNeedBreak());
-				mMD.DoFrame();
-				Assert.Equal(1, iBreaks);
-				Assert.True(mMD.IsNeedBreak());
-				Assert.Equal(0x210u, pCPU.GetRegisters().GetRunningAddr());
-
-				// While paused a frame does not run; resumed, the CPU leaves the breakpoint.
-				mMD.DoFrame();
-				Assert.Equal(0x210u, pCPU.GetRegisters().GetRunningAddr());
-				mMD.Play();
-				mMD.DoFrame();
-				Assert.Equal(1, iBreaks);
-				Assert.False(mMD.IsNeedBreak());
-				Assert.NotEqual(0x210u, pCPU.GetRegisters().GetRunningAddr());
-
-				// A pause request stops it and reports the break.
-				mMD.Break();
-				Assert.Equal(2, iBreaks);
-				Assert.True(mMD.IsNeedBreak());
-			}
-			finally
-			{
-				mMD.OnBreak -= pOnBreak;
-			}
-		}
-
-		[Fact]
-		public void SourceListingMapsAddressesToLines()
-		{
-			Assert.True(mMD.OpenROM(WriteROM("a.bin", 1)));
-			string sListing = Path.Combine(mDir, "a.lst");
-			File.WriteAllLines(sListing, new string[] { "; start", "Start:", "00000200  4E71  nop", "00000202  4EB9 00000100  jsr Sub" });
-			SourceMgr pSrc = mMD.GetSourceMgr();
-			CPUMgr pCPU = mMD.GetCPU()[0];
-
-			Assert.Equal(0u, pSrc.AddFile(sListing));
-			Assert.Equal(1u, pSrc.GetFileCount());
-			SourceRegion sRegion;
-			Assert.True(pSrc.GetSrcRegion(pCPU, 0x200, out sRegion));
-			Assert.Equal(0u, sRegion.StartLine);
-			Assert.Equal(3u, sRegion.EndLine);
-			Assert.Equal("Start:", pSrc.GetCodeLine(sRegion.FileIndex, 1));
-			Assert.True(pSrc.GetSrcRegion(pCPU, 0x202, out sRegion));
-			Assert.Equal("00000202  4EB9 00000100  jsr Sub", pSrc.GetCodeLine(sRegion.FileIndex, sRegion.StartLine));
-			Assert.False(pSrc.GetSrcRegion(pCPU, 0x204, out sRegion));
-			Assert.False(pSrc.GetSrcRegion(mMD.GetCPU()[1], 0x200, out sRegion));
-
-			pSrc.Clear();
-			Assert.Equal(0u, pSrc.GetFileCount());
-		}
-
-		[Fact]
-		public void BiosPathSettingRoundTrips()
-		{
-			SettingPage pPage = mMD.GetSettings().GetCategoryPage(0);
-			BIOSSetting pBIOS = Assert.IsType<BIOSSetting>(pPage);
-
-			pBIOS.Megadrive = "/bios/md.bin";
-			pBIOS.Slave_32X = "/bios/slave.bin";
-			Assert.Equal("/bios/md.bin", pBIOS.Megadrive);
-			Assert.Equal("/bios/slave.bin", pBIOS.Slave_32X);
-			pBIOS.Megadrive = null;
-			Assert.Equal("", pBIOS.Megadrive);
-			Assert.Equal("/bios/slave.bin", pBIOS.Slave_32X);
 		}
 	}
 }

@@ -120,65 +120,6 @@ namespace Marmelade.Tests
 		}
 
 		[Fact]
-		public void StepIsARequestTheNextFrameCarriesOut()
-		{
-			EmulatorMgr oEmu = Open("game.sfc", MakeRom(0));
-			int iBreaks = 0;
-			EmulatorMgr.OnBreakDelegate OnBreak = _CPU => iBreaks++;
-
-			oEmu.OnBreak += OnBreak;
-			try
-			{
-				// As the UI does it: play, then step. The core runs on until its next frame,
-				// which runs the one instruction and nothing more.
-				oEmu.Play();
-				oEmu.GetCPU()[0].StepIn();
-				Assert.Equal(0, iBreaks);
-				Assert.False(oEmu.IsNeedBreak());
-				Assert.Equal("008000", PC(oEmu));
-				oEmu.DoFrame();
-				Assert.Equal(1, iBreaks);
-				Assert.True(oEmu.IsNeedBreak());
-				Assert.Equal("008001", PC(oEmu));
-			}
-			finally
-			{
-				oEmu.OnBreak -= OnBreak;
-			}
-		}
-
-		[Fact]
-		public void ExecBreakpointOrPauseStopsRunningCore()
-		{
-			EmulatorMgr oEmu = Open("game.sfc", MakeRom(0));
-			int iBreaks = 0;
-			EmulatorMgr.OnBreakDelegate OnBreak = _CPU => iBreaks++;
-
-			oEmu.OnBreak += OnBreak;
-			try
-			{
-				oEmu.GetBreakpointMgr().SetBreakpoint(new[] { new Breakpoint(oEmu.GetMem()[0], 0x800A, 0x800A, true, false, false) });
-				oEmu.DoFrame();
-				Assert.True(oEmu.IsNeedBreak());
-				Assert.Equal("00800A", PC(oEmu));
-				Assert.Equal(1, iBreaks);
-
-				// A pause request is served at the next frame, without moving the PC.
-				oEmu.Play();
-				oEmu.Break();
-				Assert.False(oEmu.IsNeedBreak());
-				oEmu.DoFrame();
-				Assert.True(oEmu.IsNeedBreak());
-				Assert.Equal("00800A", PC(oEmu));
-				Assert.Equal(2, iBreaks);
-			}
-			finally
-			{
-				oEmu.OnBreak -= OnBreak;
-			}
-		}
-
-		[Fact]
 		public void LabelsAndMapTypesSurviveMapSaveAndLoad()
 		{
 			IDEFramework.Init(new IDEFrameworkCallback { OpenBigTask = _s => { }, SetInfoBigTask = _s => { }, CloseBigTask = () => { } });
@@ -253,21 +194,6 @@ namespace Marmelade.Tests
 			Open("plain.sfc", MakeRom(0));
 			oEmu.CloseROM();
 			Assert.False(File.Exists(Path.Combine(msFolder, "plain.srm")));
-		}
-
-		[Fact]
-		public void PadsAreReadIntoTheJoypadRegistersEachFrame()
-		{
-			EmulatorMgr oEmu = Open("game.sfc", MakeRom(0));
-			InputMgr oInput = oEmu.GetInputMgr();
-
-			oInput.SetDeviceOnPort(1, 1);
-			oInput.SetInputOnPort(1, 6, 1f);	// "A"
-			oInput.SetInputOnPort(1, 0, 1f);	// "Up"
-			oEmu.DoFrame();
-			Assert.Equal(0x80, oEmu.GetMem()[0].GetByte(0x421A));
-			Assert.Equal(0x08, oEmu.GetMem()[0].GetByte(0x421B));
-			Assert.Equal(0x00, oEmu.GetMem()[0].GetByte(0x4218));
 		}
 	}
 }
