@@ -602,9 +602,8 @@ namespace Marmelade
 			if (_Content.DockHandler.GetPersistStringCallback == null)
 				return null;
 			string sPersist = _Content.DockHandler.GetPersistStringCallback();
-			if (sPersist.StartsWith("Mem."))
-				sPersist = sPersist.Substring(0, sPersist.IndexOf('.', 4) < 0 ? sPersist.Length : sPersist.IndexOf('.', 4));
-			return sPersist;
+			int iMemoryEnd = sPersist.StartsWith("Mem.") ? sPersist.IndexOf('.', 4) : -1;
+			return iMemoryEnd < 0 ? sPersist : sPersist.Substring(0, iMemoryEnd);
 		}
 
 		/// <summary>
