@@ -8,8 +8,8 @@
 // an instruction except JSR abs.l, BSR and RTS, which push and pop the stack and the call stack;
 // on the Z80 every byte is one except CALL nn and RET. A frame stops where the exec break map
 // marks the PC (or a stack access hits a read/write break) and reports it through Module1.cx /
-// Module1.cw as the native core did. A step is a request that the next frame carries out, then
-// it breaks the same way.
+// Module1.cw as the native core did. A step or a pause is a request that the next frame carries
+// out, then it breaks the same way.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -1061,10 +1061,15 @@ internal static unsafe partial class Gens
 
 	#region Run state
 
+	/// <summary>
+	/// Resumes the 68000; a pause request not yet served is dropped.
+	/// </summary>
 	internal static void md_resume_68k()
 	{
 		smb68KBreak = false;
 		smb68KResumed = true;
+		if (smPendingStep == (Action)m68k_stop)
+			smPendingStep = null;
 	}
 
 	internal static void md_resume_z80()
@@ -1074,12 +1079,13 @@ internal static unsafe partial class Gens
 	}
 
 	/// <summary>
-	/// A pause request stops the running core on the 68000 and reports it.
+	/// A pause request is a pending stop: the next frame stops the running core on the 68000 and
+	/// reports it.
 	/// </summary>
 	internal static void md_pause()
 	{
 		if (!smb68KBreak && !smbZ80Break)
-			m68k_stop();
+			smPendingStep = m68k_stop;
 	}
 
 	#endregion

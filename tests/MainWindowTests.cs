@@ -181,9 +181,10 @@ namespace Marmelade.Tests
 					console.Play();
 				};
 				resume.Start();
-				// The Megadrive core stops at once and reports the break: it returns only once F5,
-				// handed on as Mono's DoEvents does, resumed the game, and OnRun comes after that.
+				// The Megadrive core's next frame stops and reports the break: it returns only once
+				// F5, handed on as Mono's DoEvents does, resumed the game, and OnRun comes after that.
 				console.Break();
+				form.RunFrame();
 				resume.Dispose();
 
 				Assert.True(bResumedByKey);
@@ -355,6 +356,7 @@ namespace Marmelade.Tests
 				RewinderBar bar = TestSupport.Field<RewinderBar>(form, "mRewinderBar");
 				TrackBar track = TestSupport.Field<TrackBar>(bar, "trackRewinder");
 				console.Break();
+				form.RunFrame();
 				rewinder.Clear();
 				for (int iFrame = 0; iFrame <= 20; iFrame += 10)
 				{
