@@ -415,8 +415,9 @@ namespace Marmelade.Tests
 		/// <summary>
 		/// A server made as MainForm makes its own (on a port of its own) serves a client on this
 		/// machine from the open game: m gives the bytes of the 68000 bus, g its registers in
-		/// GDB's m68k order. The client talks on another thread while this one pumps the window's
-		/// messages, through which the server reaches the game.
+		/// GDB's m68k order, p of a register the 68000 does not have 'x' digits, and the server
+		/// goes on. The client talks on another thread while this one pumps the window's messages,
+		/// through which the server reaches the game.
 		/// </summary>
 		[Fact]
 		public void TheGDBServerReadsTheOpenGamesMemoryAndRegisters()
@@ -445,14 +446,15 @@ namespace Marmelade.Tests
 						}
 						NetworkStream stream = tcp.GetStream();
 						stream.ReadTimeout = 5000;
-						return new[] { Exchange(stream, "m200,10"), Exchange(stream, "g") };
+						return new[] { Exchange(stream, "m200,10"), Exchange(stream, "p1a"), Exchange(stream, "g") };
 					}
 				});
 				while (!client.Wait(10))
 					Application.DoEvents();
 
 				Assert.StartsWith("+$" + sMemory + "#", client.Result[0]);
-				Assert.StartsWith("+$" + sRegisters + "#", client.Result[1]);
+				Assert.StartsWith("+$xxxxxxxx#", client.Result[1]);
+				Assert.StartsWith("+$" + sRegisters + "#", client.Result[2]);
 			}
 			finally
 			{

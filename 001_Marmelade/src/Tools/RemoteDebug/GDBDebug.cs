@@ -60,8 +60,8 @@ namespace Marmelade.Tools.RemoteDebug {
         /// </summary>
         byte[] RESPONSE_SIG = System.Text.Encoding.ASCII.GetBytes("+$S05#B8");
         /// <summary>
-        /// E01 answers a command that needs a game when none is open: 'E'+'0'+'1' = 0x45+0x30+0x31
-        /// = 0xA6.
+        /// E01 answers a command that needs a game when none is open, and P of a register the CPU
+        /// does not have: 'E'+'0'+'1' = 0x45+0x30+0x31 = 0xA6.
         /// </summary>
         byte[] RESPONSE_ERROR = System.Text.Encoding.ASCII.GetBytes("+$E01#A6");
         /// <summary>
@@ -250,17 +250,23 @@ namespace Marmelade.Tools.RemoteDebug {
 
         /// <summary>
         /// Index in the registers window of GDB's register _iIndex: the 68000 in the order of
-        /// GDB's m68k target, other CPUs in the window's own order.
+        /// GDB's m68k target, other CPUs in the window's own order; -1 for a register past the
+        /// CPU's count.
         /// </summary>
         private static int GetRegisterIndex(Registers _Reg, int _iIndex) {
+            if (_iIndex >= _Reg.GetRegisterCount()) {
+                return (-1);
+            }
             return ((_Reg is Registers68000) ? M68K_REGISTERS[_iIndex] : _iIndex);
         }
 
         /// <summary>
-        /// A register as 8 hex digits: its value as the registers window shows it.
+        /// A register as 8 hex digits: its value as the registers window shows it. A register the
+        /// CPU does not have is 8 'x', which GDB shows as unavailable.
         /// </summary>
         private static string GetRegisterText(Registers _Reg, int _iIndex) {
-            return (_Reg.GetRegisterValue(GetRegisterIndex(_Reg, _iIndex)).PadLeft(8, '0'));
+            int iIndex = GetRegisterIndex(_Reg, _iIndex);
+            return ((iIndex < 0) ? new string('x', 8) : _Reg.GetRegisterValue(iIndex).PadLeft(8, '0'));
         }
 
         /// <summary>
@@ -299,8 +305,8 @@ namespace Marmelade.Tools.RemoteDebug {
         }
 
         /// <summary>
-        /// X addr,length:data writes the binary data to the bus from addr. In the data, '}'
-        /// escapes the next byte, which is sent xor 0x20.
+        /// X addr,length:data writes the binary data to the bus from addr; while the game is paused
+        /// the tools show it. In the data, '}' escapes the next byte, which is sent xor 0x20.
         /// </summary>
         private void MemoryWrite(string _sParams) {
             uint[] uiParams = GetHexParams(_sParams);
@@ -314,6 +320,7 @@ namespace Marmelade.Tools.RemoteDebug {
                 for (int i = 0; i < data.Count; i++) {
                     _CPU.GetBusMem().SetByte(uiParams[0] + (uint)i, data[i]);
                 }
+                mMainForm.RefreshPausedTools();
             })) {
                 mSocket.Send(RESPONSE_OK);
             }
@@ -344,16 +351,20 @@ namespace Marmelade.Tools.RemoteDebug {
 
         /// <summary>
         /// P n=value sets the register as an edit in the registers window does; while the game is
-        /// paused the tools show it.
+        /// paused the tools show it. A register the CPU does not have answers E01.
         /// </summary>
         private void SetRegister(string _sParams) {
             uint[] uiParams = GetHexParams(_sParams);
+            int iIndex = -1;
 
             if (CallGame(delegate(CPUMgr _CPU) {
-                _CPU.GetRegisters().SetRegisterValue(GetRegisterIndex(_CPU.GetRegisters(), (int)uiParams[0]), uiParams[1].ToString("X"));
-                mMainForm.RefreshPausedTools();
+                iIndex = GetRegisterIndex(_CPU.GetRegisters(), (int)uiParams[0]);
+                if (iIndex >= 0) {
+                    _CPU.GetRegisters().SetRegisterValue(iIndex, uiParams[1].ToString("X"));
+                    mMainForm.RefreshPausedTools();
+                }
             })) {
-                mSocket.Send(RESPONSE_OK);
+                mSocket.Send((iIndex < 0) ? RESPONSE_ERROR : RESPONSE_OK);
             }
         }
 
