@@ -148,6 +148,15 @@ namespace Marmelade.Tests
 				Assert.True(TestSupport.Field<ToolStripButton>(disasm, "toolStripButtonToggleCode").Available);
 				Assert.Equal(3u, TestSupport.Field<uint>(disasm, "muiSelectedLine"));
 				Assert.Equal(4u, TestSupport.Call(disasm, "GetLineCountByPos", 0x200u));
+				// Scrolled past the source rows, each comment row shows its own comment line.
+				map.SetComment(0x200, "one\ntwo");
+				for (int i = 0; i < 16 && (TestSupport.Field<uint>(disasm, "muiViewPos") != 0x200 || TestSupport.Field<uint>(disasm, "muiViewLine") != 3); i++)
+					TestSupport.Call(disasm, "panelASM_OnMouseWheel", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, -120));
+				TestSupport.Call(disasm, "panelASM_Paint", null, new PaintEventArgs(System.Drawing.Graphics.FromImage(new System.Drawing.Bitmap(600, 400)), System.Drawing.Rectangle.Empty));
+				string sComments = (string)TestSupport.Call(text, "GenerateTextMatrix", TestSupport.Field<System.Collections.IDictionary>(text, "mTexts")[System.Drawing.Color.Green]);
+				Assert.Contains(";one", sComments);
+				Assert.Contains(";two", sComments);
+				map.SetComment(0x200, null);
 				TestSupport.Call(disasm, "toolStripButtonToggleCode_Click", null, EventArgs.Empty);
 				Assert.Equal(1u, TestSupport.Call(disasm, "GetLineCountByPos", 0x200u));
 			}
@@ -291,6 +300,34 @@ namespace Marmelade.Tests
 			Assert.Equal("14", watch.ParseExpression(md.GetSourceMgr(), md.GetCPU()[0], "1 + 2 * 3 << 1"));
 			Assert.Equal("1", watch.ParseExpression(md.GetSourceMgr(), md.GetCPU()[0], "(0x10 - 6) / 2 == 5 && 3 < 4 || 0"));
 			Assert.Equal("Error: Undefined variable counter", watch.ParseExpression(md.GetSourceMgr(), md.GetCPU()[0], "counter + 1"));
+		}
+
+		/// <summary>
+		/// The word under the pointer, as the disassembler asks for it: in text printed with no
+		/// tag, untagged beside tagged text; none on the blank end of a shorter line or left of
+		/// the text.
+		/// </summary>
+		[Fact]
+		public void TheTextDrawerFindsTheWordUnderThePointer()
+		{
+			using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(10, 10))
+			using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+			using (TextDrawer text = new TextDrawer())
+			{
+				Func<int, int, System.Drawing.Point> cell = (iColumn, iLine) => new System.Drawing.Point((int)((iColumn + 0.5f) * text.CharWidth), (int)((iLine + 0.5f) * text.LineHeight));
+				text.Clear(graphics);
+				text.Print("ab cd\nxy");
+				Assert.Equal("cd", text.GetWord(cell(4, 0)));
+				Assert.Null(text.GetWord(cell(4, 1)));
+				Assert.Null(text.GetWord(new System.Drawing.Point(-(int)(2 * text.CharWidth) - 1, 0)));
+
+				text.Clear(graphics);
+				text.PrintWithTag("label", "lbl");
+				text.Print(" cd");
+				text.RenderText(graphics);
+				Assert.Equal("lbl", text.GetWord(cell(1, 0)));
+				Assert.Equal("cd", text.GetWord(cell(5, 0)));
+			}
 		}
 
 		[Fact]

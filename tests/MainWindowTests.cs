@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Marmelade.Core;
 using Marmelade.Settings;
 using Marmelade.Tools;
+using Marmelade.Tools.Console;
 using Marmelade.Tools.Disassembler;
 using Marmelade.Tools.Disassembler.UserCtrl;
 using Marmelade.Tools.RemoteDebug;
@@ -300,6 +301,8 @@ namespace Marmelade.Tests
 				bus.SetByte(0xFF0010, 0x34);
 				TestSupport.Call(form, "loadStateMenuItem_Click", null, EventArgs.Empty);
 				Assert.Equal(0x12, bus.GetByte(0xFF0010));
+				// The console window, loaded with the game's layout, shows each line at once.
+				Assert.EndsWith("State loaded." + Environment.NewLine, TestSupport.Field<TextBox>(TestSupport.Field<ConsoleOutputForm>(form, "mConsoleOutput"), "txtConsole").Text);
 			}
 			finally
 			{
@@ -400,13 +403,17 @@ namespace Marmelade.Tests
 		/// <summary>
 		/// Sends one packet and reads the reply.
 		/// </summary>
-		static string Exchange(NetworkStream _Stream, string _sMessage)
+		static string Exchange(NetworkStream _Stream, string _sMessage, int _iSplitAt = 0)
 		{
 			int iSum = 0;
 			foreach (byte b in Encoding.ASCII.GetBytes(_sMessage))
 				iSum = (iSum + b) & 0xFF;
 			byte[] packet = Encoding.ASCII.GetBytes("+$" + _sMessage + "#" + iSum.ToString("x2"));
-			_Stream.Write(packet, 0, packet.Length);
+			// A packet split at _iSplitAt reaches the server in two pieces.
+			_Stream.Write(packet, 0, _iSplitAt);
+			_Stream.Flush();
+			System.Threading.Thread.Sleep(_iSplitAt > 0 ? 200 : 0);
+			_Stream.Write(packet, _iSplitAt, packet.Length - _iSplitAt);
 			byte[] reply = new byte[256];
 			int iRead = _Stream.Read(reply, 0, reply.Length);
 			return Encoding.ASCII.GetString(reply, 0, iRead);
@@ -446,7 +453,7 @@ namespace Marmelade.Tests
 						}
 						NetworkStream stream = tcp.GetStream();
 						stream.ReadTimeout = 5000;
-						return new[] { Exchange(stream, "m200,10"), Exchange(stream, "p1a"), Exchange(stream, "g") };
+						return new[] { Exchange(stream, "m200,10"), Exchange(stream, "p1a"), Exchange(stream, "g"), Exchange(stream, "g", 5) };
 					}
 				});
 				while (!client.Wait(10))
@@ -455,6 +462,8 @@ namespace Marmelade.Tests
 				Assert.StartsWith("+$" + sMemory + "#", client.Result[0]);
 				Assert.StartsWith("+$xxxxxxxx#", client.Result[1]);
 				Assert.StartsWith("+$" + sRegisters + "#", client.Result[2]);
+				// A packet whose checksum digits come after its '#' is still answered.
+				Assert.StartsWith("+$" + sRegisters + "#", client.Result[3]);
 			}
 			finally
 			{

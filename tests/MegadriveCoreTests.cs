@@ -120,6 +120,12 @@ namespace Marmelade.Tests
 			uint[] pLabels = new uint[pMap.GetLabelCount()];
 			pMap.FillLabelPosition(pLabels);
 			Assert.Equal(new uint[] { 0x100 }, pLabels);
+			// The Z80 map keeps its comments too.
+			MemoryMap pZ80Map = mMD.GetCPU()[1].GetBusMem().GetMap();
+			pZ80Map.SetComment(0x40, "z80");
+			Assert.Equal(1u, pZ80Map.GetCommentCount());
+			Assert.Equal("z80", pZ80Map.GetComment(0x40));
+			pZ80Map.SetComment(0x40, null);
 			// The map's source files come back unless they are ignored.
 			mMD.GetSourceMgr().Clear();
 			Assert.True(pMap.Load(sMapFile, true));

@@ -188,7 +188,7 @@ namespace Marmelade
             if (mHotKeyCommands.TryGetValue(_KeyData, out cCommand))
             {
 
-                if (cCommand.Exec != null)
+                if (cCommand != null && cCommand.Exec != null)
                 {
 
                     cCommand.Exec();

@@ -760,6 +760,7 @@ namespace Marmelade.Core
 			{
 				Module1.gm(mpRender);
 				Module1.delete((void*)mpRender);
+				mpRender = null;
 			}
 		}
 

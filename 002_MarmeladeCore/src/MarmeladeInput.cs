@@ -229,6 +229,7 @@ namespace Marmelade.Core
                     sipInstance = (InputReader*)mpIR;
                     Gens._7_release(sipInstance);
                     Module1.delete(sipInstance);
+                    this.mpInputReader = null;
                 }
             }
         }

@@ -65,13 +65,13 @@ namespace Marmelade.Core
                 mpSaveData = pMem;
             }
 
-            // On failure the buffer is freed but muiSize is kept, so the next store sees no need
-            // to reallocate while mpSaveData is null.
+            // On failure the buffer is freed and muiSize reset, so the next store allocates anew.
             if (!Module1.snes_serialize(mpSaveData, muiSize))
             {
                 // Have error
                 Module1.delete(mpSaveData);
                 mpSaveData = null;
+                muiSize = 0;
 
                 return false;
             }

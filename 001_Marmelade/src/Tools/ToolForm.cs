@@ -23,7 +23,7 @@ namespace Marmelade.Tools
         /// </summary>
         int miCorner;
         /// <summary>
-        /// Set after a move made in code so the next Move event does not recompute the corner and
+        /// Set while a move is made in code so its Move event does not recompute the corner and
         /// offset from it.
         /// </summary>
         bool mbIgnoreMove = false;
@@ -169,30 +169,30 @@ namespace Marmelade.Tools
             TargetLoc.Y += mWinOffset.Y;
 
             //check the current screen rect
-            if (TargetLoc.X < Screen.PrimaryScreen.WorkingArea.Left)
+            if (TargetLoc.X < Screen.FromControl(mParentControl).WorkingArea.Left)
             {
-                TargetLoc.X = Screen.PrimaryScreen.WorkingArea.Left;
+                TargetLoc.X = Screen.FromControl(mParentControl).WorkingArea.Left;
             }
 
-            if (TargetLoc.Y < Screen.PrimaryScreen.WorkingArea.Top)
+            if (TargetLoc.Y < Screen.FromControl(mParentControl).WorkingArea.Top)
             {
-                TargetLoc.Y = Screen.PrimaryScreen.WorkingArea.Top;
+                TargetLoc.Y = Screen.FromControl(mParentControl).WorkingArea.Top;
             }
 
-            if (TargetLoc.X + Width > Screen.PrimaryScreen.WorkingArea.Right)
+            if (TargetLoc.X + Width > Screen.FromControl(mParentControl).WorkingArea.Right)
             {
-                TargetLoc.X = Screen.PrimaryScreen.WorkingArea.Right - Width;
+                TargetLoc.X = Screen.FromControl(mParentControl).WorkingArea.Right - Width;
             }
 
-            if (TargetLoc.Y + Height > Screen.PrimaryScreen.WorkingArea.Bottom)
+            if (TargetLoc.Y + Height > Screen.FromControl(mParentControl).WorkingArea.Bottom)
             {
-                TargetLoc.Y = Screen.PrimaryScreen.WorkingArea.Bottom - Height;
+                TargetLoc.Y = Screen.FromControl(mParentControl).WorkingArea.Bottom - Height;
             }
 
-            Location = TargetLoc;
-            // Assumes setting Location raised exactly one Move. If the clamped location equals the
-            // current one, no Move fires, and the next user move is swallowed.
+            // The Move that setting Location raises is not a user move.
             mbIgnoreMove = true;
+            Location = TargetLoc;
+            mbIgnoreMove = false;
 
             UpdateOpacity();
         }

@@ -452,8 +452,24 @@ namespace Marmelade.Util
 
             }
 
+            // Render builds the tag matrix only when some text has a tag; untagged cells hold null.
+            if (mTagMatrix == null)
+            {
+
+                GenerateObjectMatrix();
+
+            }
+
             int iX = (int)(_Pos.X / mfXUnit);
             int iY = (int)(_Pos.Y / mfYUnit);
+
+            // As in GetTag, points more than one cell left of or above the origin give no word.
+            if (iY < 0 || iX < 0)
+            {
+
+                return null;
+
+            }
 
             if (iX >= mTextMatrix.GetLength(0) && iX >= 0)
             {
@@ -488,7 +504,7 @@ namespace Marmelade.Util
             while (iSP >= 0)
             {
 
-                if (mTextMatrix[iSP, iY] == ' ' || !tag.Equals(mTagMatrix[iSP, iY]))
+                if (mTextMatrix[iSP, iY] == ' ' || !Equals(tag, mTagMatrix[iSP, iY]))
                 {
 
                     break;
@@ -508,7 +524,7 @@ namespace Marmelade.Util
             while (iEP < mTextMatrix.GetLength(0))
             {
 
-                if (mTextMatrix[iEP, iY] == ' ' || !tag.Equals(mTagMatrix[iEP, iY]))
+                if (mTextMatrix[iEP, iY] == ' ' || !Equals(tag, mTagMatrix[iEP, iY]))
                 {
 
                     break;
@@ -670,7 +686,7 @@ namespace Marmelade.Util
             for (int iIndex = 0; iIndex < iMaxY; iIndex++)
             {
 
-                for (int jIndex = 0; jIndex < iMaxX - 1; jIndex++)
+                for (int jIndex = 0; jIndex < iMaxX; jIndex++)
                 {
 
                     mTextMatrix[jIndex, iIndex] = ' ';

@@ -719,6 +719,8 @@ public class CPUDisassemblerForm : ToolForm
             {
                 // F9 toggles an execution breakpoint on the selected address: an existing equal
                 // breakpoint is removed, otherwise a new one is added.
+                if (mParentControl.GetBreakpoints() == null)
+                    break;
                 Breakpoint breakpoint=new Breakpoint(mBus, muiSelectedPos, muiSelectedPos, true, false, false);
                 int iBreakIdx=mParentControl.GetBreakpoints().Find(breakpoint);
                 if (iBreakIdx!=-1)
@@ -850,12 +852,13 @@ public class CPUDisassemblerForm : ToolForm
         // must be dropped so the next printed comment line matches the row.
         sComment = mMap.GetComment(uiViewPos);
         UInt32 uiCommentLineCount = mMap.GetCommentLineCount(uiViewPos);
-        sComment = SkipCommentLine(sComment, Math.Min(uiViewLine, uiCommentLineCount));
         mLinesColor.Clear();
         SourceRegion region=new SourceRegion();
         UInt32 uiLineCountSrc=0;
         if (mShowSrc && mSrc!=null && mSrc.GetSrcRegion(mCPU, uiViewPos, out region))
             uiLineCountSrc=region.EndLine-region.StartLine;
+        // The comment rows come after the source rows.
+        sComment = SkipCommentLine(sComment, Math.Min(uiViewLine - Math.Min(uiViewLine, uiLineCountSrc), uiCommentLineCount));
         // The view may start inside a source block of the first address; its grey band then runs
         // from screen row 0 to the end of the block. For example, 5 source lines with the view on
         // row 2 give a band over rows 0..2.
@@ -1659,7 +1662,7 @@ public class CPUDisassemblerForm : ToolForm
     {
         if (mGoto.ShowDialog(this)==DialogResult.OK)
         {
-            muiSelectedPos=(uint) mGoto.Position;
+            muiSelectedEndPos=muiSelectedPos=(uint) mGoto.Position;
             FocusSelectedPos();
         }
     }

@@ -195,6 +195,7 @@ namespace Marmelade.Tools.Memory
                 // Selects the last added table so the newly loaded file is applied at once.
                 comboTBL.SelectedIndex = tables.Count - 1;
             }
+            ofd.Dispose();
 
             memEditor.Focus();
         }

@@ -145,9 +145,9 @@ namespace Marmelade.Tools.RemoteDebug {
                 int iEndPos = iStartPos = mReceiveBuffer.SkipTo(0, "+$");
                 int iMsgEnd = iEndPos = mReceiveBuffer.SkipTo(iEndPos, '#');
 
-                // No '#' found yet, or it is the last character, so the two checksum digits are
-                // still to come.
-                if ((iStartPos == iMsgEnd) || (iMsgEnd >= mReceiveBuffer.Length)) {
+                // No '#' found yet, or fewer than two characters follow it, so the checksum
+                // digits are still to come.
+                if ((iStartPos == iMsgEnd) || (iMsgEnd + 2 >= mReceiveBuffer.Length)) {
                     if (mReceiveBuffer.Length > 1024) {
                         return (null);
                     } else {
@@ -453,6 +453,7 @@ namespace Marmelade.Tools.RemoteDebug {
                     }
 
                     HandleConnection();
+                    mSocket.Close();
 
                     IDEFramework.ConsolePrint("GDB disconnected.");
 
@@ -460,6 +461,7 @@ namespace Marmelade.Tools.RemoteDebug {
 
             } catch (Exception e) {
                 IDEFramework.ConsolePrint(string.Format("GDB error: {0}", e.Message));
+                listener.Close();
             }
         }
 

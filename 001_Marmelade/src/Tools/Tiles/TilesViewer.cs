@@ -803,8 +803,8 @@ namespace Marmelade.Tools.Tiles
 
                 // For each grid row, this finds which columns fall inside the palette window. The
                 // outline is drawn only where the window crosses that row.
-                int iWindowLineStart = MathUtil.Clamp(mPaletteStartIndex - (int)iY * mPalette.GetLength(1), 0, iShowWindow);
-                int iWindowLineEnd = MathUtil.Clamp(mPaletteStartIndex + iShowWindow - (int)iY * mPalette.GetLength(1), 0, iShowWindow);
+                int iWindowLineStart = MathUtil.Clamp(mPaletteStartIndex - (int)iY * mPalette.GetLength(1), 0, mPalette.GetLength(1));
+                int iWindowLineEnd = MathUtil.Clamp(mPaletteStartIndex + iShowWindow - (int)iY * mPalette.GetLength(1), 0, mPalette.GetLength(1));
                 if (iWindowLineStart != iWindowLineEnd)
                 {
                     e.Graphics.DrawRectangle(pPen, (iWindowLineStart) * sBlock.Size.Width, iY * sBlock.Size.Height, (iWindowLineEnd - iWindowLineStart) * sBlock.Size.Width - 1, sBlock.Size.Height - 1);
