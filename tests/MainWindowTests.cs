@@ -411,8 +411,8 @@ namespace Marmelade.Tests
 			byte[] packet = Encoding.ASCII.GetBytes("+$" + _sMessage + "#" + iSum.ToString("x2"));
 			// A packet split at _iSplitAt reaches the server in two pieces.
 			_Stream.Write(packet, 0, _iSplitAt);
-			_Stream.Flush();
-			System.Threading.Thread.Sleep(_iSplitAt > 0 ? 200 : 0);
+			if (_iSplitAt > 0)
+				System.Threading.Thread.Sleep(200);
 			_Stream.Write(packet, _iSplitAt, packet.Length - _iSplitAt);
 			byte[] reply = new byte[256];
 			int iRead = _Stream.Read(reply, 0, reply.Length);

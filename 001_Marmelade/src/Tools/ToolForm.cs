@@ -169,24 +169,25 @@ namespace Marmelade.Tools
             TargetLoc.Y += mWinOffset.Y;
 
             //check the current screen rect
-            if (TargetLoc.X < Screen.FromControl(mParentControl).WorkingArea.Left)
+            Rectangle WorkingArea = Screen.FromControl(mParentControl).WorkingArea;
+            if (TargetLoc.X < WorkingArea.Left)
             {
-                TargetLoc.X = Screen.FromControl(mParentControl).WorkingArea.Left;
+                TargetLoc.X = WorkingArea.Left;
             }
 
-            if (TargetLoc.Y < Screen.FromControl(mParentControl).WorkingArea.Top)
+            if (TargetLoc.Y < WorkingArea.Top)
             {
-                TargetLoc.Y = Screen.FromControl(mParentControl).WorkingArea.Top;
+                TargetLoc.Y = WorkingArea.Top;
             }
 
-            if (TargetLoc.X + Width > Screen.FromControl(mParentControl).WorkingArea.Right)
+            if (TargetLoc.X + Width > WorkingArea.Right)
             {
-                TargetLoc.X = Screen.FromControl(mParentControl).WorkingArea.Right - Width;
+                TargetLoc.X = WorkingArea.Right - Width;
             }
 
-            if (TargetLoc.Y + Height > Screen.FromControl(mParentControl).WorkingArea.Bottom)
+            if (TargetLoc.Y + Height > WorkingArea.Bottom)
             {
-                TargetLoc.Y = Screen.FromControl(mParentControl).WorkingArea.Bottom - Height;
+                TargetLoc.Y = WorkingArea.Bottom - Height;
             }
 
             // The Move that setting Location raises is not a user move.
