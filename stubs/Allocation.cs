@@ -4,7 +4,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-internal partial class Module1
+internal partial class NativeBindings
 {
 	/// <summary>
 	/// Allocates an unmanaged block of _uiSize bytes, filled with zeros.

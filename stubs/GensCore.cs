@@ -1,15 +1,15 @@
-// Stand-in for the native Megadrive core "Gens KMod" (68000 + Z80 + VDP + source map) that the
-// core library called as Gens.*, as the obfuscated Megadrive entry points on Module1 (iq ... io,
-// fm, fl) and as Module.* (save state). It is a plain managed core: real-size memories (ROM up to
-// 4 MiB from the file, 68000 RAM 64 KiB at FF0000 mirrored from E00000, Z80 RAM 8 KiB, VRAM,
-// CRAM, VSRAM, 24 VDP registers, the two pad ports), CPU registers kept as values, the code/data
-// maps, labels, comments, break maps, BIOS paths, pad devices and a source map kept as the calls
-// store them. Running walks each CPU's PC one instruction at a time: on the 68000 every word is
-// an instruction except JSR abs.l, BSR and RTS, which push and pop the stack and the call stack;
-// on the Z80 every byte is one except CALL nn and RET. A frame stops where the exec break map
-// marks the PC (or a stack access hits a read/write break) and reports it through Module1.cx /
-// Module1.cw as the native core did. A step or a pause is a request that the next frame carries
-// out, then it breaks the same way.
+// Stand-in for the native Megadrive core "Gens KMod" (68000 + Z80 + VDP + source map) that the core
+// library called as Gens.*, as the Megadrive entry points on NativeBindings (md_*, m68k_*, z80_*)
+// and as Module.* (save state). It is a plain managed core: real-size memories (ROM up to 4 MiB
+// from the file, 68000 RAM 64 KiB at FF0000 mirrored from E00000, Z80 RAM 8 KiB, VRAM, CRAM, VSRAM,
+// 24 VDP registers, the two pad ports), CPU registers kept as values, the code/data maps, labels,
+// comments, break maps, BIOS paths, pad devices and a source map kept as the calls store them.
+// Running walks each CPU's PC one instruction at a time: on the 68000 every word is an instruction
+// except JSR abs.l, BSR and RTS, which push and pop the stack and the call stack; on the Z80 every
+// byte is one except CALL nn and RET. A frame stops where the exec break map marks the PC (or a
+// stack access hits a read/write break) and reports it through NativeBindings.MD68KBreak /
+// NativeBindings.MDZ80Break as the native core did. A step or a pause is a request that the next
+// frame carries out, then it breaks the same way.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -126,7 +126,7 @@ internal static unsafe partial class Gens
 	static bool smb68KResumed, smbZ80Resumed, smbAccessBreak;
 	internal static HWND__* smhRender;
 	// A step request (null when none): the core does not need a break while it is pending and
-	// the next frame (Module1.ii) carries it out, which breaks.
+	// the next frame (NativeBindings.md_do_frame) carries it out, which breaks.
 	internal static Action smPendingStep;
 
 	static readonly byte[] sm68KTypes = new byte[0x1000000];
@@ -425,7 +425,7 @@ internal static unsafe partial class Gens
 	}
 
 	/// <summary>
-	/// Pauses on the 68000 (a pending step is dropped) and reports the break (Module1.cx raises
+	/// Pauses on the 68000 (a pending step is dropped) and reports the break (NativeBindings.MD68KBreak raises
 	/// OnBreak for CPU 0).
 	/// </summary>
 	static void m68k_stop()
@@ -433,7 +433,7 @@ internal static unsafe partial class Gens
 		smb68KBreak = true;
 		smbAccessBreak = false;
 		smPendingStep = null;
-		Module1.cx();
+		NativeBindings.MD68KBreak();
 	}
 
 	/// <summary>
@@ -598,7 +598,7 @@ internal static unsafe partial class Gens
 	}
 
 	/// <summary>
-	/// Pauses on the Z80 (a pending step is dropped) and reports the break (Module1.cw raises
+	/// Pauses on the Z80 (a pending step is dropped) and reports the break (NativeBindings.MDZ80Break raises
 	/// OnBreak for CPU 1).
 	/// </summary>
 	static void z80_stop()
@@ -606,7 +606,7 @@ internal static unsafe partial class Gens
 		smbZ80Break = true;
 		smbAccessBreak = false;
 		smPendingStep = null;
-		Module1.cw();
+		NativeBindings.MDZ80Break();
 	}
 
 	internal static bool z80_run(uint _uiCount)
@@ -895,7 +895,7 @@ internal static unsafe partial class Gens
 	}
 
 	/// <summary>
-	/// Reads the buttons of both pads (first pad of a multitap) through Module1.MDInputState.
+	/// Reads the buttons of both pads (first pad of a multitap) through NativeBindings.MDInputState.
 	/// </summary>
 	internal static void md_poll_input()
 	{
@@ -903,7 +903,7 @@ internal static unsafe partial class Gens
 		{
 			uint uiButtons = 0;
 			for (uint uiId = 0; uiId < 12; uiId++)
-				uiButtons |= Module1.MDInputState(uiPort, smPortDevice[uiPort], 0, uiId) << (int)uiId;
+				uiButtons |= NativeBindings.MDInputState(uiPort, smPortDevice[uiPort], 0, uiId) << (int)uiId;
 			smPadButtons[uiPort] = uiButtons;
 		}
 	}
@@ -1091,55 +1091,55 @@ internal static unsafe partial class Gens
 	#endregion
 }
 
-internal partial class Module1
+internal partial class NativeBindings
 {
-	// iq: init the core on the render window (the main window is not needed by the stand-in).
-	internal static unsafe bool iq(HWND__* _hRender, HWND__* _hMain)
+	// Init the core on the render window (the main window is not needed by the stand-in).
+	internal static unsafe bool md_init(HWND__* _hRender, HWND__* _hMain)
 	{
 		Gens.smhRender = _hRender;
 		return _hRender != null;
 	}
 
-	// ip: change the render window.
-	internal static unsafe void ip(HWND__* _hRender)
+	// Change the render window.
+	internal static unsafe void md_set_window(HWND__* _hRender)
 	{
 		Gens.smhRender = _hRender;
 	}
 
-	// ii: emulate one frame: poll the pads, carry out a pending step (it breaks) or walk the
+	// Emulate one frame: poll the pads, carry out a pending step (it breaks) or walk the
 	// 68000 then the Z80 unless paused, draw.
-	internal static void ii()
+	internal static void md_do_frame()
 	{
 		Gens.md_poll_input();
 		if (Gens.smPendingStep != null)
 			Gens.smPendingStep();
-		else if (!il() && !ir() && !Gens.m68k_run(Gens.FRAME_INSTRUCTIONS))
+		else if (!m68k_is_need_break() && !z80_is_need_break() && !Gens.m68k_run(Gens.FRAME_INSTRUCTIONS))
 			Gens.z80_run(Gens.FRAME_INSTRUCTIONS);
-		ik();
+		md_do_break_frame();
 	}
 
-	// ik: redraw the screen (also while paused): the render window shows the VDP backdrop colour.
-	internal static unsafe void ik()
+	// Redraw the screen (also while paused): the render window shows the VDP backdrop colour.
+	internal static unsafe void md_do_break_frame()
 	{
 		Control pRender = Control.FromHandle((IntPtr)Gens.smhRender);
 		if (pRender != null)
 			pRender.BackColor = Gens.vdp_get_backdrop();
 	}
 
-	// iu: clear the sound buffer; the stand-in makes no sound, so there is nothing queued.
-	internal static void iu()
+	// Clear the sound buffer; the stand-in makes no sound, so there is nothing queued.
+	internal static void md_clear_sound()
 	{
 	}
 
-	// ij: shut the core down: free the ROM and forget the render window.
-	internal static unsafe void ij()
+	// Shut the core down: free the ROM and forget the render window.
+	internal static unsafe void md_close()
 	{
 		Gens.rom_unload();
 		Gens.smhRender = null;
 	}
 
-	// ix: load a ROM file (up to 4 MiB) and reset the machine.
-	internal static unsafe bool ix(sbyte* _sPath)
+	// Load a ROM file (up to 4 MiB) and reset the machine.
+	internal static unsafe bool md_open_rom(sbyte* _sPath)
 	{
 		byte[] pData;
 		try
@@ -1156,44 +1156,44 @@ internal partial class Module1
 		return true;
 	}
 
-	// il: the 68000 needs a break (it is paused and no step is pending).
-	internal static bool il()
+	// The 68000 needs a break (it is paused and no step is pending).
+	internal static bool m68k_is_need_break()
 	{
 		return Gens.smb68KBreak && Gens.smPendingStep == null;
 	}
 
-	// ir: the Z80 needs a break (it is paused and no step is pending).
-	internal static bool ir()
+	// The Z80 needs a break (it is paused and no step is pending).
+	internal static bool z80_is_need_break()
 	{
 		return Gens.smbZ80Break && Gens.smPendingStep == null;
 	}
 
-	// iw: resume the 68000.
-	internal static void iw()
+	// Resume the 68000.
+	internal static void m68k_resume()
 	{
 		Gens.md_resume_68k();
 	}
 
-	// iv: resume the Z80.
-	internal static void iv()
+	// Resume the Z80.
+	internal static void z80_resume()
 	{
 		Gens.md_resume_z80();
 	}
 
-	// io: pause request.
-	internal static void io()
+	// Pause request.
+	internal static void md_break()
 	{
 		Gens.md_pause();
 	}
 
-	// fm: number of entries on the 68000 call stack.
-	internal static uint fm()
+	// Number of entries on the 68000 call stack.
+	internal static uint m68k_cpu_callstack_size()
 	{
 		return Gens.smuiCallDepth;
 	}
 
-	// fl: entry _uiIndex of the 68000 call stack (0 = the oldest).
-	internal static unsafe Gens.CallInformation* fl(uint _uiIndex)
+	// Entry _uiIndex of the 68000 call stack (0 = the oldest).
+	internal static unsafe Gens.CallInformation* m68k_cpu_callstack_get(uint _uiIndex)
 	{
 		return Gens.smpCallStack + _uiIndex;
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the native raw-input reader (the Gens._7_* functions behind
+// Stand-in for the native raw-input reader (the Gens.input_reader_* functions behind
 // Marmelade.Core.HWInputReader). It keeps one keyboard and one mouse, no game pad, and its key and
 // mouse button state comes from the window messages HWInputReader.Process hands it
 // (WM_KEYDOWN/UP, WM_SYSKEYDOWN/UP and the mouse button messages). The state blocks it returns
@@ -26,24 +26,24 @@ internal static unsafe partial class Gens
 		internal bool mbGlobalFocus;
 	}
 
-	internal static Marmelade.Core.InputReader* _7_init(Marmelade.Core.InputReader* _pReader, void* _hWnd, bool _bGlobalFocus)
+	internal static Marmelade.Core.InputReader* input_reader_init(Marmelade.Core.InputReader* _pReader, void* _hWnd, bool _bGlobalFocus)
 	{
 		ReaderState* pState = (ReaderState*)_pReader;
 
-		pState->mpKeyboard = (byte*)Module1.@new(IR_KEYBOARD_HEADER + IR_KEY_COUNT);
-		pState->mpMouse = (byte*)Module1.@new(IR_MOUSE_HEADER + IR_BUTTON_COUNT);
+		pState->mpKeyboard = (byte*)NativeBindings.@new(IR_KEYBOARD_HEADER + IR_KEY_COUNT);
+		pState->mpMouse = (byte*)NativeBindings.@new(IR_MOUSE_HEADER + IR_BUTTON_COUNT);
 		pState->mHwnd = _hWnd;
 		pState->mbGlobalFocus = _bGlobalFocus;
 
 		return _pReader;
 	}
 
-	internal static void _7_release(Marmelade.Core.InputReader* _pReader)
+	internal static void input_reader_release(Marmelade.Core.InputReader* _pReader)
 	{
 		ReaderState* pState = (ReaderState*)_pReader;
 
-		Module1.delete(pState->mpKeyboard);
-		Module1.delete(pState->mpMouse);
+		NativeBindings.delete(pState->mpKeyboard);
+		NativeBindings.delete(pState->mpMouse);
 		pState->mpKeyboard = null;
 		pState->mpMouse = null;
 	}
@@ -53,7 +53,7 @@ internal static unsafe partial class Gens
 	/// reached the window does not leave them held. Without global focus this happens only while
 	/// the window has the focus.
 	/// </summary>
-	internal static void _7_sync_frame(Marmelade.Core.InputReader* _pReader)
+	internal static void input_reader_sync_frame(Marmelade.Core.InputReader* _pReader)
 	{
 		ReaderState* pState = (ReaderState*)_pReader;
 		Control pControl = Control.FromHandle((IntPtr)pState->mHwnd);
@@ -76,12 +76,12 @@ internal static unsafe partial class Gens
 		}
 	}
 
-	internal static uint _7_get_keyboard_count(Marmelade.Core.InputReader* _pReader)
+	internal static uint input_reader_get_keyboard_count(Marmelade.Core.InputReader* _pReader)
 	{
 		return ((ReaderState*)_pReader)->mpKeyboard != null ? 1u : 0u;
 	}
 
-	internal static uint _7_get_mouse_count(Marmelade.Core.InputReader* _pReader)
+	internal static uint input_reader_get_mouse_count(Marmelade.Core.InputReader* _pReader)
 	{
 		return ((ReaderState*)_pReader)->mpMouse != null ? 1u : 0u;
 	}
@@ -89,17 +89,17 @@ internal static unsafe partial class Gens
 	/// <summary>
 	/// The stand-in reads no game pad, so there is none to count and none has inputs.
 	/// </summary>
-	internal static uint _7_get_game_pad_count(Marmelade.Core.InputReader* _pReader)
+	internal static uint input_reader_get_game_pad_count(Marmelade.Core.InputReader* _pReader)
 	{
 		return 0;
 	}
 
-	internal static uint _7_get_game_pad_input_count(Marmelade.Core.InputReader* _pReader, uint _uiPad)
+	internal static uint input_reader_get_game_pad_input_count(Marmelade.Core.InputReader* _pReader, uint _uiPad)
 	{
 		return 0;
 	}
 
-	internal static float _7_get_game_pad_input(Marmelade.Core.InputReader* _pReader, uint _uiPad, uint _uiInput)
+	internal static float input_reader_get_game_pad_input(Marmelade.Core.InputReader* _pReader, uint _uiPad, uint _uiInput)
 	{
 		return 0.0f;
 	}
@@ -107,12 +107,12 @@ internal static unsafe partial class Gens
 	/// <summary>
 	/// The keyboard's state block, or null for an index past the one keyboard.
 	/// </summary>
-	internal static Marmelade.Core.InputReader.Keyboard* _7_get_keyboard(Marmelade.Core.InputReader* _pReader, uint _uiIndex)
+	internal static Marmelade.Core.InputReader.Keyboard* input_reader_get_keyboard(Marmelade.Core.InputReader* _pReader, uint _uiIndex)
 	{
 		return _uiIndex == 0 ? (Marmelade.Core.InputReader.Keyboard*)((ReaderState*)_pReader)->mpKeyboard : null;
 	}
 
-	internal static Marmelade.Core.InputReader.Mouse* _7_get_mouse(Marmelade.Core.InputReader* _pReader, uint _uiIndex)
+	internal static Marmelade.Core.InputReader.Mouse* input_reader_get_mouse(Marmelade.Core.InputReader* _pReader, uint _uiIndex)
 	{
 		return _uiIndex == 0 ? (Marmelade.Core.InputReader.Mouse*)((ReaderState*)_pReader)->mpMouse : null;
 	}
@@ -123,7 +123,7 @@ internal static unsafe partial class Gens
 	/// global focus, losing the focus releases every key, since their key-up messages go to
 	/// another window.
 	/// </summary>
-	internal static bool _7_process_message(Marmelade.Core.InputReader* _pReader, int _iMsg, IntPtr _wParam, InputTypes* _pType, int* _pIndex)
+	internal static bool input_reader_process_message(Marmelade.Core.InputReader* _pReader, int _iMsg, IntPtr _wParam, InputTypes* _pType, int* _pIndex)
 	{
 		ReaderState* pState = (ReaderState*)_pReader;
 		byte* pKeys = pState->mpKeyboard + IR_KEYBOARD_HEADER;

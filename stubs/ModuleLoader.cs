@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 
-internal partial class Module1
+internal partial class NativeBindings
 {
 	static List<MethodInfo> gLoadedModules = new List<MethodInfo>();
 

@@ -281,31 +281,31 @@ internal unsafe struct Render2D
 	}
 }
 
-internal partial class Module1
+internal partial class NativeBindings
 {
 	/// <summary>
 	/// Constructs the renderer in the block; the only type asked for (Direct3D 9) is drawn with
 	/// GDI+ here.
 	/// </summary>
-	internal static unsafe Render2D* gl(Render2D* _pRender, Render2D.RenderTypes _Type)
+	internal static unsafe Render2D* render2d_construct(Render2D* _pRender, Render2D.RenderTypes _Type)
 	{
 		_pRender->mhSurface = GCHandle.ToIntPtr(GCHandle.Alloc(new Render2D.Surface()));
 		return _pRender;
 	}
 
-	internal static unsafe void gm(Render2D* _pRender)
+	internal static unsafe void render2d_destruct(Render2D* _pRender)
 	{
 		Render2D.Get(_pRender).Detach();
 		GCHandle.FromIntPtr(_pRender->mhSurface).Free();
 		_pRender->mhSurface = IntPtr.Zero;
 	}
 
-	internal static unsafe void gn(Render2D* _pRender, Render2D.QuadRenderModes _Mode)
+	internal static unsafe void render2d_set_quad_mode(Render2D* _pRender, Render2D.QuadRenderModes _Mode)
 	{
 		Render2D.Get(_pRender).mQuadMode = _Mode;
 	}
 
-	internal static unsafe void go(Render2D* _pRender, Render2D.AspectRatio _Aspect, Render2D.ResizeTypes _Resize)
+	internal static unsafe void render2d_set_aspect_ratio(Render2D* _pRender, Render2D.AspectRatio _Aspect, Render2D.ResizeTypes _Resize)
 	{
 		Render2D.Surface pSurface = Render2D.Get(_pRender);
 
@@ -313,7 +313,7 @@ internal partial class Module1
 		pSurface.mResize = _Resize;
 	}
 
-	internal static unsafe void gp(Render2D* _pRender, Render2D.HAlign _HAlign, Render2D.VAlign _VAlign)
+	internal static unsafe void render2d_set_align(Render2D* _pRender, Render2D.HAlign _HAlign, Render2D.VAlign _VAlign)
 	{
 		Render2D.Surface pSurface = Render2D.Get(_pRender);
 
@@ -321,30 +321,30 @@ internal partial class Module1
 		pSurface.mVAlign = _VAlign;
 	}
 
-	internal static unsafe void gq(Render2D* _pRender, sbyte* _pFont, uint _uiSize)
+	internal static unsafe void render2d_set_font(Render2D* _pRender, sbyte* _pFont, uint _uiSize)
 	{
 		Render2D.Get(_pRender).SetFont(new string(_pFont), _uiSize);
 	}
 
-	internal static unsafe void gr(Render2D* _pRender, HWND__* _hWnd, int _iWidth, int _iHeight, Render2D.AspectRatio _Aspect, Render2D.ResizeTypes _Resize, Render2D.HAlign _HAlign, Render2D.VAlign _VAlign)
+	internal static unsafe void render2d_init(Render2D* _pRender, HWND__* _hWnd, int _iWidth, int _iHeight, Render2D.AspectRatio _Aspect, Render2D.ResizeTypes _Resize, Render2D.HAlign _HAlign, Render2D.VAlign _VAlign)
 	{
-		gr(_pRender, _hWnd);
-		fz(_pRender, _iWidth, _iHeight);
-		go(_pRender, _Aspect, _Resize);
-		gp(_pRender, _HAlign, _VAlign);
+		render2d_init(_pRender, _hWnd);
+		render2d_set_size(_pRender, _iWidth, _iHeight);
+		render2d_set_aspect_ratio(_pRender, _Aspect, _Resize);
+		render2d_set_align(_pRender, _HAlign, _VAlign);
 	}
 
-	internal static unsafe void gr(Render2D* _pRender, HWND__* _hWnd)
+	internal static unsafe void render2d_init(Render2D* _pRender, HWND__* _hWnd)
 	{
 		Render2D.Get(_pRender).Attach(Control.FromHandle((IntPtr)_hWnd));
 	}
 
-	internal static unsafe void gs(Render2D* _pRender)
+	internal static unsafe void render2d_terminate(Render2D* _pRender)
 	{
 		Render2D.Get(_pRender).Detach();
 	}
 
-	internal static unsafe void gt(Render2D* _pRender)
+	internal static unsafe void render2d_render(Render2D* _pRender)
 	{
 		Render2D.Get(_pRender).Draw();
 	}
@@ -352,7 +352,7 @@ internal partial class Module1
 	/// <summary>
 	/// Fills the pixel buffer with one ARGB colour.
 	/// </summary>
-	internal static unsafe void gu(Render2D* _pRender, uint _uiColor)
+	internal static unsafe void render2d_clear(Render2D* _pRender, uint _uiColor)
 	{
 		Render2D.Surface pSurface = Render2D.Get(_pRender);
 
@@ -363,10 +363,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Locks the pixel buffer for writing until gx: returns its first pixel, row after row, and
+	/// Locks the pixel buffer for writing until render2d_end_pixel_update: returns its first pixel, row after row, and
 	/// the pitch in pixels.
 	/// </summary>
-	internal static unsafe uint* gv(Render2D* _pRender, uint* _pPitch)
+	internal static unsafe uint* render2d_start_pixel_update(Render2D* _pRender, uint* _pPitch)
 	{
 		Render2D.Surface pSurface = Render2D.Get(_pRender);
 
@@ -379,7 +379,7 @@ internal partial class Module1
 	/// Control coordinates to buffer pixel, the inverse of where Render draws the buffer. A point
 	/// gives -1, -1 while the buffer has no size.
 	/// </summary>
-	internal static unsafe void gw(Render2D* _pRender, int _iScreenX, int _iScreenY, int* _pLocalX, int* _pLocalY)
+	internal static unsafe void render2d_screen_to_local(Render2D* _pRender, int _iScreenX, int _iScreenY, int* _pLocalX, int* _pLocalY)
 	{
 		Render2D.Surface pSurface = Render2D.Get(_pRender);
 
@@ -396,7 +396,7 @@ internal partial class Module1
 		*_pLocalY = (int)Math.Floor((_iScreenY - oQuad.Y) * pSurface.miHeight / oQuad.Height);
 	}
 
-	internal static unsafe void gx(Render2D* _pRender)
+	internal static unsafe void render2d_end_pixel_update(Render2D* _pRender)
 	{
 		Render2D.Surface pSurface = Render2D.Get(_pRender);
 
@@ -406,80 +406,80 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void gy(Render2D* _pRender)
+	internal static unsafe void render2d_clear_text(Render2D* _pRender)
 	{
 		Render2D.Get(_pRender).mTexts.Clear();
 	}
 
 	/// <summary>
-	/// Adds a text drawn over the buffer at control position x, y on each Render, until gy.
+	/// Adds a text drawn over the buffer at control position x, y on each Render, until render2d_clear_text.
 	/// </summary>
-	internal static unsafe void gz(Render2D* _pRender, uint _uiX, uint _uiY, uint _uiColor, sbyte* _pText)
+	internal static unsafe void render2d_print(Render2D* _pRender, uint _uiX, uint _uiY, uint _uiColor, sbyte* _pText)
 	{
 		Render2D.Get(_pRender).mTexts.Add(new Render2D.TextItem { muiX = _uiX, muiY = _uiY, muiColor = _uiColor, msText = new string(_pText) });
 	}
 
-	internal static unsafe void fn(Render2D* _pRender, uint _uiColor)
+	internal static unsafe void render2d_set_clear_color(Render2D* _pRender, uint _uiColor)
 	{
 		Render2D.Get(_pRender).muiClearColor = _uiColor;
 	}
 
-	internal static unsafe uint fo(Render2D* _pRender)
+	internal static unsafe uint render2d_get_clear_color(Render2D* _pRender)
 	{
 		return Render2D.Get(_pRender).muiClearColor;
 	}
 
-	internal static unsafe int fp(Render2D* _pRender)
+	internal static unsafe int render2d_get_width(Render2D* _pRender)
 	{
 		return Render2D.Get(_pRender).miWidth;
 	}
 
-	internal static unsafe int fq(Render2D* _pRender)
+	internal static unsafe int render2d_get_height(Render2D* _pRender)
 	{
 		return Render2D.Get(_pRender).miHeight;
 	}
 
-	internal static unsafe void fr(Render2D* _pRender, float _fOffset)
+	internal static unsafe void render2d_set_offset_z(Render2D* _pRender, float _fOffset)
 	{
 		Render2D.Get(_pRender).mfOffsetZ = _fOffset;
 	}
 
-	internal static unsafe float fs(Render2D* _pRender)
+	internal static unsafe float render2d_get_offset_z(Render2D* _pRender)
 	{
 		return Render2D.Get(_pRender).mfOffsetZ;
 	}
 
-	internal static unsafe void ft(Render2D* _pRender, float _fOffset)
+	internal static unsafe void render2d_set_offset_y(Render2D* _pRender, float _fOffset)
 	{
 		Render2D.Get(_pRender).mfOffsetY = _fOffset;
 	}
 
-	internal static unsafe float fu(Render2D* _pRender)
+	internal static unsafe float render2d_get_offset_y(Render2D* _pRender)
 	{
 		return Render2D.Get(_pRender).mfOffsetY;
 	}
 
-	internal static unsafe void fv(Render2D* _pRender, float _fOffset)
+	internal static unsafe void render2d_set_offset_x(Render2D* _pRender, float _fOffset)
 	{
 		Render2D.Get(_pRender).mfOffsetX = _fOffset;
 	}
 
-	internal static unsafe float fw(Render2D* _pRender)
+	internal static unsafe float render2d_get_offset_x(Render2D* _pRender)
 	{
 		return Render2D.Get(_pRender).mfOffsetX;
 	}
 
-	internal static unsafe bool fx(Render2D* _pRender)
+	internal static unsafe bool render2d_is_need_clamp(Render2D* _pRender)
 	{
 		return Render2D.Get(_pRender).mbClamp;
 	}
 
-	internal static unsafe void fy(Render2D* _pRender, bool _bClamp)
+	internal static unsafe void render2d_set_need_clamp(Render2D* _pRender, bool _bClamp)
 	{
 		Render2D.Get(_pRender).mbClamp = _bClamp;
 	}
 
-	internal static unsafe void fz(Render2D* _pRender, int _iWidth, int _iHeight)
+	internal static unsafe void render2d_set_size(Render2D* _pRender, int _iWidth, int _iHeight)
 	{
 		Render2D.Get(_pRender).SetSize(_iWidth, _iHeight);
 	}

@@ -1,10 +1,10 @@
 // Stand-in for the native SNES core (bsnes 0.85 with the debugger's extensions) that
-// Module1.snes_* bound to. It keeps real-size memories (ROM, WRAM, SRAM, I/O registers behind a
-// LoROM bus, APU RAM, VRAM, OAM, CGRAM), the 65816 registers as values, the code/data map, labels,
-// break maps, a call stack and the controller ports. It does not emulate the machine: running walks
-// the PC from instruction to instruction (following JSR/JSL/RTS/RTL and the width flags) and stops
-// where the exec break map marks the PC; breaks reach the program through Module1.cy. A step is
-// a request that the next frame carries out before it breaks.
+// NativeBindings.snes_* bound to. It keeps real-size memories (ROM, WRAM, SRAM, I/O registers
+// behind a LoROM bus, APU RAM, VRAM, OAM, CGRAM), the 65816 registers as values, the code/data map,
+// labels, break maps, a call stack and the controller ports. It does not emulate the machine:
+// running walks the PC from instruction to instruction (following JSR/JSL/RTS/RTL and the width
+// flags) and stops where the exec break map marks the PC; breaks reach the program through
+// NativeBindings.CPUBreak. A step is a request that the next frame carries out before it breaks.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -44,7 +44,7 @@ internal unsafe struct PPURegs
 	public byte TM, TS;
 }
 
-internal partial class Module1
+internal partial class NativeBindings
 {
 	private const uint SNES_BUS_SIZE = 0x1000000;
 	private const uint SNES_WRAM_SIZE = 0x20000;
@@ -675,7 +675,7 @@ internal partial class Module1
 	{
 		mbSnesRunning = mbSnesPauseRequest = mbSnesStep = false;
 		mbSnesPaused = true;
-		cy(0);
+		CPUBreak(0);
 	}
 
 	/// <summary>

@@ -59,7 +59,7 @@ namespace Marmelade.Core
 			if(uiSize != muiSize || mpSaveData == null)
 			{
 				Clear();
-				mpSaveData = (byte*)Module1.@new(uiSize);
+				mpSaveData = (byte*)NativeBindings.@new(uiSize);
 				muiSize = uiSize;
 			}
 
@@ -76,7 +76,7 @@ namespace Marmelade.Core
 		{
 			if(mpSaveData != null)
 			{
-				Module1.delete(mpSaveData);
+				NativeBindings.delete(mpSaveData);
 			}
 			mpSaveData = null;
 			muiSize = 0;

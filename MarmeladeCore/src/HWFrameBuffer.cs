@@ -16,8 +16,8 @@ namespace Marmelade.Core
 		/// </summary>
 		public UInt32[,] StartPixelUpdate()
 		{
-			int iWidth = Module1.fp(this.mpRender);
-			int iHeight = Module1.fq(this.mpRender);
+			int iWidth = NativeBindings.render2d_get_width(this.mpRender);
+			int iHeight = NativeBindings.render2d_get_height(this.mpRender);
 
 			if (iWidth <= 0 || iHeight <= 0)
 			{
@@ -45,11 +45,11 @@ namespace Marmelade.Core
 			}
 
 			UInt32 uiPitch;
-			mpRawBuffer = Module1.gv(this.mpRender, &uiPitch);
+			mpRawBuffer = NativeBindings.render2d_start_pixel_update(this.mpRender, &uiPitch);
 			muiPitch = uiPitch;
 
-			int iHeight = Math.Min(mBuffer.GetLength(0), Module1.fq(this.mpRender));
-			int iWidth = Math.Min(mBuffer.GetLength(1), Module1.fp(this.mpRender));
+			int iHeight = Math.Min(mBuffer.GetLength(0), NativeBindings.render2d_get_height(this.mpRender));
+			int iWidth = Math.Min(mBuffer.GetLength(1), NativeBindings.render2d_get_width(this.mpRender));
 			for (int iY = 0; iY < iHeight; iY++)
 			{
 				for (int iX = 0; iX < iWidth; iX++)
@@ -58,7 +58,7 @@ namespace Marmelade.Core
 				}
 			}
 
-			Module1.gx(this.mpRender);
+			NativeBindings.render2d_end_pixel_update(this.mpRender);
 			mpRawBuffer = null;
 			mbValidBuffer = false;
 		}
@@ -70,7 +70,7 @@ namespace Marmelade.Core
 		{
 			int iX, iY;
 
-			Module1.gw(this.mpRender, _ScreenPos.X, _ScreenPos.Y, &iX, &iY);
+			NativeBindings.render2d_screen_to_local(this.mpRender, _ScreenPos.X, _ScreenPos.Y, &iX, &iY);
 			return new Point(iX, iY);
 		}
 	}

@@ -66,8 +66,8 @@ namespace Marmelade.Core
 		{
 			if (!mbInit)
 			{
-				Module1.snes_set_window((HWND__*)_pRenderPanel.Handle.ToPointer());
-				Module1.snes_init();
+				NativeBindings.snes_set_window((HWND__*)_pRenderPanel.Handle.ToPointer());
+				NativeBindings.snes_init();
 				mbInit = true;
 			}
 			return true;
@@ -75,7 +75,7 @@ namespace Marmelade.Core
 
 		public override unsafe bool ChangeRenderPanel(Control _pRenderPanel)
 		{
-			Module1.snes_set_window((HWND__*)_pRenderPanel.Handle.ToPointer());
+			NativeBindings.snes_set_window((HWND__*)_pRenderPanel.Handle.ToPointer());
 			return true;
 		}
 
@@ -83,7 +83,7 @@ namespace Marmelade.Core
 		{
 			if ((mbInit) && (mbROMLoaded))
 			{
-				Module1.snes_run();
+				NativeBindings.snes_run();
 			}
 		}
 
@@ -94,7 +94,7 @@ namespace Marmelade.Core
 		{
 			if (mbInit)
 			{
-				Module1.snes_video_refresh();
+				NativeBindings.snes_video_refresh();
 			}
 		}
 
@@ -114,7 +114,7 @@ namespace Marmelade.Core
 			if (mbInit)
 			{
 				SaveSRAM();
-				Module1.snes_term();
+				NativeBindings.snes_term();
 				mbInit = false;
 				mbROMLoaded = false;
 			}
@@ -137,13 +137,13 @@ namespace Marmelade.Core
 			SaveSRAM();
 			byte[] raw = File.ReadAllBytes(_sPathFile);
 			fixed (byte* pData = raw)
-				mbROMLoaded = Module1.snes_load_cartridge_normal(null, pData, (uint)raw.Length);
+				mbROMLoaded = NativeBindings.snes_load_cartridge_normal(null, pData, (uint)raw.Length);
 
 			if (mbROMLoaded)
 			{
 				mLastRom = _sPathFile;
 				LoadSRAM();
-				Module1.snes_power();
+				NativeBindings.snes_power();
 			}
 			return mbROMLoaded;
 		}
@@ -244,17 +244,17 @@ namespace Marmelade.Core
 
 		public override bool IsNeedBreak()
 		{
-			return Module1.snes_cpu_is_need_break();
+			return NativeBindings.snes_cpu_is_need_break();
 		}
 
 		public override void Play()
 		{
-			Module1.snes_cpu_play();
+			NativeBindings.snes_cpu_play();
 		}
 
 		public override void Break()
 		{
-			Module1.snes_cpu_pause();
+			NativeBindings.snes_cpu_pause();
 		}
 
 		#endregion
@@ -274,8 +274,8 @@ namespace Marmelade.Core
 				string sPathSRAM = System.IO.Path.GetDirectoryName(mLastRom) + "\\" + System.IO.Path.GetFileNameWithoutExtension(mLastRom) + ".srm";
 				mLastRom = null;
 
-				uiSRAMSize = Module1.snes_get_memory_size(0);
-				byte* pData = Module1.snes_get_memory_data(0);
+				uiSRAMSize = NativeBindings.snes_get_memory_size(0);
+				byte* pData = NativeBindings.snes_get_memory_data(0);
 				// Cartridges without battery memory report size 0, and then no file is written.
 				if (uiSRAMSize > 0)
 				{
@@ -298,12 +298,12 @@ namespace Marmelade.Core
 			if (File.Exists(sPathSRAM))
 			{
 				byte[] raw = File.ReadAllBytes(sPathSRAM);
-				uiSRAMSize = Module1.snes_get_memory_size(0);
+				uiSRAMSize = NativeBindings.snes_get_memory_size(0);
 				// A file whose size differs from the cartridge memory is ignored, so a save from
 				// another game or a damaged file never overruns the buffer.
 				if (raw.Length == uiSRAMSize)
 				{
-					byte* pData = Module1.snes_get_memory_data(0);
+					byte* pData = NativeBindings.snes_get_memory_data(0);
 					for (ui = 0; ui < uiSRAMSize; ++ui)
 						*(pData+ui) = raw[ui];
 				}

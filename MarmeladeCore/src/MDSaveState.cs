@@ -55,24 +55,24 @@ namespace Marmelade.Core
 					// On a failed save the buffer is released and the size reset, so IsValid
 					// reports false afterwards.
 					muiSize = 0;
-					Module1.delete(mpSaveData);
+					NativeBindings.delete(mpSaveData);
 					mpSaveData = null;
 					return false;
 				}
 			} else {
 				if( mpSaveData != null)
 				{
-					Module1.delete(mpSaveData);
+					NativeBindings.delete(mpSaveData);
 				}
 
 				size = Module.GetStateSize();
 				muiSize = size;
 
-				mpSaveData = (byte*)Module1.@new( size );
+				mpSaveData = (byte*)NativeBindings.@new( size );
 				if(!Module.SaveStateToBuffer( mpSaveData, (muiSize) ) )
 				{
 					muiSize = 0;
-					Module1.delete(mpSaveData);
+					NativeBindings.delete(mpSaveData);
 					mpSaveData = null;
 					return false;
 				}
@@ -88,7 +88,7 @@ namespace Marmelade.Core
 				byte *p = mpSaveData;
 				if(p != null)
 				{
-					Module1.delete(mpSaveData);
+					NativeBindings.delete(mpSaveData);
 					mpSaveData = null;
 				}
 			}

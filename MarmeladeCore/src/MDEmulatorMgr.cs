@@ -67,7 +67,7 @@ namespace Marmelade.Core
 			{
 				IntPtr hWindow = _pMainWindow.Handle;
 				IntPtr hEmu = _pRenderPanel.Handle;
-				mbInit = Module1.iq((HWND__*)hEmu.ToPointer(), (HWND__*)hWindow.ToPointer());
+				mbInit = NativeBindings.md_init((HWND__*)hEmu.ToPointer(), (HWND__*)hWindow.ToPointer());
 				return mbInit;
 			}
 			// TRUE means OK; the core is treated as already loaded.
@@ -77,7 +77,7 @@ namespace Marmelade.Core
 		public override bool ChangeRenderPanel(Control _pRenderPanel)
 		{
 			IntPtr hEmu = _pRenderPanel.Handle;
-			Module1.ip((HWND__*)hEmu.ToPointer());
+			NativeBindings.md_set_window((HWND__*)hEmu.ToPointer());
 
 			return true;
 		}
@@ -86,24 +86,24 @@ namespace Marmelade.Core
 		{
 			if ((mbInit) && (mbROMLoaded))
 			{
-				Module1.ii();
+				NativeBindings.md_do_frame();
 			}
 		}
 		public override void DoBreakFrame()
 		{
-			Module1.ik();
+			NativeBindings.md_do_break_frame();
 		}
 
 		public override void ClearSound()
 		{
-			Module1.iu();
+			NativeBindings.md_clear_sound();
 		}
 
 		public override void Close()
 		{
 			if (mbInit)
 			{
-				Module1.ij();
+				NativeBindings.md_close();
 				mbInit = false;
 			}
 		}
@@ -123,7 +123,7 @@ namespace Marmelade.Core
 			// survive the conversion.
 			IntPtr hPathPtr = Marshal.StringToHGlobalAnsi(_sPathFile);
 			sbyte* sPath = (sbyte*)hPathPtr.ToPointer();
-			mbROMLoaded = Module1.ix(sPath);
+			mbROMLoaded = NativeBindings.md_open_rom(sPath);
 			Marshal.FreeHGlobal((IntPtr)sPath);
 
 			return mbROMLoaded;
@@ -227,19 +227,19 @@ namespace Marmelade.Core
 		public override bool IsNeedBreak()
 		{
 			// A break is needed when either of the two core conditions is set.
-			return Module1.il() || Module1.ir();
+			return NativeBindings.m68k_is_need_break() || NativeBindings.z80_is_need_break();
 		}
 
 		public override void Play()
 		{
 			// Both calls are made, in this order, to resume emulation.
-			Module1.iw();
-			Module1.iv();
+			NativeBindings.m68k_resume();
+			NativeBindings.z80_resume();
 		}
 
 		public override void Break()
 		{
-			Module1.io();
+			NativeBindings.md_break();
 		}
 
 		#endregion

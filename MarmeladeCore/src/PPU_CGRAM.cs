@@ -4,26 +4,26 @@ using System.Runtime.InteropServices;
 namespace Marmelade.Core
 {
     /// <summary>
-    /// Sprite attribute memory, reported as 512 bytes, with no code/data map.
+    /// The palette RAM is 512 bytes, which is 256 colours at two bytes each, with no code/data map.
     /// </summary>
-    public class PPU_OAM : Memory
+    public class PPU_CGRAM : Memory
     {
-        private const UInt32 SNES_MEMORY_OAM = 4;
+        private const UInt32 SNES_MEMORY_CGRAM = 5;
 
         public override String GetName()
         {
-            return "PPU OAM";
+            return "PPU CGRAM";
         }
 
         public override Int32 GetByte(UInt32 _uiPosition)
         {
-            // Native memory space id 4 holds OAM.
-            return Module1.snes_debug_read((UInt32)SNES_MEMORY_OAM, _uiPosition);
+            // Native memory space id 5 holds CGRAM, the same id PPUTilesMap reads colours from.
+            return NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_CGRAM, _uiPosition);
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public override Boolean SetByte(UInt32 _uiPosition, Byte _Value)
         {
-            return Module1.snes_debug_write((UInt32)SNES_MEMORY_OAM, _uiPosition, _Value);
+            return NativeBindings.snes_debug_write((UInt32)SNES_MEMORY_CGRAM, _uiPosition, _Value);
         }
 
         public override UInt32 GetSize()
@@ -34,5 +34,6 @@ namespace Marmelade.Core
         {
             return null;
         }
+
     }
 }

@@ -90,7 +90,7 @@ namespace Marmelade.Core
 		override public Color GetPaletteColor(int _iPalette, int _iColorIndex)
 		{
 			UInt32 uiPos = (UInt32)((_iPalette * 16 + _iColorIndex) * 2);
-			Int32 iColor = Module1.snes_debug_read(SNES_MEMORY_CGRAM, uiPos) | (Module1.snes_debug_read(SNES_MEMORY_CGRAM, uiPos + 1) << 8);
+			Int32 iColor = NativeBindings.snes_debug_read(SNES_MEMORY_CGRAM, uiPos) | (NativeBindings.snes_debug_read(SNES_MEMORY_CGRAM, uiPos + 1) << 8);
 
 			return Color.FromArgb((iColor & 31) << 3, ((iColor >> 5) & 31) << 3, ((iColor >> 10) & 31) << 3);
 		}

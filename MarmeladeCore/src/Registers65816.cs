@@ -37,7 +37,7 @@ namespace Marmelade.Core
 		{
 			CPURegister sRegs;
 
-			Module1.snes_debug_get_cpu_register(&sRegs);
+			NativeBindings.snes_debug_get_cpu_register(&sRegs);
 			switch (_iIndex)
 			{
 				case 0:
@@ -71,7 +71,7 @@ namespace Marmelade.Core
 			if (!uint.TryParse(_Value, System.Globalization.NumberStyles.HexNumber, null, out uiValue))
 				return;
 
-			Module1.snes_debug_get_cpu_register(&sRegs);
+			NativeBindings.snes_debug_get_cpu_register(&sRegs);
 			switch (_iIndex)
 			{
 				case 0:
@@ -99,14 +99,14 @@ namespace Marmelade.Core
 					sRegs.P = (byte)uiValue;
 					break;
 			}
-			Module1.snes_debug_set_cpu_register(&sRegs);
+			NativeBindings.snes_debug_set_cpu_register(&sRegs);
 		}
 
 		public override unsafe uint GetRunningAddr()
 		{
 			CPURegister sRegs;
 
-			Module1.snes_debug_get_cpu_register(&sRegs);
+			NativeBindings.snes_debug_get_cpu_register(&sRegs);
 			return sRegs.PC;
 		}
 
@@ -114,7 +114,7 @@ namespace Marmelade.Core
 		{
 			CPURegister sRegs;
 
-			Module1.snes_debug_get_cpu_register(&sRegs);
+			NativeBindings.snes_debug_get_cpu_register(&sRegs);
 			return sRegs.S;
 		}
 

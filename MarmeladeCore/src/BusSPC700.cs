@@ -4,32 +4,33 @@ using System.Runtime.InteropServices;
 namespace Marmelade.Core
 {
     /// <summary>
-    /// The palette RAM is 512 bytes, which is 256 colours at two bytes each, with no code/data map.
+    /// The SPC700 audio CPU bus has a 64 KiB address space and no code/data map.
     /// </summary>
-    public class PPU_CGRAM : Memory
+    public class BusSPC700 : Memory
     {
-        private const UInt32 SNES_MEMORY_CGRAM = 5;
+        private const UInt32 SNES_MEMORY_APUBUS = 1;
 
         public override String GetName()
         {
-            return "PPU CGRAM";
+            return "Bus SPC700";
         }
 
         public override Int32 GetByte(UInt32 _uiPosition)
         {
-            // Native memory space id 5 holds CGRAM, the same id PPUTilesMap reads colours from.
-            return Module1.snes_debug_read((UInt32)SNES_MEMORY_CGRAM, _uiPosition);
+            // Native memory space id 1 is the APU bus view.
+            return NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_APUBUS, _uiPosition);
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public override Boolean SetByte(UInt32 _uiPosition, Byte _Value)
         {
-            return Module1.snes_debug_write((UInt32)SNES_MEMORY_CGRAM, _uiPosition, _Value);
+            return NativeBindings.snes_debug_write((UInt32)SNES_MEMORY_APUBUS, _uiPosition, _Value);
         }
 
         public override UInt32 GetSize()
         {
-            return 512;
+            return 0x10000;
         }
+
         public override MemoryMap GetMap()
         {
             return null;

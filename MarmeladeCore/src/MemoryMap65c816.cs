@@ -40,7 +40,7 @@ namespace Marmelade.Core
         {
             sbyte* cString;
 
-            cString = Module1.snes_debug_cpu_get_bus_map_name(_uiPosition);
+            cString = NativeBindings.snes_debug_cpu_get_bus_map_name(_uiPosition);
             if (cString != null)
                 return new String(cString);
             else
@@ -88,12 +88,12 @@ namespace Marmelade.Core
             UInt32 uiPreviousMap3;
 
             // Get mapping
-            uiMap = Module1.snes_debug_cpu_get_map(_uiPosition);
+            uiMap = NativeBindings.snes_debug_cpu_get_map(_uiPosition);
             // At position 0 these subtractions wrap around to 0xFFFFFFFF and below, so the native
             // map is queried with out-of-range positions.
-            uiPreviousMap = Module1.snes_debug_cpu_get_map(_uiPosition - 1);
-            uiPreviousMap2 = Module1.snes_debug_cpu_get_map(_uiPosition - 2);
-            uiPreviousMap3 = Module1.snes_debug_cpu_get_map(_uiPosition - 3);
+            uiPreviousMap = NativeBindings.snes_debug_cpu_get_map(_uiPosition - 1);
+            uiPreviousMap2 = NativeBindings.snes_debug_cpu_get_map(_uiPosition - 2);
+            uiPreviousMap3 = NativeBindings.snes_debug_cpu_get_map(_uiPosition - 3);
 
             // Define a code from current position
             if ((uiMap & SNES_CPU_MAP_OPCODE_START) != 0)
@@ -113,8 +113,8 @@ namespace Marmelade.Core
 
                 uiXFlagTmp = (Byte)((uiPreviousMap >> 1) & 1);
                 // The byte is operand only when the opcode one byte back is longer than one byte.
-                if (Module1.snes_debug_cpu_diasm_opcode_length(
-                    (Byte)Module1.snes_debug_read((UInt32)SNES_MEMORY_BUS, _uiPosition - 1),
+                if (NativeBindings.snes_debug_cpu_diasm_opcode_length(
+                    (Byte)NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_BUS, _uiPosition - 1),
                     (uiXFlagTmp) != 0,
                     (uiEmulationFlag) != 0) > 1)
                     return MapTypes.SubCode;
@@ -126,8 +126,8 @@ namespace Marmelade.Core
                 uiEmulationFlag = (Byte)((Byte)uiPreviousMap2 & (Byte)SNES_CPU_MAP_FLAG_E);
 
                 uiMFlagTmp = (Byte)((uiPreviousMap2 >> 1) & 1);
-                if ((Module1.snes_debug_cpu_diasm_opcode_length(
-                    (Byte)Module1.snes_debug_read((UInt32)SNES_MEMORY_BUS, _uiPosition - 2),
+                if ((NativeBindings.snes_debug_cpu_diasm_opcode_length(
+                    (Byte)NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_BUS, _uiPosition - 2),
                     (uiMFlagTmp) != 0,
                     (uiEmulationFlag) != 0)) > 2)
                     return MapTypes.SubCode;
@@ -139,8 +139,8 @@ namespace Marmelade.Core
                 uiEmulationFlag = (Byte)((Byte)uiPreviousMap3 & SNES_CPU_MAP_FLAG_E);
 
                 uiMFlagTmp = (Byte)((uiPreviousMap3 >> 1) & 1);
-                if (Module1.snes_debug_cpu_diasm_opcode_length(
-                    (Byte)Module1.snes_debug_read((UInt32)SNES_MEMORY_BUS, _uiPosition - 3),
+                if (NativeBindings.snes_debug_cpu_diasm_opcode_length(
+                    (Byte)NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_BUS, _uiPosition - 3),
                     (uiMFlagTmp) != 0,
                     (uiEmulationFlag) != 0) > 3)
                     return MapTypes.SubCode;
@@ -170,7 +170,7 @@ namespace Marmelade.Core
             {
                 case MapTypes.Unknow:
                     // Clear all
-                    Module1.snes_debug_cpu_set_map(_uiPosition, 0);
+                    NativeBindings.snes_debug_cpu_set_map(_uiPosition, 0);
                     break;
                 case MapTypes.Code:
                     {
@@ -192,7 +192,7 @@ namespace Marmelade.Core
                         }
 
                         // Set as code
-                        Module1.snes_debug_cpu_set_map(_uiPosition, (Byte)(uiFlags | SNES_CPU_MAP_OPCODE_START));
+                        NativeBindings.snes_debug_cpu_set_map(_uiPosition, (Byte)(uiFlags | SNES_CPU_MAP_OPCODE_START));
                     }
                     break;
                 // SubCode can only come from a neighbouring opcode or data item, so setting it
@@ -200,13 +200,13 @@ namespace Marmelade.Core
                 case MapTypes.SubCode:
                     break;
                 case MapTypes.Data8:
-                    Module1.snes_debug_cpu_set_map(_uiPosition, SNES_CPU_MAP_DATA8);
+                    NativeBindings.snes_debug_cpu_set_map(_uiPosition, SNES_CPU_MAP_DATA8);
                     break;
                 case MapTypes.Data16:
-                    Module1.snes_debug_cpu_set_map(_uiPosition, SNES_CPU_MAP_DATA16);
+                    NativeBindings.snes_debug_cpu_set_map(_uiPosition, SNES_CPU_MAP_DATA16);
                     break;
                 case MapTypes.Data24:
-                    Module1.snes_debug_cpu_set_map(_uiPosition, SNES_CPU_MAP_DATA24);
+                    NativeBindings.snes_debug_cpu_set_map(_uiPosition, SNES_CPU_MAP_DATA24);
                     break;
             }
         }
@@ -228,17 +228,17 @@ namespace Marmelade.Core
         {
             // Only the two low map bits hold the user-visible flags; the higher bits hold the type
             // marks.
-            return (UInt32)(Module1.snes_debug_cpu_get_map(_uiPosition) & 3);
+            return (UInt32)(NativeBindings.snes_debug_cpu_get_map(_uiPosition) & 3);
         }
         public override void SetFlags(UInt32 _uiPosition, UInt32 _uiFlags)
         {
             UInt32 uiMap;
 
-            uiMap = Module1.snes_debug_cpu_get_map(_uiPosition);
+            uiMap = NativeBindings.snes_debug_cpu_get_map(_uiPosition);
 
             // Replaces the two low bits with _uiFlags and keeps all other bits. For example map
             // 0x21 with flags 2 gives 0x22.
-            Module1.snes_debug_cpu_set_map(_uiPosition, (Byte)(((uiMap ^ _uiFlags) & 3) ^ uiMap));
+            NativeBindings.snes_debug_cpu_set_map(_uiPosition, (Byte)(((uiMap ^ _uiFlags) & 3) ^ uiMap));
         }
 
         // Comment
@@ -293,7 +293,7 @@ namespace Marmelade.Core
         // Label
         public override UInt32 GetLabelCount()
         {
-            return Module1.snes_debug_cpu_get_label_count();
+            return NativeBindings.snes_debug_cpu_get_label_count();
         }
         public override unsafe UInt32 FindLabel(String _sLabelName)
         {
@@ -306,7 +306,7 @@ namespace Marmelade.Core
             LabelPtr = Marshal.StringToHGlobalAnsi(_sLabelName);
             cString = (sbyte*)LabelPtr.ToPointer();
 
-            uiPosition = Module1.snes_debug_cpu_find_label(cString);
+            uiPosition = NativeBindings.snes_debug_cpu_find_label(cString);
 
             Marshal.FreeHGlobal((IntPtr)cString);
 
@@ -319,13 +319,13 @@ namespace Marmelade.Core
         public override unsafe void FillLabelPosition(UInt32[] _LabelsPos)
         {
             fixed (UInt32* pPos = _LabelsPos)
-                Module1.snes_debug_cpu_get_label_position(pPos, (UInt32)_LabelsPos.Length);
+                NativeBindings.snes_debug_cpu_get_label_position(pPos, (UInt32)_LabelsPos.Length);
         }
         public override unsafe String GetLabel(UInt32 _uiPosition)
         {
             sbyte* cString;
 
-            cString = Module1.snes_debug_cpu_get_label(_uiPosition);
+            cString = NativeBindings.snes_debug_cpu_get_label(_uiPosition);
             if (cString != null)
                 return new String(cString);
             else
@@ -339,7 +339,7 @@ namespace Marmelade.Core
             LabelPtr = Marshal.StringToHGlobalAnsi(_sLabelName);
             cString = (sbyte*)LabelPtr.ToPointer();
 
-            Module1.snes_debug_cpu_set_label(_uiPosition, cString);
+            NativeBindings.snes_debug_cpu_set_label(_uiPosition, cString);
 
             Marshal.FreeHGlobal((IntPtr)cString);
         }
@@ -356,8 +356,8 @@ namespace Marmelade.Core
 
             for (Int32 i = 0; i < SNES_CPU_MAP_SIZE; ++i)
             {
-                Module1.snes_debug_cpu_set_map((UInt32)i, 0);
-                Module1.snes_debug_cpu_set_label((UInt32)i, null);
+                NativeBindings.snes_debug_cpu_set_map((UInt32)i, 0);
+                NativeBindings.snes_debug_cpu_set_label((UInt32)i, null);
                 mComments[i] = null;
             }
         }
@@ -368,7 +368,7 @@ namespace Marmelade.Core
         private unsafe String GetROMKey()
         {
             UInt32 uiSize;
-            Byte* pRom = Module1.snes_debug_get_rom(&uiSize);
+            Byte* pRom = NativeBindings.snes_debug_get_rom(&uiSize);
             Byte[] aRom = new Byte[uiSize];
 
             if (uiSize > 0)
@@ -397,7 +397,7 @@ namespace Marmelade.Core
                     pFile.WriteLine(GetROMKey());
                     for (UInt32 i = 0; i < SNES_CPU_MAP_SIZE; ++i)
                     {
-                        Byte uiMap = Module1.snes_debug_cpu_get_map(i);
+                        Byte uiMap = NativeBindings.snes_debug_cpu_get_map(i);
                         if (uiMap != 0)
                             pFile.WriteLine("T " + i.ToString("X6") + " " + uiMap.ToString("X2"));
                         if (mComments[i] != null)
@@ -464,7 +464,7 @@ namespace Marmelade.Core
             {
                 uiPos = UInt32.Parse(aEntry[1], System.Globalization.NumberStyles.HexNumber);
                 if (aEntry[0] == "T")
-                    Module1.snes_debug_cpu_set_map(uiPos, Byte.Parse(aEntry[2], System.Globalization.NumberStyles.HexNumber));
+                    NativeBindings.snes_debug_cpu_set_map(uiPos, Byte.Parse(aEntry[2], System.Globalization.NumberStyles.HexNumber));
                 else if (aEntry[0] == "L")
                     SetLabel(uiPos, aEntry[2]);
                 else

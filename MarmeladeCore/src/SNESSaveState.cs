@@ -24,7 +24,7 @@ namespace Marmelade.Core
         {
             if (mpSaveData != null)
             {
-                Module1.delete(mpSaveData);
+                NativeBindings.delete(mpSaveData);
                 mpSaveData = null;
             }
         }
@@ -43,13 +43,13 @@ namespace Marmelade.Core
         [return: MarshalAs(UnmanagedType.U1)]
         public override unsafe bool RestoreState()
         {
-            return (mpSaveData != null) ? Module1.snes_unserialize(mpSaveData, muiSize) : false;
+            return (mpSaveData != null) ? NativeBindings.snes_unserialize(mpSaveData, muiSize) : false;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public override unsafe bool StoreCurrentState()
         {
-            UInt32 uiSize = Module1.snes_serialize_size();
+            UInt32 uiSize = NativeBindings.snes_serialize_size();
             byte* pMem;
 
             // The buffer only grows; a smaller state reuses it and keeps the larger size, so
@@ -57,19 +57,19 @@ namespace Marmelade.Core
             if (uiSize > muiSize)
             {
                 // Resize buffer
-                Module1.delete(mpSaveData);
+                NativeBindings.delete(mpSaveData);
                 mpSaveData = null;
 
                 muiSize = uiSize;
-                pMem = (byte*)Module1.@new(uiSize);
+                pMem = (byte*)NativeBindings.@new(uiSize);
                 mpSaveData = pMem;
             }
 
             // On failure the buffer is freed and muiSize reset, so the next store allocates anew.
-            if (!Module1.snes_serialize(mpSaveData, muiSize))
+            if (!NativeBindings.snes_serialize(mpSaveData, muiSize))
             {
                 // Have error
-                Module1.delete(mpSaveData);
+                NativeBindings.delete(mpSaveData);
                 mpSaveData = null;
                 muiSize = 0;
 

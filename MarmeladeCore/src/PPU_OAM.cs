@@ -4,37 +4,35 @@ using System.Runtime.InteropServices;
 namespace Marmelade.Core
 {
     /// <summary>
-    /// The SPC700 audio CPU bus has a 64 KiB address space and no code/data map.
+    /// Sprite attribute memory, reported as 512 bytes, with no code/data map.
     /// </summary>
-    public class BusSPC700 : Memory
+    public class PPU_OAM : Memory
     {
-        private const UInt32 SNES_MEMORY_APUBUS = 1;
+        private const UInt32 SNES_MEMORY_OAM = 4;
 
         public override String GetName()
         {
-            return "Bus SPC700";
+            return "PPU OAM";
         }
 
         public override Int32 GetByte(UInt32 _uiPosition)
         {
-            // Native memory space id 1 is the APU bus view.
-            return Module1.snes_debug_read((UInt32)SNES_MEMORY_APUBUS, _uiPosition);
+            // Native memory space id 4 holds OAM.
+            return NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_OAM, _uiPosition);
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public override Boolean SetByte(UInt32 _uiPosition, Byte _Value)
         {
-            return Module1.snes_debug_write((UInt32)SNES_MEMORY_APUBUS, _uiPosition, _Value);
+            return NativeBindings.snes_debug_write((UInt32)SNES_MEMORY_OAM, _uiPosition, _Value);
         }
 
         public override UInt32 GetSize()
         {
-            return 0x10000;
+            return 512;
         }
-
         public override MemoryMap GetMap()
         {
             return null;
         }
-
     }
 }

@@ -62,7 +62,7 @@ namespace Marmelade.Core
                 }
 
                 fixed (Byte* pMap = aMap)
-                    Module1.snes_debug_set_breakmap(uiMem, pMap);
+                    NativeBindings.snes_debug_set_breakmap(uiMem, pMap);
             }
         }
     }

@@ -134,7 +134,7 @@ namespace Marmelade.Core
 
             // The UI type index is passed through unchanged, including the "None" offset, so the
             // native side must use the same numbering as smDeviceName.
-            Module1.snes_set_controller_port_device((ucPort != 0), (UInt32)_iDeviceTypeIndex);
+            NativeBindings.snes_set_controller_port_device((ucPort != 0), (UInt32)_iDeviceTypeIndex);
         }
     }
 }

@@ -1,9 +1,9 @@
-internal partial class Module1
+internal partial class NativeBindings
 {
     /// <summary>
-    /// Index in ConsoleMgr.Consoles of the external module whose input de reads.
+    /// Index in ConsoleMgr.Consoles of the external module whose input ModuleInputState reads.
     /// </summary>
-    internal static uint al;
+    internal static uint guiModuleIndex;
     
     internal static bool gSNESInputInit;
     
@@ -11,9 +11,9 @@ internal partial class Module1
     
     /// <summary>
     /// Raises a break and then a run on the CPU at index 1 of the Megadrive emulator, if that
-    /// emulator is registered. Unlike cx, this does not check the CPU for null.
+    /// emulator is registered. Unlike MD68KBreak, this does not check the CPU for null.
     /// </summary>
-    internal static void cw() {
+    internal static void MDZ80Break() {
         Marmelade.Core.EmulatorMgr emulator = Marmelade.Core.ConsoleMgr.GetEmulator("Megadrive", "Gens KMod");
         if (emulator != null)
         {
@@ -27,7 +27,7 @@ internal partial class Module1
     /// <summary>
     /// Does the same for CPU 0, and does nothing when that CPU slot is null.
     /// </summary>
-    internal static void cx() {
+    internal static void MD68KBreak() {
         Marmelade.Core.EmulatorMgr emulator = Marmelade.Core.ConsoleMgr.GetEmulator("Megadrive", "Gens KMod");
         if (emulator != null)
         {
@@ -67,7 +67,7 @@ internal partial class Module1
         return 0u;
     }
     
-    internal static void cy(uint _uiCPUIndex) {
+    internal static void CPUBreak(uint _uiCPUIndex) {
         if (Marmelade.Core.ConsoleMgr.RunningEmulator != null)
         {
             Marmelade.Core.EmulatorMgr emulator = Marmelade.Core.ConsoleMgr.RunningEmulator;
@@ -85,8 +85,8 @@ internal partial class Module1
     /// hold at least that many floats, and returns the device id. The device id returned by
     /// GetDeviceOnPort is also passed to GetDeviceInputCount.
     /// </summary>
-    internal static unsafe uint de(uint _uiPort, uint* _uiInputCount, float* _pfInputValues) {
-        Marmelade.Core.InputMgr input = Marmelade.Core.ConsoleMgr.Consoles[(int)al].GetInputMgr();
+    internal static unsafe uint ModuleInputState(uint _uiPort, uint* _uiInputCount, float* _pfInputValues) {
+        Marmelade.Core.InputMgr input = Marmelade.Core.ConsoleMgr.Consoles[(int)guiModuleIndex].GetInputMgr();
         uint device = (uint)input.GetDeviceOnPort((int)_uiPort);
         uint inputCount = (uint)input.GetDeviceInputCount((int)device);
         *_uiInputCount = inputCount;

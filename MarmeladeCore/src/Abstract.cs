@@ -163,7 +163,7 @@ namespace Marmelade.Core
 		// Methods
 		public override uint GetCallCount()
 		{
-			return Module1.snes_cpu_callstack_size();
+			return NativeBindings.snes_cpu_callstack_size();
 		}
 
 		/// <summary>
@@ -174,7 +174,7 @@ namespace Marmelade.Core
 			if (_uiIndex < this.GetCallCount())
 			{
 				StackInfo info;
-				Module1.snes_cpu_callstack_get(_uiIndex, &info);
+				NativeBindings.snes_cpu_callstack_get(_uiIndex, &info);
 				return new CallInfo
 				{
 					uiRootAddress = info.uiRootAddress,
@@ -191,7 +191,7 @@ namespace Marmelade.Core
 		// Methods
 		public override uint GetCallCount()
 		{
-			return Module1.fm();
+			return NativeBindings.m68k_cpu_callstack_size();
 		}
 
 		public unsafe override CallInfo GetCallInfo(uint _uiIndex)
@@ -199,7 +199,7 @@ namespace Marmelade.Core
 			if (_uiIndex < this.GetCallCount())
 			{
 				CallInfo info;
-				Gens.CallInformation* informationPtr = Module1.fl(_uiIndex);
+				Gens.CallInformation* informationPtr = NativeBindings.m68k_cpu_callstack_get(_uiIndex);
 				info = new CallInfo
 				{
 					uiRootAddress = (uint)informationPtr->x04_addr
@@ -208,7 +208,7 @@ namespace Marmelade.Core
 				// entry 0 has none, so it reports its own root address and stack position 0.
 				if (_uiIndex > 0)
 				{
-					Gens.CallInformation* informationPtr2 = Module1.fl(_uiIndex - 1);
+					Gens.CallInformation* informationPtr2 = NativeBindings.m68k_cpu_callstack_get(_uiIndex - 1);
 					info.uiCallAddress = (uint)informationPtr2->x00_addr;
 					// Only the low 24 bits are kept as the stack position, for example 0x12FF8000
 					// becomes 0xFF8000.
@@ -723,14 +723,14 @@ namespace Marmelade.Core
 		public HWFrameBuffer()
 		{
 			bool bNotContructed = true;
-			// The native renderer is allocated with raw new and then constructed by the Module1
+			// The native renderer is allocated with raw new and then constructed by the NativeBindings
 			// call; the finally block frees the memory only if that construction throws.
-			Render2D* pNewRender = (Render2D*)Module1.@new(61452);
+			Render2D* pNewRender = (Render2D*)NativeBindings.@new(61452);
 			try
 			{
 				if (pNewRender != null)
 				{
-					mpRender = Module1.gl(pNewRender, Render2D.RenderTypes.x00_d3D9);
+					mpRender = NativeBindings.render2d_construct(pNewRender, Render2D.RenderTypes.x00_d3D9);
 					bNotContructed = false;
 				}
 				else
@@ -745,7 +745,7 @@ namespace Marmelade.Core
 			{
 				if (bNotContructed)
 				{
-					Module1.delete((void*)pNewRender);
+					NativeBindings.delete((void*)pNewRender);
 				}
 			}
 
@@ -758,30 +758,30 @@ namespace Marmelade.Core
 			// The native renderer is shut down first and then its memory is freed, in that order.
 			if (mpRender != null)
 			{
-				Module1.gm(mpRender);
-				Module1.delete((void*)mpRender);
+				NativeBindings.render2d_destruct(mpRender);
+				NativeBindings.delete((void*)mpRender);
 				mpRender = null;
 			}
 		}
 
 		public void SetRenderQuadMode(QuadRenderModes _QuadMode)
 		{
-			Module1.gn(this.mpRender, (Render2D.QuadRenderModes)_QuadMode);
+			NativeBindings.render2d_set_quad_mode(this.mpRender, (Render2D.QuadRenderModes)_QuadMode);
 		}
 
 		public void SetAspectRatio(AspectRatio _KeepAspectRatio, ResizeTypes _iMaxType)
 		{
-			Module1.go(this.mpRender, (Render2D.AspectRatio)_KeepAspectRatio, (Render2D.ResizeTypes)_iMaxType);
+			NativeBindings.render2d_set_aspect_ratio(this.mpRender, (Render2D.AspectRatio)_KeepAspectRatio, (Render2D.ResizeTypes)_iMaxType);
 		}
 
 		public void SetAlign(HAlign _iHAlign, VAlign _iVAlign)
 		{
-			Module1.gp(this.mpRender, (Render2D.HAlign)_iHAlign, (Render2D.VAlign)_iVAlign);
+			NativeBindings.render2d_set_align(this.mpRender, (Render2D.HAlign)_iHAlign, (Render2D.VAlign)_iVAlign);
 		}
 
 		public void SetSize(int _iWidth, int _iHeight)
 		{
-			Module1.fz(this.mpRender, _iWidth, _iHeight);
+			NativeBindings.render2d_set_size(this.mpRender, _iWidth, _iHeight);
 		}
 
 		public void SetFont(string _sFontFile, UInt32 _uiSize)
@@ -790,24 +790,24 @@ namespace Marmelade.Core
 			// afterwards; characters outside the ANSI code page are lost in the copy.
 			IntPtr _pFontFile = Marshal.StringToHGlobalAnsi(_sFontFile);
 			sbyte* pFontFile = (sbyte*)_pFontFile.ToPointer();
-			Module1.gq(this.mpRender, pFontFile, _uiSize);
+			NativeBindings.render2d_set_font(this.mpRender, pFontFile, _uiSize);
 			Marshal.FreeHGlobal(_pFontFile);
 		}
 
 		public void Init(System.Windows.Forms.Control _pHwnd, int _iWidth, int _iHeight, AspectRatio _KeepAspectRatio, ResizeTypes _iMaxType, HAlign _iHAlign, VAlign _iVAlign)
 		{
 			HWND__* pHwnd = (HWND__*)_pHwnd.Handle.ToPointer();
-			Module1.gr(this.mpRender, pHwnd, _iWidth, _iHeight, (Render2D.AspectRatio)_KeepAspectRatio, (Render2D.ResizeTypes)_iMaxType, (Render2D.HAlign)_iHAlign, (Render2D.VAlign)_iVAlign);
+			NativeBindings.render2d_init(this.mpRender, pHwnd, _iWidth, _iHeight, (Render2D.AspectRatio)_KeepAspectRatio, (Render2D.ResizeTypes)_iMaxType, (Render2D.HAlign)_iHAlign, (Render2D.VAlign)_iVAlign);
 		}
 
 		public void Init(System.Windows.Forms.Control _pHwnd)
 		{
-			Module1.gr(mpRender, (HWND__*)_pHwnd.Handle.ToPointer());
+			NativeBindings.render2d_init(mpRender, (HWND__*)_pHwnd.Handle.ToPointer());
 		}
 
 		public void Terminate()
 		{
-			Module1.gs(this.mpRender);
+			NativeBindings.render2d_terminate(this.mpRender);
 		}
 
 		public void Render()
@@ -819,24 +819,24 @@ namespace Marmelade.Core
 				EndPixelUpdate();
 			}
 			
-			Module1.gt(this.mpRender);
+			NativeBindings.render2d_render(this.mpRender);
 		}
 
 		public void Clear(UInt32 _ClearColor)
 		{
-			Module1.gu(this.mpRender, _ClearColor);
+			NativeBindings.render2d_clear(this.mpRender, _ClearColor);
 		}
 
 		public void ClearText()
 		{
-			Module1.gy(this.mpRender);
+			NativeBindings.render2d_clear_text(this.mpRender);
 		}
 		
 		public void Print(UInt32 _uiX, UInt32 _uiY, UInt32 _uiColor, String _sText)
 		{
 			IntPtr _pText = Marshal.StringToHGlobalAnsi(_sText);
 			sbyte* pText = (sbyte*)_pText.ToPointer();
-			Module1.gz(this.mpRender, _uiX, _uiY, _uiColor, pText);
+			NativeBindings.render2d_print(this.mpRender, _uiX, _uiY, _uiColor, pText);
 			Marshal.FreeHGlobal(_pText);
 		}
 
@@ -844,12 +844,12 @@ namespace Marmelade.Core
 		{
 			get
 			{
-				System.Drawing.Size Size = new System.Drawing.Size(Module1.fp(this.mpRender), Module1.fq(this.mpRender));
+				System.Drawing.Size Size = new System.Drawing.Size(NativeBindings.render2d_get_width(this.mpRender), NativeBindings.render2d_get_height(this.mpRender));
 				return Size;
 			}
 			set
 			{
-				Module1.fz(this.mpRender, value.Width, value.Height);
+				NativeBindings.render2d_set_size(this.mpRender, value.Width, value.Height);
 			}
 		}
 
@@ -857,11 +857,11 @@ namespace Marmelade.Core
 		{
 			get
 			{
-				return Module1.fw(this.mpRender);
+				return NativeBindings.render2d_get_offset_x(this.mpRender);
 			}
 			set
 			{
-				Module1.fv(this.mpRender, value);
+				NativeBindings.render2d_set_offset_x(this.mpRender, value);
 			}
 		}
 		
@@ -869,11 +869,11 @@ namespace Marmelade.Core
 		{
 			get
 			{
-				return Module1.fu(this.mpRender);
+				return NativeBindings.render2d_get_offset_y(this.mpRender);
 			}
 			set
 			{
-				Module1.ft(this.mpRender, value);
+				NativeBindings.render2d_set_offset_y(this.mpRender, value);
 			}
 		}
 		
@@ -881,11 +881,11 @@ namespace Marmelade.Core
 		{
 			get
 			{
-				return Module1.fs(this.mpRender);
+				return NativeBindings.render2d_get_offset_z(this.mpRender);
 			}
 			set
 			{
-				Module1.fr(this.mpRender, value);
+				NativeBindings.render2d_set_offset_z(this.mpRender, value);
 			}
 		}
 
@@ -893,11 +893,11 @@ namespace Marmelade.Core
 		{
 			get
 			{
-				return System.Drawing.Color.FromArgb((int)Module1.fo(mpRender));
+				return System.Drawing.Color.FromArgb((int)NativeBindings.render2d_get_clear_color(mpRender));
 			}
 			set
 			{
-				Module1.fn(mpRender, (uint)((System.Drawing.Color)value).ToArgb());
+				NativeBindings.render2d_set_clear_color(mpRender, (uint)((System.Drawing.Color)value).ToArgb());
 			}
 		}
 		
@@ -906,12 +906,12 @@ namespace Marmelade.Core
 			[return: MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 			get
 			{
-				return Module1.fx(mpRender);
+				return NativeBindings.render2d_is_need_clamp(mpRender);
 			}
 			[param: MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 			set
 			{
-				Module1.fy(mpRender, value);
+				NativeBindings.render2d_set_need_clamp(mpRender, value);
 			}
 		}
 

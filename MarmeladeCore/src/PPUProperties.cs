@@ -26,7 +26,7 @@ namespace Marmelade.Core
         {
             PPURegs sRegs;
 
-            Module1.snes_debug_ppu_get_regs(&sRegs);
+            NativeBindings.snes_debug_ppu_get_regs(&sRegs);
             if (!mbShown)
                 return true;
             fixed (PPURegs* pShown = &mShownRegs)
@@ -48,7 +48,7 @@ namespace Marmelade.Core
         {
             PPURegs sRegs;
 
-            Module1.snes_debug_ppu_get_regs(&sRegs);
+            NativeBindings.snes_debug_ppu_get_regs(&sRegs);
             mShownRegs = sRegs;
             mbShown = true;
 

@@ -505,22 +505,22 @@ namespace Marmelade.Core
 			if (!mbInit)
 			{
 				IntPtr pDll = Marshal.StringToHGlobalAnsi(mInfo.sDll);
-				mModuleDLL = Module1.LoadLibraryA((sbyte*)pDll.ToPointer());
+				mModuleDLL = NativeBindings.LoadLibraryA((sbyte*)pDll.ToPointer());
 				Marshal.FreeHGlobal(pDll);
-				void* pEntry = Module1.GetModuleEntry(mModuleDLL);
+				void* pEntry = NativeBindings.GetModuleEntry(mModuleDLL);
 				if (pEntry == null)
 				{
 					IDEFramework.ConsolePrint("Cannot load the module " + mInfo.sDll);
 					if (mModuleDLL != null)
-						Module1.FreeLibrary(mModuleDLL);
+						NativeBindings.FreeLibrary(mModuleDLL);
 					mModuleDLL = null;
 					return false;
 				}
 
-				mpAPI = (EmulatorModuleAPI*)Module1.@new((uint)sizeof(EmulatorModuleAPI));
+				mpAPI = (EmulatorModuleAPI*)NativeBindings.@new((uint)sizeof(EmulatorModuleAPI));
 				((delegate*<EmulatorModuleAPI*, void>)pEntry)(mpAPI);
-				mpAPI->vCallback_Break = (delegate*<uint, void>)&Module1.cy;
-				mpAPI->vCallback_Input = (delegate*<uint, uint*, float*, uint>)&Module1.de;
+				mpAPI->vCallback_Break = (delegate*<uint, void>)&NativeBindings.CPUBreak;
+				mpAPI->vCallback_Input = (delegate*<uint, uint*, float*, uint>)&NativeBindings.ModuleInputState;
 				RefreshSettings();
 				mhEmu = ((delegate*<EmulatorModuleAPI*, void*>)mpAPI->vEmu_Create)(mpAPI);
 
@@ -557,14 +557,14 @@ namespace Marmelade.Core
 		}
 
 		/// <summary>
-		/// The module reads its input through Module1.de during the frame, which takes the console
-		/// from Module1.al.
+		/// The module reads its input through NativeBindings.ModuleInputState during the frame,
+		/// which takes the console from NativeBindings.guiModuleIndex.
 		/// </summary>
 		public override void DoFrame()
 		{
 			if (mbInit && mbROMLoaded)
 			{
-				Module1.al = (uint)mConsoleIndex;
+				NativeBindings.guiModuleIndex = (uint)mConsoleIndex;
 				((delegate*<void*, void>)mpAPI->vEmu_DoFrame)(mhEmu);
 			}
 		}
@@ -587,9 +587,9 @@ namespace Marmelade.Core
 			{
 				((delegate*<void*, void>)mpAPI->vEmu_Release)(mhEmu);
 				mhEmu = null;
-				Module1.delete(mpAPI);
+				NativeBindings.delete(mpAPI);
 				mpAPI = null;
-				Module1.FreeLibrary(mModuleDLL);
+				NativeBindings.FreeLibrary(mModuleDLL);
 				mModuleDLL = null;
 				mbROMLoaded = false;
 				mbInit = false;

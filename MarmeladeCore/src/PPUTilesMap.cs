@@ -46,7 +46,7 @@ namespace Marmelade.Core
         {
             PPURegs sRegs;
 
-            Module1.snes_debug_ppu_get_regs(&sRegs);
+            NativeBindings.snes_debug_ppu_get_regs(&sRegs);
             return new Size(((sRegs.BGSC[_iIndex] & 1) != 0) ? 512 : 256, ((sRegs.BGSC[_iIndex] & 2) != 0) ? 512 : 256);
         }
 
@@ -62,7 +62,7 @@ namespace Marmelade.Core
             Size sSize = GetMapSize(_iIndex);
             UInt32[,] aMap = new UInt32[sSize.Height, sSize.Width];
 
-            Module1.snes_debug_ppu_get_regs(&sRegs);
+            NativeBindings.snes_debug_ppu_get_regs(&sRegs);
             UInt32 uiMode = (UInt32)(sRegs.BGMODE & 7);
             UInt32 uiBPP = smBPP[uiMode, _iIndex];
             UInt32 uiMapBase = (UInt32)((sRegs.BGSC[_iIndex] & 0xFC) << 9);
@@ -74,7 +74,7 @@ namespace Marmelade.Core
                 for (Int32 iTileX = 0; iTileX < sSize.Width / 8; ++iTileX)
                 {
                     UInt32 uiEntryPos = (UInt32)(uiMapBase + ((iTileY / 32) * iScreensWide + iTileX / 32) * 0x800 + ((iTileY % 32) * 32 + iTileX % 32) * 2);
-                    Int32 iEntry = Module1.snes_debug_read(SNES_MEMORY_VRAM, uiEntryPos) | (Module1.snes_debug_read(SNES_MEMORY_VRAM, uiEntryPos + 1) << 8);
+                    Int32 iEntry = NativeBindings.snes_debug_read(SNES_MEMORY_VRAM, uiEntryPos) | (NativeBindings.snes_debug_read(SNES_MEMORY_VRAM, uiEntryPos + 1) << 8);
                     // In mode 0 each background has its own eight 4-colour palettes.
                     UInt32 uiPal = (UInt32)((iEntry >> 10) & 7) + ((uiMode == 0) ? (UInt32)_iIndex * 8 : 0);
                     UInt32 uiChar = uiCharBase + (UInt32)(iEntry & 0x3FF) * uiBPP * 8;
@@ -91,7 +91,7 @@ namespace Marmelade.Core
                             // bytes later, and so on.
                             for (UInt32 uiPlane = 0; uiPlane < uiBPP; ++uiPlane)
                             {
-                                Int32 iPlane = Module1.snes_debug_read(SNES_MEMORY_VRAM, uiChar + (uiPlane >> 1) * 16 + (UInt32)iRow * 2 + (uiPlane & 1));
+                                Int32 iPlane = NativeBindings.snes_debug_read(SNES_MEMORY_VRAM, uiChar + (uiPlane >> 1) * 16 + (UInt32)iRow * 2 + (uiPlane & 1));
                                 uiColor |= (UInt32)((iPlane >> iBit) & 1) << (Int32)uiPlane;
                             }
                             aMap[iTileY * 8 + y, iTileX * 8 + x] = GetPalette((uiBPP == 8 || uiBPP == 0) ? 0 : uiPal, uiColor, (uiBPP != 0) ? uiBPP : 2) | 0xFF000000;
@@ -121,8 +121,8 @@ namespace Marmelade.Core
 
             // CGRAM stores each colour low byte first, so the byte at uiPos+1 becomes the high 8
             // bits.
-            iFirstByte = Module1.snes_debug_read((UInt32)SNES_MEMORY_CGRAM, uiPos + 1) << 8;
-            iSecondByte = Module1.snes_debug_read((UInt32)SNES_MEMORY_CGRAM, uiPos) | iFirstByte;
+            iFirstByte = NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_CGRAM, uiPos + 1) << 8;
+            iSecondByte = NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_CGRAM, uiPos) | iFirstByte;
 
             // Unpacks a 15-bit BGR colour into 0xRRGGBB with each 5-bit field shifted left by 3.
             // For example 0x001F (red field full) gives 0xF80000, and 0x7C00 (blue field full)

@@ -187,7 +187,7 @@ namespace Marmelade.Core
         {
             this.mpInputReader = null;
 
-            InputReader* sThis = (InputReader*)Module1.@new(32u/* sizeof(InputReader)*/);
+            InputReader* sThis = (InputReader*)NativeBindings.@new(32u/* sizeof(InputReader)*/);
             bool sException = false;
 
             InputReader* mpIR;
@@ -196,7 +196,7 @@ namespace Marmelade.Core
                 if (sThis != null)
                 {
                     IntPtr sHandle = _pHwnd.Handle;
-                    mpIR = Gens._7_init(sThis, (void*)sHandle, _bGlobalFocus);
+                    mpIR = Gens.input_reader_init(sThis, (void*)sHandle, _bGlobalFocus);
                     sException = true;
                 }
                 else
@@ -210,7 +210,7 @@ namespace Marmelade.Core
                 // Frees the buffer only when initialisation threw before the flag was set.
                 if (!sException)
                 {
-                    Module1.delete(sThis);
+                    NativeBindings.delete(sThis);
                 }
             }
 
@@ -227,8 +227,8 @@ namespace Marmelade.Core
                 if (mpIR != null)
                 {
                     sipInstance = (InputReader*)mpIR;
-                    Gens._7_release(sipInstance);
-                    Module1.delete(sipInstance);
+                    Gens.input_reader_release(sipInstance);
+                    NativeBindings.delete(sipInstance);
                     this.mpInputReader = null;
                 }
             }
@@ -240,23 +240,23 @@ namespace Marmelade.Core
         }
         public unsafe int GetKeyboardCount()
         {
-            return (int)Gens._7_get_keyboard_count(this.mpInputReader);
+            return (int)Gens.input_reader_get_keyboard_count(this.mpInputReader);
         }
 
         public unsafe int GetMouseCount()
         {
-            return (int)Gens._7_get_mouse_count(this.mpInputReader);
+            return (int)Gens.input_reader_get_mouse_count(this.mpInputReader);
         }
 
         public unsafe int GetGamePadCount()
         {
-            return (int)Gens._7_get_game_pad_count(this.mpInputReader);
+            return (int)Gens.input_reader_get_game_pad_count(this.mpInputReader);
         }
         
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool IsKeyPressed(int _iKeyboardIndex, HWKey _Key)
         {
-            InputReader.Keyboard* pKb = Gens._7_get_keyboard(this.mpInputReader, (uint)_iKeyboardIndex);
+            InputReader.Keyboard* pKb = Gens.input_reader_get_keyboard(this.mpInputReader, (uint)_iKeyboardIndex);
             // Key states start 8 bytes into the returned structure; a null keyboard reads as not
             // pressed.
             return pKb == null ? false : *((byte*)pKb + 8 + (int)_Key) != 0;
@@ -265,7 +265,7 @@ namespace Marmelade.Core
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool IsMouseButtonPressed(int _iMouseIndex, HWMouse _Button)
         {
-            InputReader.Mouse* pMs = Gens._7_get_mouse(this.mpInputReader, (uint)_iMouseIndex);
+            InputReader.Mouse* pMs = Gens.input_reader_get_mouse(this.mpInputReader, (uint)_iMouseIndex);
             // Button states start 20 bytes into the returned structure; a null mouse reads as not
             // pressed.
             return pMs == null ? false : *((byte*)pMs + 20 + (int)_Button) != 0;
@@ -274,12 +274,12 @@ namespace Marmelade.Core
 
         public unsafe int GetGamePadInputCount(int _iPadIndex)
         {
-            return (int)Gens._7_get_game_pad_input_count(this.mpInputReader, (uint)_iPadIndex);
+            return (int)Gens.input_reader_get_game_pad_input_count(this.mpInputReader, (uint)_iPadIndex);
         }
 
         public unsafe float GetGamePadInput(int _iPadIndex, int _iInputIndex)
         {
-            return (float)Gens._7_get_game_pad_input(this.mpInputReader, (uint)_iPadIndex, (uint)_iInputIndex);
+            return (float)Gens.input_reader_get_game_pad_input(this.mpInputReader, (uint)_iPadIndex, (uint)_iInputIndex);
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace Marmelade.Core
         /// </summary>
         public unsafe void SyncFrame()
         {
-            Gens._7_sync_frame(this.mpInputReader);
+            Gens.input_reader_sync_frame(this.mpInputReader);
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ namespace Marmelade.Core
             InputTypes iType;
             int iIndex;
 
-            if (Gens._7_process_message(this.mpInputReader, _Message.Msg, _Message.WParam, &iType, &iIndex))
+            if (Gens.input_reader_process_message(this.mpInputReader, _Message.Msg, _Message.WParam, &iType, &iIndex))
             {
                 raise_OnInputChange(iType, iIndex);
             }

@@ -34,7 +34,7 @@ namespace Marmelade.Core
         {
             sbyte* sText = stackalloc sbyte[32];
 
-            Module1.snes_debug_cpu_diasm_opcode(sText, _uiPosition, ((_uiFlag >> 1) & 1) != 0, (_uiFlag & 1) != 0,
+            NativeBindings.snes_debug_cpu_diasm_opcode(sText, _uiPosition, ((_uiFlag >> 1) & 1) != 0, (_uiFlag & 1) != 0,
                                                 (byte)_pMem.GetByte(_uiPosition), (byte)_pMem.GetByte(_uiPosition + 1),
                                                 (byte)_pMem.GetByte(_uiPosition + 2), (byte)_pMem.GetByte(_uiPosition + 3));
             return new string(sText);
@@ -52,7 +52,7 @@ namespace Marmelade.Core
             // 0 and sIndex1 1.
             sIndex = (byte)(_uiFlag & 1);
             sIndex1 = (byte)((_uiFlag >> 1) & 1);
-            return (uint)Module1.snes_debug_cpu_diasm_opcode_length((byte)_pMem.GetByte(_uiPosition),
+            return (uint)NativeBindings.snes_debug_cpu_diasm_opcode_length((byte)_pMem.GetByte(_uiPosition),
                                                           sIndex1 != 0, sIndex != 0);
         }
 
@@ -558,7 +558,7 @@ namespace Marmelade.Core
         /// </summary>      
         public override void StepIn()
         {
-            Module1.snes_cpu_step_in();
+            NativeBindings.snes_cpu_step_in();
         }
 
         /// <summary>
@@ -566,7 +566,7 @@ namespace Marmelade.Core
         /// </summary>      
         public override void StepOut()
         {
-            Module1.snes_cpu_step_out();
+            NativeBindings.snes_cpu_step_out();
         }
 
         /// <summary>
@@ -574,7 +574,7 @@ namespace Marmelade.Core
         /// </summary>      
         public override void StepOver()
         {
-            Module1.snes_cpu_step_over();
+            NativeBindings.snes_cpu_step_over();
         }
     }
 }
