@@ -1,15 +1,15 @@
 // Stand-in for the native Megadrive core "Gens KMod" (68000 + Z80 + VDP + source map) that the core
-// library called as Gens.*, as the Megadrive entry points on NativeBindings (md_*, m68k_*, z80_*)
-// and as Module.* (save state). It is a plain managed core: real-size memories (ROM up to 4 MiB
-// from the file, 68000 RAM 64 KiB at FF0000 mirrored from E00000, Z80 RAM 8 KiB, VRAM, CRAM, VSRAM,
-// 24 VDP registers, the two pad ports), CPU registers kept as values, the code/data maps, labels,
-// comments, break maps, BIOS paths, pad devices and a source map kept as the calls store them.
-// Running walks each CPU's PC one instruction at a time: on the 68000 every word is an instruction
-// except JSR abs.l, BSR and RTS, which push and pop the stack and the call stack; on the Z80 every
-// byte is one except CALL nn and RET. A frame stops where the exec break map marks the PC (or a
-// stack access hits a read/write break) and reports it through NativeBindings.MD68KBreak /
-// NativeBindings.MDZ80Break as the native core did. A step or a pause is a request that the next
-// frame carries out, then it breaks the same way.
+// library called as Gens.* (its save state included) and as the Megadrive entry points on
+// NativeBindings (md_*, m68k_*, z80_*). It is a plain managed core: real-size memories (ROM up to
+// 4 MiB from the file, 68000 RAM 64 KiB at FF0000 mirrored from E00000, Z80 RAM 8 KiB, VRAM, CRAM,
+// VSRAM, 24 VDP registers, the two pad ports), CPU registers kept as values, the code/data maps,
+// labels, comments, break maps, BIOS paths, pad devices and a source map kept as the calls store
+// them. Running walks each CPU's PC one instruction at a time: on the 68000 every word is an
+// instruction except JSR abs.l, BSR and RTS, which push and pop the stack and the call stack; on
+// the Z80 every byte is one except CALL nn and RET. A frame stops where the exec break map marks
+// the PC (or a stack access hits a read/write break) and reports it through
+// NativeBindings.MD68KBreak / NativeBindings.MDZ80Break as the native core did. A step or a pause
+// is a request that the next frame carries out, then it breaks the same way.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -24,14 +24,14 @@ internal static unsafe partial class Gens
 	#region Types
 
 	/// <summary>
-	/// One 68000 call-stack entry: x04_addr is the entry address of the routine, x00_addr the
-	/// address of the call it made to the next entry, and x08_opcode the stack pointer then.
+	/// One 68000 call-stack entry: uiRootAddr is the entry address of the routine, uiCallAddr the
+	/// address of the call it made to the next entry, and uiStackAddr the stack pointer then.
 	/// </summary>
 	internal struct CallInformation
 	{
-		public uint x00_addr;
-		public uint x04_addr;
-		public uint x08_opcode;
+		public uint uiCallAddr;
+		public uint uiRootAddr;
+		public uint uiStackAddr;
 	}
 
 	internal struct VDPProperties
@@ -188,7 +188,7 @@ internal static unsafe partial class Gens
 		smZ80 = new RegistersZ80();
 
 		smpCallStack[0] = new CallInformation();
-		smpCallStack[0].x04_addr = sm68K.PC;
+		smpCallStack[0].uiRootAddr = sm68K.PC;
 		smuiCallDepth = 1;
 
 		smb68KBreak = smbZ80Break = smbAccessBreak = false;
@@ -409,10 +409,10 @@ internal static unsafe partial class Gens
 		m68k_push_long(uiPC + uiLength);
 		if (smuiCallDepth > 0 && smuiCallDepth < CALLSTACK_SIZE)
 		{
-			smpCallStack[smuiCallDepth - 1].x00_addr = uiPC;
-			smpCallStack[smuiCallDepth - 1].x08_opcode = sm68K.A[7];
+			smpCallStack[smuiCallDepth - 1].uiCallAddr = uiPC;
+			smpCallStack[smuiCallDepth - 1].uiStackAddr = sm68K.A[7];
 			smpCallStack[smuiCallDepth] = new CallInformation();
-			smpCallStack[smuiCallDepth].x04_addr = uiTarget & 0xFFFFFF;
+			smpCallStack[smuiCallDepth].uiRootAddr = uiTarget & 0xFFFFFF;
 			smuiCallDepth++;
 		}
 		sm68K.PC = uiTarget & 0xFFFFFF;
@@ -1203,7 +1203,7 @@ internal partial class NativeBindings
 /// The core's save state: a copy of 68000 RAM, Z80 RAM, VRAM, CRAM, VSRAM, the VDP registers,
 /// the I/O ports and both CPUs' registers (not the ROM, not the maps).
 /// </summary>
-internal static unsafe class Module
+internal static unsafe partial class Gens
 {
 	static byte[][] StateBlocks()
 	{

@@ -22,7 +22,7 @@ namespace Marmelade.Core
 		public abstract string GetComment(uint _uiPosition);
 		public abstract void SetComment(uint _uiPosition, string _sComment);
 		public abstract uint GetLabelCount();
-		public abstract void FillLabelPosition(uint[] mLabelsPos);
+		public abstract void FillLabelPosition(uint[] _LabelsPos);
 		public abstract uint FindLabel(string _sLabelName);
 		public abstract string GetLabel(uint _uiPosition);
 		public abstract void SetLabel(uint _uiPosition, string _sLabelName);
@@ -199,20 +199,20 @@ namespace Marmelade.Core
 			if (_uiIndex < this.GetCallCount())
 			{
 				CallInfo info;
-				Gens.CallInformation* informationPtr = NativeBindings.m68k_cpu_callstack_get(_uiIndex);
+				Gens.CallInformation* pInfo = NativeBindings.m68k_cpu_callstack_get(_uiIndex);
 				info = new CallInfo
 				{
-					uiRootAddress = (uint)informationPtr->x04_addr
+					uiRootAddress = (uint)pInfo->uiRootAddr
 				};
 				// The caller and stack position of a frame are read from the entry just below it;
 				// entry 0 has none, so it reports its own root address and stack position 0.
 				if (_uiIndex > 0)
 				{
-					Gens.CallInformation* informationPtr2 = NativeBindings.m68k_cpu_callstack_get(_uiIndex - 1);
-					info.uiCallAddress = (uint)informationPtr2->x00_addr;
+					Gens.CallInformation* pCallerInfo = NativeBindings.m68k_cpu_callstack_get(_uiIndex - 1);
+					info.uiCallAddress = (uint)pCallerInfo->uiCallAddr;
 					// Only the low 24 bits are kept as the stack position, for example 0x12FF8000
 					// becomes 0xFF8000.
-					info.uiStackPos = ((uint)informationPtr2->x08_opcode) & 0xffffff;
+					info.uiStackPos = ((uint)pCallerInfo->uiStackAddr) & 0xffffff;
 					return info;
 				}
 				info.uiCallAddress = info.uiRootAddress;
@@ -245,12 +245,9 @@ namespace Marmelade.Core
 
 		public SettingPage GetCategoryPage(int _iIndex)
 		{
-			SettingPage[] pPages;
-			
-			pPages = this.mPages;
-			if (_iIndex < pPages.Length)
+			if (_iIndex < this.mPages.Length)
 			{
-				return pPages[_iIndex];
+				return this.mPages[_iIndex];
 			}
 			
 			return null;
@@ -617,32 +614,32 @@ namespace Marmelade.Core
             foreach (TextProperty property in this.mCurrentList)
             {
                 property.UpdateCount = 0;
-                foreach (TextProperty property2 in property.Childs)
+                foreach (TextProperty pChild in property.Childs)
                 {
-                    this.ClearUpdateCount(property2);
+                    this.ClearUpdateCount(pChild);
                 }
             }
         }
         protected System.Collections.Generic.List<TextProperty> EndUpdate()
         {
-            int num;
+            int iUpdated;
             // Entries that were not re-added in this pass are removed; with 5 old entries and 3
             // Add calls, entries 3 and 4 are dropped.
             if (this.miUpdateCount < this.mCurrentList.Count)
             {
-                num = this.miUpdateCount;
-                this.mCurrentList.RemoveRange(num, this.mCurrentList.Count - num);
+                iUpdated = this.miUpdateCount;
+                this.mCurrentList.RemoveRange(iUpdated, this.mCurrentList.Count - iUpdated);
             }
-            foreach (TextProperty property2 in this.mCurrentList)
+            foreach (TextProperty pProperty in this.mCurrentList)
             {
-                if (property2.UpdateCount < property2.Childs.Count)
+                if (pProperty.UpdateCount < pProperty.Childs.Count)
                 {
-                    num = property2.UpdateCount;
-                    property2.Childs.RemoveRange(num, property2.Childs.Count - num);
+                    iUpdated = pProperty.UpdateCount;
+                    pProperty.Childs.RemoveRange(iUpdated, pProperty.Childs.Count - iUpdated);
                 }
-                foreach (TextProperty property3 in property2.Childs)
+                foreach (TextProperty pChild in pProperty.Childs)
                 {
-                    this.ResizeChild(property3);
+                    this.ResizeChild(pChild);
                 }
             }
             return this.mCurrentList;
@@ -654,10 +651,10 @@ namespace Marmelade.Core
         protected TextProperty Add(string _sName, string _sValue)
         {
             TextProperty property;
-            int miUpdateCount = this.miUpdateCount;
-            if (miUpdateCount < this.mCurrentList.Count)
+            int iIndex = this.miUpdateCount;
+            if (iIndex < this.mCurrentList.Count)
             {
-                property = this.mCurrentList[miUpdateCount];
+                property = this.mCurrentList[iIndex];
                 property.Name = _sName;
                 property.Value = _sValue;
             }
@@ -679,11 +676,11 @@ namespace Marmelade.Core
         }
         private void ResizeChild(TextProperty _Property)
         {
-            int updateCount;
+            int iUpdated;
             if (_Property.UpdateCount < _Property.Childs.Count)
             {
-                updateCount = _Property.UpdateCount;
-                _Property.Childs.RemoveRange(updateCount, _Property.Childs.Count - updateCount);
+                iUpdated = _Property.UpdateCount;
+                _Property.Childs.RemoveRange(iUpdated, _Property.Childs.Count - iUpdated);
             }
             foreach (TextProperty current in _Property.Childs)
             {
@@ -704,7 +701,7 @@ namespace Marmelade.Core
 	public abstract class TilesMapMgr
 	{
 		public abstract int GetMapCount();
-		public abstract String GeMaptName(int _iIndex);
+		public abstract String GetTileMapName(int _iIndex);
 		public abstract System.Drawing.Size GetMapSize(int _iIndex);
 		public abstract uint[,] GetVisualMap(int _iIndex);
 		public abstract String GetMapInfo(int _iIndex);
@@ -1039,22 +1036,19 @@ namespace Marmelade.Core
 		
 		public CodeFile GetFile(uint _uiFileIndex)
 		{
-			CodeFile[] pRes;
-			
 			if (this.mCodeFiles == null || this.IsNeedRefresh())
 			{
 				this.RefreshCode();
 			}
 
-			pRes = this.mCodeFiles;
-			if(pRes == null)
+			if(this.mCodeFiles == null)
 			{
 				return null;
 			}
 			
-			if (_uiFileIndex < pRes.Length)
+			if (_uiFileIndex < this.mCodeFiles.Length)
 			{
-				return pRes[_uiFileIndex];
+				return this.mCodeFiles[_uiFileIndex];
 			}
 
 			return null;

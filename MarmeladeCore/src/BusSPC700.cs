@@ -18,12 +18,12 @@ namespace Marmelade.Core
         public override Int32 GetByte(UInt32 _uiPosition)
         {
             // Native memory space id 1 is the APU bus view.
-            return NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_APUBUS, _uiPosition);
+            return NativeBindings.snes_debug_read(SNES_MEMORY_APUBUS, _uiPosition);
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public override Boolean SetByte(UInt32 _uiPosition, Byte _Value)
         {
-            return NativeBindings.snes_debug_write((UInt32)SNES_MEMORY_APUBUS, _uiPosition, _Value);
+            return NativeBindings.snes_debug_write(SNES_MEMORY_APUBUS, _uiPosition, _Value);
         }
 
         public override UInt32 GetSize()

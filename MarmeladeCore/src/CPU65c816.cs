@@ -148,7 +148,7 @@ namespace Marmelade.Core
         {
             System.Text.StringBuilder sBuild = new StringBuilder(8192);
             string sInst;
-            string[] mWord;
+            string[] asWords;
             MemoryMap mMap = _pMem.GetMap();
             uint sMinStrPos, sMaxStrPos, sCurStrPos, sValue;
             int sIndex;
@@ -228,55 +228,55 @@ namespace Marmelade.Core
                             sInst = this.GetOpcodeText(_pMem, sCurStrPos, mMap.GetFlags(sCurStrPos));
                             // The opcode text is split on single spaces: word 0 is the mnemonic,
                             // word 1 the first operand, later words are copied after a space.
-                            mWord = sInst.Split(' ');
+                            asWords = sInst.Split(' ');
                             sBuild.Append("\t");
                             // The mnemonic "tdc" is written out as "tda" for the Bass output.
-                            if (mWord[0] == "tdc")
+                            if (asWords[0] == "tdc")
                             {
-                                mWord[0] = "tda";
+                                asWords[0] = "tda";
                             }
-                            sBuild.Append(mWord[0]);
+                            sBuild.Append(asWords[0]);
                             sBuild.Append(" ");
 
 
-                            if (mWord.Length > 1)
+                            if (asWords.Length > 1)
                             {
-                                if (mWord[1].Length > 0 && mWord[1][0] == '$')
+                                if (asWords[1].Length > 0 && asWords[1][0] == '$')
                                 {
                                     // Only operands with at least six hex digits after '$' are
                                     // treated as full addresses that may be replaced by a label;
                                     // shorter ones are printed as they are.
-                                    sIndex = this.CountHexDigit(mWord[1], 1);
+                                    sIndex = this.CountHexDigit(asWords[1], 1);
                                     if (sIndex >= 6)
                                     {
                                         // Example: "$808000,x" gives 6 digits, value 0x808000; if
                                         // it has a label, the label is written followed by ",x".
-                                        sValue = Convert.ToUInt32(mWord[1].Substring(1, sIndex), 16);
+                                        sValue = Convert.ToUInt32(asWords[1].Substring(1, sIndex), 16);
                                         string label;
                                         label = mMap.GetLabel(sValue);
 
                                         if (label != null)
                                         {
                                             string  others;
-                                            others = mWord[1].Substring(sIndex + 1, mWord[1].Length - (sIndex + 1));
+                                            others = asWords[1].Substring(sIndex + 1, asWords[1].Length - (sIndex + 1));
                                             sBuild.Append(label);
                                             sBuild.Append(others);
                                         }
                                         else
-                                            this.PrintSpecialWord(mWord[1], sBuild);
+                                            this.PrintSpecialWord(asWords[1], sBuild);
                                     }
                                     else
-                                        this.PrintSpecialWord(mWord[1], sBuild);
+                                        this.PrintSpecialWord(asWords[1], sBuild);
                                 }
                                 else
-                                    this.PrintSpecialWord(mWord[1], sBuild);
+                                    this.PrintSpecialWord(asWords[1], sBuild);
                             }
 
-                            for (sIndex = 2; sIndex < mWord.Length; sIndex++)
+                            for (sIndex = 2; sIndex < asWords.Length; sIndex++)
                             {
 
                                 sBuild.Append(" ");
-                                this.PrintSpecialWord(mWord[sIndex], sBuild);
+                                this.PrintSpecialWord(asWords[sIndex], sBuild);
                             }
 
                             // Moves to the last byte of the instruction; the increment at the end

@@ -1,5 +1,4 @@
 using System;
-using Marmelade.Core;
 
 namespace Marmelade.Core
 {
@@ -28,11 +27,9 @@ namespace Marmelade.Core
         /// </summary>  
         public override string GetRegisterName(int _iIndex)
         {
-            string[] sNames = mNames;
-
             // A negative index is not rejected and will throw from the array access.
-            if (_iIndex < sNames.Length)
-                return sNames[_iIndex];
+            if (_iIndex < mNames.Length)
+                return mNames[_iIndex];
 
             return null;
         }

@@ -28,11 +28,9 @@ namespace Marmelade.Core
         /// </summary>  
         public override string GetRegisterName(int _iIndex)
         {
-            string[] sNames = mNames;
-
             // A negative index is not rejected and will throw from the array access.
-            if (_iIndex < sNames.Length)
-                return sNames[_iIndex];
+            if (_iIndex < mNames.Length)
+                return mNames[_iIndex];
 
             return null;
         }

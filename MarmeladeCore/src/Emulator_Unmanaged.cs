@@ -417,7 +417,7 @@ namespace Marmelade.Core
 			return ((delegate*<void*, int>)mEmuMgr.GetAPI()->vTileMap_GetCount)(mHandle);
 		}
 
-		public override string GeMaptName(int _iIndex)
+		public override string GetTileMapName(int _iIndex)
 		{
 			return new string(((delegate*<void*, int, sbyte*>)mEmuMgr.GetAPI()->vTileMap_GetName)(mHandle, _iIndex));
 		}

@@ -71,7 +71,7 @@ namespace Marmelade.Core
 				return mbInit;
 			}
 			// TRUE means OK; the core is treated as already loaded.
-			return true;	// TRUE === OK (concider already loaded)
+			return true;
 		}
 
 		public override bool ChangeRenderPanel(Control _pRenderPanel)

@@ -1,7 +1,6 @@
 namespace Marmelade.Core
 {
 	using System;
-	using Marmelade.Core;
 
 	/// <summary>
 	/// Describes the two controller ports and the device types the user can plug into them, and

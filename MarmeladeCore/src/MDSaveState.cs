@@ -36,7 +36,7 @@ namespace Marmelade.Core
 		{
 			if(mpSaveData != null)
 			{
-				return Module.LoadStateFromBuffer( mpSaveData, muiSize );
+				return Gens.LoadStateFromBuffer( mpSaveData, muiSize );
 			}
 
 			return false;
@@ -47,10 +47,10 @@ namespace Marmelade.Core
 		{
 			uint size;
 
-			size = Module.GetStateSize();
+			size = Gens.GetStateSize();
 			if(size == muiSize)
 			{
-				if(!Module.SaveStateToBuffer( mpSaveData, (size)) )
+				if(!Gens.SaveStateToBuffer( mpSaveData, (size)) )
 				{
 					// On a failed save the buffer is released and the size reset, so IsValid
 					// reports false afterwards.
@@ -65,11 +65,11 @@ namespace Marmelade.Core
 					NativeBindings.delete(mpSaveData);
 				}
 
-				size = Module.GetStateSize();
+				size = Gens.GetStateSize();
 				muiSize = size;
 
 				mpSaveData = (byte*)NativeBindings.@new( size );
-				if(!Module.SaveStateToBuffer( mpSaveData, (muiSize) ) )
+				if(!Gens.SaveStateToBuffer( mpSaveData, (muiSize) ) )
 				{
 					muiSize = 0;
 					NativeBindings.delete(mpSaveData);
@@ -85,8 +85,7 @@ namespace Marmelade.Core
 		{
 			unsafe
 			{
-				byte *p = mpSaveData;
-				if(p != null)
+				if(mpSaveData != null)
 				{
 					NativeBindings.delete(mpSaveData);
 					mpSaveData = null;

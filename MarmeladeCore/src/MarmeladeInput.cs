@@ -187,48 +187,46 @@ namespace Marmelade.Core
         {
             this.mpInputReader = null;
 
-            InputReader* sThis = (InputReader*)NativeBindings.@new(32u/* sizeof(InputReader)*/);
-            bool sException = false;
+            InputReader* pNewReader = (InputReader*)NativeBindings.@new(32u/* sizeof(InputReader)*/);
+            bool bConstructed = false;
 
-            InputReader* mpIR;
+            InputReader* pReader;
             try
             {
-                if (sThis != null)
+                if (pNewReader != null)
                 {
                     IntPtr sHandle = _pHwnd.Handle;
-                    mpIR = Gens.input_reader_init(sThis, (void*)sHandle, _bGlobalFocus);
-                    sException = true;
+                    pReader = Gens.input_reader_init(pNewReader, (void*)sHandle, _bGlobalFocus);
+                    bConstructed = true;
                 }
                 else
                 {
-                    mpIR = null;
-                    sException = true;
+                    pReader = null;
+                    bConstructed = true;
                 }
             }
             finally
             {
                 // Frees the buffer only when initialisation threw before the flag was set.
-                if (!sException)
+                if (!bConstructed)
                 {
-                    NativeBindings.delete(sThis);
+                    NativeBindings.delete(pNewReader);
                 }
             }
 
-            this.mpInputReader = mpIR;
+            this.mpInputReader = pReader;
         }
 
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             if (disposing)
             {
-                InputReader* sipInstance;
-                InputReader* mpIR = this.mpInputReader;
+                InputReader* pReader = this.mpInputReader;
 
-                if (mpIR != null)
+                if (pReader != null)
                 {
-                    sipInstance = (InputReader*)mpIR;
-                    Gens.input_reader_release(sipInstance);
-                    NativeBindings.delete(sipInstance);
+                    Gens.input_reader_release(pReader);
+                    NativeBindings.delete(pReader);
                     this.mpInputReader = null;
                 }
             }
@@ -302,16 +300,16 @@ namespace Marmelade.Core
 
             if (Gens.input_reader_process_message(this.mpInputReader, _Message.Msg, _Message.WParam, &iType, &iIndex))
             {
-                raise_OnInputChange(iType, iIndex);
+                RaiseOnInputChange(iType, iIndex);
             }
         }
 
         public event InputChange OnInputChange;
-        protected void raise_OnInputChange(global::Marmelade.Core.InputTypes value0, global::System.Int32 value1)
+        protected void RaiseOnInputChange(InputTypes _iInputType, int _iInputIndex)
         {
             var eh = OnInputChange;
             if (eh != null)
-                eh(value0,value1);
+                eh(_iInputType, _iInputIndex);
         }
     }
 }

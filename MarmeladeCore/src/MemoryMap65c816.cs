@@ -114,7 +114,7 @@ namespace Marmelade.Core
                 uiXFlagTmp = (Byte)((uiPreviousMap >> 1) & 1);
                 // The byte is operand only when the opcode one byte back is longer than one byte.
                 if (NativeBindings.snes_debug_cpu_diasm_opcode_length(
-                    (Byte)NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_BUS, _uiPosition - 1),
+                    (Byte)NativeBindings.snes_debug_read(SNES_MEMORY_BUS, _uiPosition - 1),
                     (uiXFlagTmp) != 0,
                     (uiEmulationFlag) != 0) > 1)
                     return MapTypes.SubCode;
@@ -123,11 +123,11 @@ namespace Marmelade.Core
             else if ((uiPreviousMap2 & SNES_CPU_MAP_OPCODE_START) != 0)
             {
 
-                uiEmulationFlag = (Byte)((Byte)uiPreviousMap2 & (Byte)SNES_CPU_MAP_FLAG_E);
+                uiEmulationFlag = (Byte)((Byte)uiPreviousMap2 & SNES_CPU_MAP_FLAG_E);
 
                 uiMFlagTmp = (Byte)((uiPreviousMap2 >> 1) & 1);
                 if ((NativeBindings.snes_debug_cpu_diasm_opcode_length(
-                    (Byte)NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_BUS, _uiPosition - 2),
+                    (Byte)NativeBindings.snes_debug_read(SNES_MEMORY_BUS, _uiPosition - 2),
                     (uiMFlagTmp) != 0,
                     (uiEmulationFlag) != 0)) > 2)
                     return MapTypes.SubCode;
@@ -140,7 +140,7 @@ namespace Marmelade.Core
 
                 uiMFlagTmp = (Byte)((uiPreviousMap3 >> 1) & 1);
                 if (NativeBindings.snes_debug_cpu_diasm_opcode_length(
-                    (Byte)NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_BUS, _uiPosition - 3),
+                    (Byte)NativeBindings.snes_debug_read(SNES_MEMORY_BUS, _uiPosition - 3),
                     (uiMFlagTmp) != 0,
                     (uiEmulationFlag) != 0) > 3)
                     return MapTypes.SubCode;

@@ -168,11 +168,11 @@ namespace Marmelade.Core
         /// <summary>
         /// Fill the array with the positions that hold a label, in ascending order.
         /// </summary>
-        public override unsafe void FillLabelPosition(uint[] mLabelsPos)
+        public override unsafe void FillLabelPosition(uint[] _LabelsPos)
         {
-            fixed (uint* pPos = mLabelsPos)
+            fixed (uint* pPos = _LabelsPos)
             {
-                Gens.m68k_map_fill_label_position(pPos, (uint)mLabelsPos.Length);
+                Gens.m68k_map_fill_label_position(pPos, (uint)_LabelsPos.Length);
             }
         }
 

@@ -123,7 +123,7 @@ namespace Marmelade.Core
             for (iIndex = 0; iIndex < 0x10000; iIndex++)
                 if (mComments[iIndex] != null)
                 {
-                    _CommentsPos[iCommentsPosIndex] = (uint)iIndex;
+                    _CommentsPos[iCommentsPosIndex] = iIndex;
                     iCommentsPosIndex++;
                 }
         }
@@ -149,7 +149,7 @@ namespace Marmelade.Core
             return 0;
         }
 
-        public override void FillLabelPosition(uint[] mLabelsPos)
+        public override void FillLabelPosition(uint[] _LabelsPos)
         {
 
         }

@@ -137,10 +137,10 @@ namespace Marmelade.Core
 			return ((delegate*<void*, uint>)mEmu.GetAPI()->vMap_GetLabelCount)(mHandle);
 		}
 
-		unsafe override public void FillLabelPosition(UInt32[] mLabelsPos)
+		unsafe override public void FillLabelPosition(UInt32[] _LabelsPos)
 		{
-			fixed (uint *pPos = mLabelsPos)
-				((delegate*<void*, uint*, uint, void>)mEmu.GetAPI()->vMap_FillLabelPosition)(mHandle, pPos, (uint)mLabelsPos.Length);
+			fixed (uint *pPos = _LabelsPos)
+				((delegate*<void*, uint*, uint, void>)mEmu.GetAPI()->vMap_FillLabelPosition)(mHandle, pPos, (uint)_LabelsPos.Length);
 		}
 
 		/// <summary>

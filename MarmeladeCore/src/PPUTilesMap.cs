@@ -28,7 +28,7 @@ namespace Marmelade.Core
         {
             return mNames.Length;
         }
-        public override String GeMaptName(Int32 _iIndex)
+        public override String GetTileMapName(Int32 _iIndex)
         {
             return mNames[_iIndex];
         }
@@ -112,8 +112,8 @@ namespace Marmelade.Core
         private UInt32 GetPalette(UInt32 _uiPalIndex, UInt32 _uiIndex, UInt32 _uiBPP)
         {
             UInt32 uiPos;
-            Int32 iFirstByte;
-            Int32 iSecondByte;
+            Int32 iHighByte;
+            Int32 iColor;
 
             // Each palette has 2^bpp entries of two bytes each. For example palette 1 at 4 bpp
             // with index 3 starts at byte (16*1+3)*2 = 38.
@@ -121,13 +121,13 @@ namespace Marmelade.Core
 
             // CGRAM stores each colour low byte first, so the byte at uiPos+1 becomes the high 8
             // bits.
-            iFirstByte = NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_CGRAM, uiPos + 1) << 8;
-            iSecondByte = NativeBindings.snes_debug_read((UInt32)SNES_MEMORY_CGRAM, uiPos) | iFirstByte;
+            iHighByte = NativeBindings.snes_debug_read(SNES_MEMORY_CGRAM, uiPos + 1) << 8;
+            iColor = NativeBindings.snes_debug_read(SNES_MEMORY_CGRAM, uiPos) | iHighByte;
 
             // Unpacks a 15-bit BGR colour into 0xRRGGBB with each 5-bit field shifted left by 3.
             // For example 0x001F (red field full) gives 0xF80000, and 0x7C00 (blue field full)
             // gives 0x0000F8.
-            return (UInt32)(((((iSecondByte & 31) << 13) | ((iSecondByte & 992))) << 6) | ((iSecondByte >> 7) & 248));
+            return (UInt32)(((((iColor & 31) << 13) | ((iColor & 992))) << 6) | ((iColor >> 7) & 248));
         }
         #endregion
     }

@@ -50,7 +50,6 @@ namespace Marmelade.Core
         public override unsafe bool StoreCurrentState()
         {
             UInt32 uiSize = NativeBindings.snes_serialize_size();
-            byte* pMem;
 
             // The buffer only grows; a smaller state reuses it and keeps the larger size, so
             // muiSize can be more than the current state needs.
@@ -61,8 +60,7 @@ namespace Marmelade.Core
                 mpSaveData = null;
 
                 muiSize = uiSize;
-                pMem = (byte*)NativeBindings.@new(uiSize);
-                mpSaveData = pMem;
+                mpSaveData = (byte*)NativeBindings.@new(uiSize);
             }
 
             // On failure the buffer is freed and muiSize reset, so the next store allocates anew.

@@ -26,7 +26,7 @@ namespace Marmelade.Core
 		/// <summary>
 		/// An index outside 0..2 throws instead of returning null.
 		/// </summary>
-		public override string GeMaptName(int _iIndex)
+		public override string GetTileMapName(int _iIndex)
 		{
 			return mNames[_iIndex];
 		}

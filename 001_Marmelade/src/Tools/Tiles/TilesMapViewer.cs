@@ -93,7 +93,7 @@ namespace Marmelade.Tools.Tiles
             int iMapCount = mMap.GetMapCount();
 
             for (int iMap = 0; iMap < iMapCount; iMap++)
-                comboMap.Items.Add(mMap.GeMaptName(iMap));
+                comboMap.Items.Add(mMap.GetTileMapName(iMap));
 
             // Needs at least one map: index 0 on an empty list throws ArgumentOutOfRangeException.
             comboMap.SelectedIndex = 0;
