@@ -99,47 +99,47 @@ namespace Marmelade
 				
 			int portCount = inputMgr.GetPortCount();
 			
-			for (int pI = 0; pI != portCount; pI++)
+			for (int iPortIndex = 0; iPortIndex != portCount; iPortIndex++)
 			{
-				int deviceIndex	= inputMgr.GetDeviceOnPort(pI);
+				int deviceIndex	= inputMgr.GetDeviceOnPort(iPortIndex);
 				int inputCount	= inputMgr.GetDeviceInputCount(deviceIndex);
 
-				for (int ii = 0; ii != inputCount; ii++)
+				for (int iPortInput = 0; iPortInput != inputCount; iPortInput++)
 				{
 					// InputMaps is indexed by port, then by device, then by input. It must cover
 					// every device and input count that the InputMgr reports.
-					switch (Emulator.InputMaps[pI][deviceIndex][ii].inputType)
+					switch (Emulator.InputMaps[iPortIndex][deviceIndex][iPortInput].inputType)
 					{
 						case InputTypes.HW_INPUT_TYPE_KEYBOARD:
 						{
-							bool pressed = Input.IsKeyPressed(Emulator.InputMaps[pI][deviceIndex][ii].inputTypeIndex, (HWKey)Emulator.InputMaps[pI][deviceIndex][ii].inputIndex);
+							bool pressed = Input.IsKeyPressed(Emulator.InputMaps[iPortIndex][deviceIndex][iPortInput].inputTypeIndex, (HWKey)Emulator.InputMaps[iPortIndex][deviceIndex][iPortInput].inputIndex);
 							
-							inputMgr.SetInputOnPort(pI, ii, pressed ? 1f : 0f);
+							inputMgr.SetInputOnPort(iPortIndex, iPortInput, pressed ? 1f : 0f);
 							
 							break;
 						}
 						case InputTypes.HW_INPUT_TYPE_GAMEPAD:
 						{
-							float pressed = Input.GetGamePadInput(Emulator.InputMaps[pI][deviceIndex][ii].inputTypeIndex, Emulator.InputMaps[pI][deviceIndex][ii].inputIndex);
+							float pressed = Input.GetGamePadInput(Emulator.InputMaps[iPortIndex][deviceIndex][iPortInput].inputTypeIndex, Emulator.InputMaps[iPortIndex][deviceIndex][iPortInput].inputIndex);
 							
 							// A mapping marked negative uses the axis's negative direction. Either
 							// way, the analog value is reduced to pressed (1) only beyond a
 							// magnitude of 0.5.
-							if (Emulator.InputMaps[pI][deviceIndex][ii].negative)
+							if (Emulator.InputMaps[iPortIndex][deviceIndex][iPortInput].negative)
 							{
-								inputMgr.SetInputOnPort(pI, ii, pressed < -0.5f ? 1f : 0f);
+								inputMgr.SetInputOnPort(iPortIndex, iPortInput, pressed < -0.5f ? 1f : 0f);
 							}
 							else
 							{
-								inputMgr.SetInputOnPort(pI, ii, pressed > 0.5f ? 1f : 0f);
+								inputMgr.SetInputOnPort(iPortIndex, iPortInput, pressed > 0.5f ? 1f : 0f);
 							}
 							
 							break;
 						}
 						case InputTypes.HW_INPUT_TYPE_MOUSE:
 						{
-							bool pressed = Input.IsMouseButtonPressed(Emulator.InputMaps[pI][deviceIndex][ii].inputTypeIndex, (HWMouse)Emulator.InputMaps[pI][deviceIndex][ii].inputIndex);
-							inputMgr.SetInputOnPort(pI, ii, pressed ? 1f : 0f);
+							bool pressed = Input.IsMouseButtonPressed(Emulator.InputMaps[iPortIndex][deviceIndex][iPortInput].inputTypeIndex, (HWMouse)Emulator.InputMaps[iPortIndex][deviceIndex][iPortInput].inputIndex);
+							inputMgr.SetInputOnPort(iPortIndex, iPortInput, pressed ? 1f : 0f);
 							break;
 						}
 					}

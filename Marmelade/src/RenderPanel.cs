@@ -7,7 +7,7 @@ namespace Marmelade {
     /// </summary>
     public class RenderPanel :Panel {
 
-        public delegate void WndMessage(ref Message _Messsage);
+        public delegate void WndMessage(ref Message _Message);
 
         private bool bDoubleBuffer;
 

@@ -70,7 +70,7 @@ namespace Marmelade.Settings
 
             List<ConsoleFile> aFiles = new List<ConsoleFile>(mLastFiles);
 
-            bool bFileNotFind = true;
+            bool bFileNotFound = true;
 
             foreach (ConsoleFile cFile in aFiles)
             {
@@ -86,14 +86,14 @@ namespace Marmelade.Settings
                     aFiles.Remove(cFile);
                     aFiles.Insert(0, cFile);
 
-                    bFileNotFind = false;
+                    bFileNotFound = false;
                     break;
 
                 }
 
             }
 
-            if (bFileNotFind)
+            if (bFileNotFound)
             {
 
                 aFiles.Insert(0, new ConsoleFile(_sConsole, _sEmulator, _sFile));

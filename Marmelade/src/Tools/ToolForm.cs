@@ -12,7 +12,7 @@ namespace Marmelade.Tools
     /// </summary>
     public class ToolForm : DockContent
     {
-        const float mfTargetOpacity = 0.6f;
+        const float OVERLAP_OPACITY = 0.6f;
 
         protected MainForm mParentControl;
         ToolStripMenuItem mStripMenu;
@@ -56,9 +56,8 @@ namespace Marmelade.Tools
             Move += new EventHandler(HandleMove);
             Activated += new EventHandler(HandleActivated);
             Deactivate += new EventHandler(HandleDeactivate);
-            // Resize is wired here, not ResizeBegin. Sound is cleared on every size change of the
-            // tool window.
-            Resize += new EventHandler(HandleResizeBegin);
+            // Sound is cleared on every size change of the tool window.
+            Resize += new EventHandler(HandleResize);
 
             this.FormBorderStyle = FormBorderStyle.SizableToolWindow;
             this.ShowInTaskbar = false;
@@ -109,7 +108,7 @@ namespace Marmelade.Tools
             mParentControl.ToolPause(false);
         }
 
-        void HandleResizeBegin(object sender, EventArgs e)
+        void HandleResize(object sender, EventArgs e)
         {
             if (mParentControl.CurrentEmulator != null)
             {
@@ -145,7 +144,7 @@ namespace Marmelade.Tools
             } 
             else 
             {
-                Opacity = mfTargetOpacity;
+                Opacity = OVERLAP_OPACITY;
             }
         }
 
@@ -249,15 +248,15 @@ namespace Marmelade.Tools
 
         public virtual void ShowToolForm()
         {
-            var DockPanelMdi = mParentControl.GetDockPanel();
-            if (DockPanelMdi.DocumentStyle == DocumentStyle.SystemMdi)
+            var cDockPanel = mParentControl.GetDockPanel();
+            if (cDockPanel.DocumentStyle == DocumentStyle.SystemMdi)
             {
                 this.MdiParent = mParentControl;
                 this.Show();
             }
             else
             {
-                this.Show(DockPanelMdi);
+                this.Show(cDockPanel);
             }
         }
 

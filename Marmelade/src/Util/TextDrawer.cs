@@ -170,7 +170,7 @@ namespace Marmelade.Util
         /*
          * 描画情報をクリアする
          */
-        public void Clear(Graphics _Event)
+        public void Clear(Graphics _Graphics)
         {
 
             // Clear must run before printing, because it measures the cell size that
@@ -183,7 +183,7 @@ namespace Marmelade.Util
 
             // GenericTypographic is also the format DrawString uses in Render, so measured cells
             // match the drawn glyphs.
-            SizeF cSize = _Event.MeasureString("0", DrawFont, new PointF(), StringFormat.GenericTypographic);
+            SizeF cSize = _Graphics.MeasureString("0", DrawFont, new PointF(), StringFormat.GenericTypographic);
 
             mfXUnit = cSize.Width;
             mfYUnit = cSize.Height;
@@ -300,18 +300,18 @@ namespace Marmelade.Util
         /*
          * 描画する
          */
-        public void Render(Graphics _Event)
+        public void Render(Graphics _Graphics)
         {
 
             // Backgrounds go first so text is drawn over them.
-            _Event.Clear(Color.White);
+            _Graphics.Clear(Color.White);
 
             foreach (KeyValuePair<Color, List<RectangleF>> cStrip in mBackgrounds)
             {
 
                 mDrawBrush.Color = cStrip.Key;
 
-                _Event.FillRectangles(mDrawBrush, cStrip.Value.ToArray());
+                _Graphics.FillRectangles(mDrawBrush, cStrip.Value.ToArray());
 
             }
 
@@ -324,7 +324,7 @@ namespace Marmelade.Util
 
                 // Each colour's string spans the whole grid padded with spaces, and all start at
                 // (0, 0), so layers of different colours line up cell for cell.
-                _Event.DrawString(GenerateTextMatrix(cKeywords.Value),
+                _Graphics.DrawString(GenerateTextMatrix(cKeywords.Value),
                                 DrawFont, mDrawBrush, cOffset, StringFormat.GenericTypographic);
 
             }
@@ -332,7 +332,7 @@ namespace Marmelade.Util
             if (mbUseTag)
             {
 
-                GenerateObjectMatrix();
+                GenerateTagMatrix();
 
             }
 
@@ -341,17 +341,17 @@ namespace Marmelade.Util
         /*
          * 描画する(背景のみ)
          */
-        public void RenderBack(Graphics _Event)
+        public void RenderBack(Graphics _Graphics)
         {
 
-            _Event.Clear(Color.White);
+            _Graphics.Clear(Color.White);
 
             foreach (KeyValuePair<Color, List<RectangleF>> cStrip in mBackgrounds)
             {
 
                 mDrawBrush.Color = cStrip.Key;
 
-                _Event.FillRectangles(mDrawBrush, cStrip.Value.ToArray());
+                _Graphics.FillRectangles(mDrawBrush, cStrip.Value.ToArray());
 
             }
 
@@ -360,7 +360,7 @@ namespace Marmelade.Util
         /*
          * 描画する(文字のみ)
          */
-        public void RenderText(Graphics _Event)
+        public void RenderText(Graphics _Graphics)
         {
 
             // Same as Render without clearing or backgrounds, so a caller can draw between
@@ -372,7 +372,7 @@ namespace Marmelade.Util
 
                 mDrawBrush.Color = cKeywords.Key;
 
-                _Event.DrawString(GenerateTextMatrix(cKeywords.Value),
+                _Graphics.DrawString(GenerateTextMatrix(cKeywords.Value),
                                 DrawFont, mDrawBrush, cOffset, StringFormat.GenericTypographic);
 
             }
@@ -380,7 +380,7 @@ namespace Marmelade.Util
             if (mbUseTag)
             {
 
-                GenerateObjectMatrix();
+                GenerateTagMatrix();
 
             }
 
@@ -456,7 +456,7 @@ namespace Marmelade.Util
             if (mTagMatrix == null)
             {
 
-                GenerateObjectMatrix();
+                GenerateTagMatrix();
 
             }
 
@@ -553,7 +553,7 @@ namespace Marmelade.Util
         /*
          * Tag行列を生成する
          */
-        private void GenerateObjectMatrix()
+        private void GenerateTagMatrix()
         {
 
             // Width is the furthest column any text reaches and height is one past the last line
@@ -600,10 +600,10 @@ namespace Marmelade.Util
                     int iTop = tData.iLine;
                     int iLeft = tData.iColumn;
 
-                    foreach (char cWord in tData.sText)
+                    foreach (char cChar in tData.sText)
                     {
 
-                        switch (cWord)
+                        switch (cChar)
                         {
 
                             // Newline goes to column 0 of the next line and a tab fills miTabSize
@@ -679,7 +679,7 @@ namespace Marmelade.Util
 
             }
 
-            // Same sizing as GenerateObjectMatrix, so GetWord can use one [column, line] index for
+            // Same sizing as GenerateTagMatrix, so GetWord can use one [column, line] index for
             // both matrices.
             mTextMatrix = new char[iMaxX, iMaxY];
 
@@ -704,10 +704,10 @@ namespace Marmelade.Util
                     int iTop = tData.iLine;
                     int iLeft = tData.iColumn;
 
-                    foreach (char cWord in tData.sText)
+                    foreach (char cChar in tData.sText)
                     {
 
-                        switch (cWord)
+                        switch (cChar)
                         {
 
                             case '\n':
@@ -732,7 +732,7 @@ namespace Marmelade.Util
 
                             default:
 
-                                mTextMatrix[iLeft++, iTop] = cWord;
+                                mTextMatrix[iLeft++, iTop] = cChar;
 
                                 break;
 
@@ -807,10 +807,10 @@ namespace Marmelade.Util
 
                 int iTempIndex = tData.iLine * iMaxX + tData.iColumn;
 
-                foreach (char cWord in tData.sText)
+                foreach (char cChar in tData.sText)
                 {
 
-                    switch (cWord)
+                    switch (cChar)
                     {
                         case '\n':
 
@@ -833,7 +833,7 @@ namespace Marmelade.Util
 
                         default:
 
-                            tMatrix[iTempIndex++] = cWord;
+                            tMatrix[iTempIndex++] = cChar;
 
                             break;
 
@@ -857,10 +857,10 @@ namespace Marmelade.Util
             // Lines are newlines plus one, so an empty string is 1 line and "a\n" is 2.
             int iLine = 1;
 
-            foreach (char cWord in _sText)
+            foreach (char cChar in _sText)
             {
 
-                if (cWord == '\n')
+                if (cChar == '\n')
                 {
 
                     iLine++;
@@ -888,10 +888,10 @@ namespace Marmelade.Util
 
             int iMaxX = 0;
 
-            foreach (char cWord in _sText)
+            foreach (char cChar in _sText)
             {
 
-                switch (cWord)
+                switch (cChar)
                 {
 
                     case '\n':
@@ -948,10 +948,10 @@ namespace Marmelade.Util
             PointF cStart = new PointF(mCursor.X, mCursor.Y);
             PointF cEnd = new PointF(cStart.X, cStart.Y);
 
-            foreach (char cWord in _sText)
+            foreach (char cChar in _sText)
             {
 
-                switch (cWord)
+                switch (cChar)
                 {
 
                     case '\n':
@@ -1042,10 +1042,10 @@ namespace Marmelade.Util
 
             // Must advance exactly as the matrix builders and UpdateBackColor do; any difference
             // misplaces later text, backgrounds and tags.
-            foreach (char cWord in _sText)
+            foreach (char cChar in _sText)
             {
 
-                switch (cWord)
+                switch (cChar)
                 {
 
                     case '\n':

@@ -11,7 +11,7 @@ namespace Marmelade.Tools.Breakpoints
         /// <summary>
         /// Event
         /// </summary>
-        public event EventBreakpointsChange OnBreakChaange;
+        public event EventBreakpointsChange OnBreakpointsChange;
 
 
         /// <summary>
@@ -284,9 +284,9 @@ namespace Marmelade.Tools.Breakpoints
                 mBreakpoints[e.Item.Index].Enabled  = e.Item.Checked;
                 Emulator.Console.GetBreakpointMgr().SetBreakpoint( mBreakpoints.ToArray() );
 
-                if ( OnBreakChaange != null )
+                if ( OnBreakpointsChange != null )
                 {
-                    OnBreakChaange();
+                    OnBreakpointsChange();
                 }
             }
         }
@@ -351,9 +351,9 @@ namespace Marmelade.Tools.Breakpoints
             }
             listBreakpoints.EndUpdate();
 
-            if ( OnBreakChaange != null )
+            if ( OnBreakpointsChange != null )
             {
-                OnBreakChaange();
+                OnBreakpointsChange();
             }
 
             // The manager gets a fresh array copy of the list after every rebuild, so later list

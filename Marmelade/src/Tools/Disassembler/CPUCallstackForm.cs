@@ -69,9 +69,9 @@ namespace Marmelade.Tools.Disassembler
             listCallStacks.Enabled = true;
 
             Callstack cstack = mCPU.GetCallstack();
-            int uiNumEntries = (int)cstack.GetCallCount();
-            CallInfo[] infos = new CallInfo[uiNumEntries];
-            for (int i = 0; i < uiNumEntries; ++i)
+            int iEntryCount = (int)cstack.GetCallCount();
+            CallInfo[] infos = new CallInfo[iEntryCount];
+            for (int i = 0; i < iEntryCount; ++i)
             {
                 infos[i] = cstack.GetCallInfo((uint)i);
             }
@@ -81,16 +81,16 @@ namespace Marmelade.Tools.Disassembler
 
             listCallStacks.BeginUpdate();
 
-            for (int i = 0; i < uiNumEntries; ++i)
+            for (int i = 0; i < iEntryCount; ++i)
             {
                 // Rows are listed newest call first. With 3 entries, row 0 shows entry 2 and row 2
                 // shows entry 0.
-                uint curIndex = (uint)(uiNumEntries-i-1);
+                uint curIndex = (uint)(iEntryCount-i-1);
                 //we are at the last entry, which is not listed in the callstack
                 ListViewItem item;
                 // The newest frame has no later entry recording where it stopped, so its current
                 // address and stack position come from the live registers.
-                if (curIndex+1 == uiNumEntries)
+                if (curIndex+1 == iEntryCount)
                 {                    
                     item = new ListViewItem(new string[] { infos[curIndex].uiRootAddress.ToString(msDigitFormat),
                         mMap!=null?mMap.GetLabel(infos[curIndex].uiRootAddress):"???", 
@@ -136,11 +136,11 @@ namespace Marmelade.Tools.Disassembler
             }
 
 
-            for (int i = uiNumEntries; i < prevCount; ++i )
+            for (int i = iEntryCount; i < prevCount; ++i )
             {
                 // Each removal shifts the tail down, so the same index is removed repeatedly.
                 // Going from 5 rows to 3 removes index 3 twice.
-                listCallStacks.Items.RemoveAt(uiNumEntries);
+                listCallStacks.Items.RemoveAt(iEntryCount);
             }
 
 

@@ -22,15 +22,15 @@ namespace Marmelade.Tools.Disassembler
 public class CPUDisassemblerForm : ToolForm
 {
     /// <summary>
-    /// Screen row range [uiStarLine, uiEndLine) drawn with the source-code background.
+    /// Screen row range [uiStartLine, uiEndLine) drawn with the source-code background.
     /// </summary>
     private class LineColor
     {
-        public UInt32 uiStarLine;
+        public UInt32 uiStartLine;
         public UInt32 uiEndLine;
         public LineColor(UInt32 _uiStartLine, UInt32 _uiEndLine)
         {
-            uiStarLine = _uiStartLine;
+            uiStartLine = _uiStartLine;
             uiEndLine = _uiEndLine;
         }
     }
@@ -185,7 +185,7 @@ public class CPUDisassemblerForm : ToolForm
         panelASM.MouseUp += new MouseEventHandler(panelASM_MouseUp);
         panelASM.MouseWheel += new MouseEventHandler(panelASM_OnMouseWheel);
         if (mParentControl.GetBreakpoints() != null)
-            mParentControl.GetBreakpoints().OnBreakChaange += new Marmelade.Tools.Breakpoints.EventBreakpointsChange(OnBreakChange);
+            mParentControl.GetBreakpoints().OnBreakpointsChange += new Marmelade.Tools.Breakpoints.EventBreakpointsChange(OnBreakChange);
         mBmpCursor = new Bitmap(Resources.ShowStatement);
         mBmpEnableBreak = new Bitmap(Resources.Breakpoint);
         mBmpDisableBreak = new Bitmap(Resources.Disable_Breakpoint);
@@ -686,15 +686,15 @@ public class CPUDisassemblerForm : ToolForm
             case Keys.Next:
                 // A page is the visible row count minus one, so one row stays in view between
                 // pages. Both the selection and the view move by it.
-                UInt32 line1 = (uint)Math.Max((panelASM.Height / mText.LineHeight) - 1, 0);
-                MoveLineDown(ref muiSelectedPos, ref muiSelectedLine, mBus.GetSize() - 1, GetLineCountByPos(mBus.GetSize() - 1) - 1, line1);
-                MoveLineDown(ref muiViewPos, ref muiViewLine, mBus.GetSize() - 1, GetLineCountByPos(mBus.GetSize() - 1) - 1, line1);
+                UInt32 uiPageDown = (uint)Math.Max((panelASM.Height / mText.LineHeight) - 1, 0);
+                MoveLineDown(ref muiSelectedPos, ref muiSelectedLine, mBus.GetSize() - 1, GetLineCountByPos(mBus.GetSize() - 1) - 1, uiPageDown);
+                MoveLineDown(ref muiViewPos, ref muiViewLine, mBus.GetSize() - 1, GetLineCountByPos(mBus.GetSize() - 1) - 1, uiPageDown);
                 panelASM.Invalidate();
                 break;
             case Keys.Prior:
-                UInt32 line2 = (uint)Math.Max((panelASM.Height / mText.LineHeight) - 1, 0);
-                MoveLineUp(ref muiSelectedPos, ref muiSelectedLine, line2);
-                MoveLineUp(ref muiViewPos, ref muiViewLine, line2);
+                UInt32 uiPageUp = (uint)Math.Max((panelASM.Height / mText.LineHeight) - 1, 0);
+                MoveLineUp(ref muiSelectedPos, ref muiSelectedLine, uiPageUp);
+                MoveLineUp(ref muiViewPos, ref muiViewLine, uiPageUp);
                 panelASM.Invalidate();
                 break;
             case Keys.L:
@@ -808,12 +808,12 @@ public class CPUDisassemblerForm : ToolForm
         // row actually changed.
         if ((Control.MouseButtons & MouseButtons.Left) == MouseButtons.Left)
         {
-            UInt32 uiOldY=muiSelectedEndPos;
+            UInt32 uiOldEndPos=muiSelectedEndPos;
             UInt32 uiOldLine=muiSelectedEndLine;
             muiSelectedEndPos = muiViewPos;
             muiSelectedEndLine=muiViewLine;
             MoveLineDown(ref muiSelectedEndPos, ref muiSelectedEndLine, mBus.GetSize() - 1, GetLineCountByPos(mBus.GetSize() - 1) - 1, (uint)(e.Y / mText.LineHeight));
-            if(uiOldY!=muiSelectedEndPos||uiOldLine!=muiSelectedEndLine)
+            if(uiOldEndPos!=muiSelectedEndPos||uiOldLine!=muiSelectedEndLine)
                 panelASM.Invalidate();
         }
     }
@@ -895,16 +895,16 @@ public class CPUDisassemblerForm : ToolForm
             // GetLineCountByPos.
             if (uiViewLine < uiLineCountSrc)
             {
-                mText.Print(string.Format("  {0}", mSrc.GetCodeLine(region.FileIndex, region.StartLine + (uint) uiViewLine)), Color.Aquamarine);
+                mText.Print(string.Format("  {0}", mSrc.GetCodeLine(region.FileIndex, region.StartLine + uiViewLine)), Color.Aquamarine);
             }
             else if (uiViewLine < uiCommentLineCount + uiLineCountSrc)
             {
                 mText.Print(string.Format("  {1,4}:{0,"+muiAddrDigitCount+":X"+muiAddrDigitCount+"}  ", uiViewPos, mMap.GetMapName(uiViewPos)));
-                string _sDest;
+                string sCommentLine;
                 // Consumes one line of the comment, so every comment row prints the next line.
-                sComment = CopyCommentLine(out _sDest, sComment);
-                if (_sDest != null && _sDest.Length > 0)
-                    mText.Print(string.Format(";{0}", _sDest), Color.Green);
+                sComment = CopyCommentLine(out sCommentLine, sComment);
+                if (sCommentLine != null && sCommentLine.Length > 0)
+                    mText.Print(string.Format(";{0}", sCommentLine), Color.Green);
             }
             else if((!bCommentLabelDefinition)&&mMap.GetLabel(uiViewPos)!=null)
             {
@@ -982,12 +982,12 @@ public class CPUDisassemblerForm : ToolForm
                                         mText.Print(" ");
                                     else
                                     {
-                                        StringBuilder _builder = new StringBuilder(8);
+                                        StringBuilder sbPadding = new StringBuilder(8);
                                         for (int i = asOpcodeParts[0].Length; i < 8; i++)
                                         {
-                                            _builder.Append(" ");
+                                            sbPadding.Append(" ");
                                         }
-                                        mText.Print(_builder.ToString());
+                                        mText.Print(sbPadding.ToString());
                                     }
                                     foreach(PrintTagText tagText in aTextTag)
                                         mText.PrintWithTag(tagText.Tag, tagText.Text, tagText.TextColor, tagText.BackColor);
@@ -998,7 +998,7 @@ public class CPUDisassemblerForm : ToolForm
                     case MapTypes.Data8:
                         {
                             mText.Print("  dc.8 ", Color.PaleVioletRed);
-                            mText.Print(string.Format("${0,2:X2}", mBus.GetByte((uint)(uiViewPos))));
+                            mText.Print(string.Format("${0,2:X2}", mBus.GetByte(uiViewPos)));
                             break;
                         }
                     case MapTypes.Data16:
@@ -1007,9 +1007,9 @@ public class CPUDisassemblerForm : ToolForm
                             // Both branches read the bytes at pos and pos+1. Only the order in
                             // which they are printed changes with the disassembler's endianness.
                             if(mDisasm.GetEndiannessType()==EndiannessTypes.BigEndian)
-                                mText.Print(string.Format("${0,2:X2}{1,2:X2}", mBus.GetByte((uint)(uiViewPos)), mBus.GetByte((uint)(uiViewPos + 1))));
+                                mText.Print(string.Format("${0,2:X2}{1,2:X2}", mBus.GetByte(uiViewPos), mBus.GetByte(uiViewPos + 1)));
                             else
-                                mText.Print(string.Format("${0,2:X2}{1,2:X2}", mBus.GetByte((uint)(uiViewPos+1)), mBus.GetByte((uint)(uiViewPos))));
+                                mText.Print(string.Format("${0,2:X2}{1,2:X2}", mBus.GetByte(uiViewPos+1), mBus.GetByte(uiViewPos)));
                             break;
                         }
                     case MapTypes.Data24:
@@ -1018,9 +1018,9 @@ public class CPUDisassemblerForm : ToolForm
                             string sLabel=null;
                             UInt32 uiAddr;
                             if(mDisasm.GetEndiannessType()==EndiannessTypes.BigEndian)
-                                uiAddr=(UInt32) ((mBus.GetByte((uint)(uiViewPos))<<16) | (mBus.GetByte((uint)(uiViewPos + 1))<<8) | (mBus.GetByte((uint)(uiViewPos + 2))));
+                                uiAddr=(UInt32) ((mBus.GetByte(uiViewPos)<<16) | (mBus.GetByte(uiViewPos + 1)<<8) | (mBus.GetByte(uiViewPos + 2)));
                             else
-                                uiAddr=(UInt32) ((mBus.GetByte((uint)(uiViewPos+2))<<16) | (mBus.GetByte((uint)(uiViewPos+1))<<8) | (mBus.GetByte((uint)(uiViewPos))));
+                                uiAddr=(UInt32) ((mBus.GetByte(uiViewPos+2)<<16) | (mBus.GetByte(uiViewPos+1)<<8) | (mBus.GetByte(uiViewPos)));
                             // A label is looked up only when the disassembler's long size is 3, so
                             // 24-bit values are resolved as addresses only on such CPUs.
                             if(mDisasm.GetLongSize()==3)
@@ -1037,9 +1037,9 @@ public class CPUDisassemblerForm : ToolForm
                             string sLabel=null;
                             UInt32 uiAddr;
                             if(mDisasm.GetEndiannessType()==EndiannessTypes.BigEndian)
-                                uiAddr=(UInt32) ((mBus.GetByte((uint)(uiViewPos))<<24) | (mBus.GetByte((uint)(uiViewPos + 1))<<16) | (mBus.GetByte((uint)(uiViewPos + 2))<<8) | (mBus.GetByte((uint)(uiViewPos + 3))));
+                                uiAddr=(UInt32) ((mBus.GetByte(uiViewPos)<<24) | (mBus.GetByte(uiViewPos + 1)<<16) | (mBus.GetByte(uiViewPos + 2)<<8) | (mBus.GetByte(uiViewPos + 3)));
                             else
-                                uiAddr=(UInt32) ((mBus.GetByte((uint)(uiViewPos+3))<<24) | (mBus.GetByte((uint)(uiViewPos+2))<<16) | (mBus.GetByte((uint)(uiViewPos+1))<<8) | (mBus.GetByte((uint)(uiViewPos))));
+                                uiAddr=(UInt32) ((mBus.GetByte(uiViewPos+3)<<24) | (mBus.GetByte(uiViewPos+2)<<16) | (mBus.GetByte(uiViewPos+1)<<8) | (mBus.GetByte(uiViewPos)));
                             // A label is looked up only when the disassembler's long size is 4.
                             if(mDisasm.GetLongSize()==4)
                                sLabel=mMap.GetLabel(uiAddr);
@@ -1060,10 +1060,10 @@ public class CPUDisassemblerForm : ToolForm
                             bool bSeparator=false;
                             // uiOffset==0 makes the start byte always printed, even though its own
                             // type is ASCIIStringStart and not ASCIIString.
-                            for(UInt32 uiOffset=0;uiOffset==0 || mMap.GetMapType((UInt32) (uiViewPos+uiOffset))==MapTypes.SubCode;uiOffset++)
+                            for(UInt32 uiOffset=0;uiOffset==0 || mMap.GetMapType(uiViewPos+uiOffset)==MapTypes.SubCode;uiOffset++)
                             {
-                                char bValue=(char) mBus.GetByte((UInt32) (uiViewPos+uiOffset));
-                                if(bValue>=' ' && bValue<127)
+                                char cValue=(char) mBus.GetByte(uiViewPos+uiOffset);
+                                if(cValue>=' ' && cValue<127)
                                 {
                                     if(!bInText)
                                     {
@@ -1072,7 +1072,7 @@ public class CPUDisassemblerForm : ToolForm
                                         bInText = true;
                                         buffer.Append("'");
                                     }
-                                    buffer.Append(bValue);
+                                    buffer.Append(cValue);
                                 }
                                 else
                                 {
@@ -1083,7 +1083,7 @@ public class CPUDisassemblerForm : ToolForm
                                     }
                                     if(bSeparator)
                                         buffer.Append(", ");
-                                    buffer.AppendFormat("{0,2:X2}",(byte)bValue);
+                                    buffer.AppendFormat("{0,2:X2}",(byte)cValue);
                                 }
                                 bSeparator=true;
                             }
@@ -1093,7 +1093,7 @@ public class CPUDisassemblerForm : ToolForm
                             break;
                         }
                     default:
-                        mText.Print(string.Format("?? {0,2:X2}", mBus.GetByte((uint)(uiViewPos))));
+                        mText.Print(string.Format("?? {0,2:X2}", mBus.GetByte(uiViewPos)));
                         break;
                 }
                 // A trailing comment goes on the data row, starting at column 35 unless the text
@@ -1103,8 +1103,7 @@ public class CPUDisassemblerForm : ToolForm
                 {
                     if (sComment[0] == '\n')
                         sComment = sComment.Remove(0, 1);
-                    Point cursor=mText.Cursor;
-                    if (cursor.X < 35)
+                    if (mText.Cursor.X < 35)
                         mText.Cursor = new Point(35, mText.Cursor.Y);
                     mText.Print(string.Format(";{0}", sComment), Color.Green);
                 }
@@ -1131,9 +1130,9 @@ public class CPUDisassemblerForm : ToolForm
             RectangleF rect=new RectangleF();
             // Bands start 2 characters in, leaving the breakpoint gutter clear.
             rect.X = mText.CharWidth * 2;
-            rect.Y=lineColor.uiStarLine*mText.LineHeight;
+            rect.Y=lineColor.uiStartLine*mText.LineHeight;
             rect.Width=panelASM.Width;
-            rect.Height=(lineColor.uiEndLine-lineColor.uiStarLine)*mText.LineHeight;
+            rect.Height=(lineColor.uiEndLine-lineColor.uiStartLine)*mText.LineHeight;
             e.Graphics.FillRectangle(mBrushBackColor, rect);
         }
         // Equal first and last rows means no selected row was on screen, so nothing is
@@ -1254,12 +1253,12 @@ public class CPUDisassemblerForm : ToolForm
                     mText.Print(" ");
                 else
                 {
-                    StringBuilder _builder = new StringBuilder(8);
+                    StringBuilder sbPadding = new StringBuilder(8);
                     for (int j = asOpcodeParams[0].Length; j < 8; j++)
                     {
-                        _builder.Append(" ");
+                        sbPadding.Append(" ");
                     }
-                    mText.Print(_builder.ToString());
+                    mText.Print(sbPadding.ToString());
                 }
                 if (asOpcodeParams.Length > 1)
                 {
@@ -1351,7 +1350,7 @@ public class CPUDisassemblerForm : ToolForm
     #region code transform
     private PrintTagText[] PrintOperand(string _sWord)
     {
-        List<PrintTagText> _Arrary = new List<PrintTagText>(5);
+        List<PrintTagText> aTextTags = new List<PrintTagText>(5);
 
         int iCursor = 0;
         int iRestCopy = 0;
@@ -1368,12 +1367,12 @@ public class CPUDisassemblerForm : ToolForm
                 {
                     int iEndLabel = iCursor + 2;
                     if ((iStartLabel - iRestCopy) > 0)
-                        _Arrary.Add(new PrintTagText(ToolTipTypeTag.ToolTip_None, _sWord.Substring(iRestCopy, iStartLabel - iRestCopy), Color.Black, Color.White));
+                        aTextTags.Add(new PrintTagText(ToolTipTypeTag.ToolTip_None, _sWord.Substring(iRestCopy, iStartLabel - iRestCopy), Color.Black, Color.White));
                     string sLabel = _sWord.Substring(iStartLabel + 2, iEndLabel - iStartLabel - 4);
                     if (sLabel.Length > 0)
                     {
                         UInt32 uiLabel = Convert.ToUInt32(sLabel, 16);
-                        _Arrary.Add(new PrintTagText(ToolTipTypeTag.ToolTip_Label, mMap.GetLabel(uiLabel), Color.Blue, Color.White));
+                        aTextTags.Add(new PrintTagText(ToolTipTypeTag.ToolTip_Label, mMap.GetLabel(uiLabel), Color.Blue, Color.White));
                     }
                     iRestCopy = iEndLabel;
                 }
@@ -1387,7 +1386,7 @@ public class CPUDisassemblerForm : ToolForm
                 {
                     int iEndMemZone = iCursor + 2;
                     if ((iMemZone - iRestCopy) > 0)
-                        _Arrary.Add(new PrintTagText(ToolTipTypeTag.ToolTip_None, _sWord.Substring(iRestCopy, iMemZone - iRestCopy), Color.Black, Color.White));
+                        aTextTags.Add(new PrintTagText(ToolTipTypeTag.ToolTip_None, _sWord.Substring(iRestCopy, iMemZone - iRestCopy), Color.Black, Color.White));
                     string[] asMemZone = _sWord.Substring(iMemZone + 2, iEndMemZone - iMemZone - 4).Split(',');
                     // A region is only tagged when it has all four fields. The marker text is
                     // dropped either way.
@@ -1398,18 +1397,18 @@ public class CPUDisassemblerForm : ToolForm
                         memZone.uiSize = Convert.ToUInt32(asMemZone[2], 16);
                         memZone.bEndian = Convert.ToUInt32(asMemZone[3], 16) != 0;
                         string sLabel=mMap.GetLabel(memZone.uiAddr);
-                        if (mMap.GetLabel(memZone.uiAddr)!=null)
-                            _Arrary.Add(new PrintTagText(ToolTipTypeTag.ToolTip_Label, sLabel, Color.Blue, Color.White));
+                        if (sLabel!=null)
+                            aTextTags.Add(new PrintTagText(ToolTipTypeTag.ToolTip_Label, sLabel, Color.Blue, Color.White));
                         else
-                            _Arrary.Add(new PrintTagText(memZone, asMemZone[0], Color.Black, Color.White));
+                            aTextTags.Add(new PrintTagText(memZone, asMemZone[0], Color.Black, Color.White));
                     }
                     iRestCopy = iEndMemZone;
                 }
             }
         }
         if ((_sWord.Length - iRestCopy) > 0)
-            _Arrary.Add(new PrintTagText(ToolTipTypeTag.ToolTip_None, _sWord.Substring(iRestCopy, _sWord.Length - iRestCopy), Color.Black, Color.White));
-        return _Arrary.ToArray();
+            aTextTags.Add(new PrintTagText(ToolTipTypeTag.ToolTip_None, _sWord.Substring(iRestCopy, _sWord.Length - iRestCopy), Color.Black, Color.White));
+        return aTextTags.ToArray();
     }
 
     /// <summary>
@@ -1466,18 +1465,18 @@ public class CPUDisassemblerForm : ToolForm
     }
 
     /// <summary>
-    /// Splits off the first line into _sDest without its '\n' and returns the remainder.
+    /// Splits off the first line into _sFirstLine without its '\n' and returns the remainder.
     /// </summary>
-    private string CopyCommentLine(out string _sDest, string _sComment)
+    private string CopyCommentLine(out string _sFirstLine, string _sComment)
     {
         if (_sComment == null)
         {
-            _sDest = null;
+            _sFirstLine = null;
             return null;
         }
         int i = 0;
         for (; i < _sComment.Length && _sComment[i] != '\n'; i++) ;
-        _sDest = _sComment.Substring(0, i);
+        _sFirstLine = _sComment.Substring(0, i);
         if (i < _sComment.Length)
             i++;
         return _sComment.Substring(i);
@@ -1662,7 +1661,7 @@ public class CPUDisassemblerForm : ToolForm
     {
         if (mGoto.ShowDialog(this)==DialogResult.OK)
         {
-            muiSelectedEndPos=muiSelectedPos=(uint) mGoto.Position;
+            muiSelectedEndPos=muiSelectedPos=mGoto.Position;
             FocusSelectedPos();
         }
     }
@@ -1821,8 +1820,7 @@ public class CPUDisassemblerForm : ToolForm
         }
         panelASM.Cursor = cursor;
 
-        string sOldToolTip=mToolTip.GetToolTip(panelASM);
-        if (sToolTip != sOldToolTip)
+        if (sToolTip != mToolTip.GetToolTip(panelASM))
         {
             if (sToolTip != null)
                 mToolTip.Show(sToolTip, panelASM, new Point(e.Location.X + 20, e.Location.Y));
@@ -1841,10 +1839,10 @@ public class CPUDisassemblerForm : ToolForm
         {
             case ToolTipTypeTag.ToolTip_Label :
             {
-                uint adrr = mMap.FindLabel(mCurrentWord);
-                if (adrr!=uint.MaxValue)
+                uint uiLabelAddr = mMap.FindLabel(mCurrentWord);
+                if (uiLabelAddr!=uint.MaxValue)
                 {
-                    muiSelectedEndPos = muiSelectedPos = adrr;
+                    muiSelectedEndPos = muiSelectedPos = uiLabelAddr;
                     muiSelectedEndLine = muiSelectedLine = GetLineCountByPos(muiSelectedPos) - 1;
                     FocusSelectedPos();
                 }

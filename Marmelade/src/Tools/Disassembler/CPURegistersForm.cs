@@ -29,7 +29,7 @@ namespace Marmelade.Tools.Disassembler
 			mReg	= _Cpu.GetRegisters();
 			mbStopUpdate	= false;
 			CreateRegisters();
-			GrayhRegisters();
+			GrayRegisters();
 			
 			// These handlers are removed in RemoveBind. Without that, the console would keep this
 			// form alive and keep calling it after it closes.
@@ -88,23 +88,17 @@ namespace Marmelade.Tools.Disassembler
 			mbStopUpdate		= true;
 			
 			int count	= mReg.GetRegisterCount();
-			StringBuilder	sb = new StringBuilder(50);
 			
 			for (i = 0; i != count; i++)
 			{
 				mRegEdit[i].Enabled	= true;
-				
-				sb.Clear();
-			
-				sb.Append(mReg.GetRegisterValue(i));
-					
-				mRegEdit[i].Value = sb.ToString();
+				mRegEdit[i].Value = mReg.GetRegisterValue(i);
 			}
 			
 			mbStopUpdate		= false;
 		}
 		
-		public void GrayhRegisters()
+		public void GrayRegisters()
 		{
 			int	count	= mReg.GetRegisterCount();
 			
@@ -119,7 +113,7 @@ namespace Marmelade.Tools.Disassembler
 		
 		void CPUOnRun(CPUMgr _Cpu)
 		{
-			GrayhRegisters();
+			GrayRegisters();
 		}
 
 		/// <summary>

@@ -12,7 +12,7 @@ namespace Marmelade.Tools.Memory
     {
         private int miIndex;
         private uint[] muiMemPos;
-        private int muiLastIndex;
+        private int miLastIndex;
 
         public MemoryViewer(MainForm _ParentWindow, System.Windows.Forms.ToolStripMenuItem _StripMenu, int _iIndex)
             : base(_ParentWindow, _StripMenu)
@@ -103,16 +103,16 @@ namespace Marmelade.Tools.Memory
                     memEditor.Position = _uiPos & 0xFFFFFFF0;
                     memEditor.CursorPosition = _uiPos;
                     memEditor.SetSelectStart(_uiStartSelect);
-                    DockPanel Parent = mParentControl.GetDockPanel();
+                    DockPanel cDockPanel = mParentControl.GetDockPanel();
                     // In system MDI mode the form must be an MDI child of the main window;
                     // otherwise DockPanel shows it.
-                    if (Parent.DocumentStyle == DocumentStyle.SystemMdi)
+                    if (cDockPanel.DocumentStyle == DocumentStyle.SystemMdi)
                     {
                         MdiParent = mParentControl;
                         Show();
                     }
                     else
-                        Show(Parent);
+                        Show(cDockPanel);
 
                     memEditor.Focus();
                     return;
@@ -137,12 +137,12 @@ namespace Marmelade.Tools.Memory
             Marmelade.Core.Memory[] MemoryTypes = Emulator.Console.GetMem();
             if (0 <= comboMemTypes.SelectedIndex && comboMemTypes.SelectedIndex < MemoryTypes.Length)
             {
-                // Saves the position of the area being left before switching; muiLastIndex starts
+                // Saves the position of the area being left before switching; miLastIndex starts
                 // at 0, matching the first selection.
-                muiMemPos[muiLastIndex] = (uint)memEditor.Position;
+                muiMemPos[miLastIndex] = memEditor.Position;
                 memEditor.Memory = MemoryTypes[comboMemTypes.SelectedIndex];
                 memEditor.Position = muiMemPos[comboMemTypes.SelectedIndex];
-                muiLastIndex = comboMemTypes.SelectedIndex;
+                miLastIndex = comboMemTypes.SelectedIndex;
             }
             memEditor.Focus();
         }

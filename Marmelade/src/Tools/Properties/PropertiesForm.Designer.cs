@@ -21,7 +21,7 @@ namespace Marmelade.Tools.Properties
             this.contextMenuProperties = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.refreshToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            this.expendAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.expandAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.collapseAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.collapseAllOtherToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.treeListView = new BrightIdeasSoftware.TreeListView();
@@ -49,7 +49,7 @@ namespace Marmelade.Tools.Properties
             this.contextMenuProperties.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.refreshToolStripMenuItem,
             this.toolStripSeparator1,
-            this.expendAllToolStripMenuItem,
+            this.expandAllToolStripMenuItem,
             this.collapseAllToolStripMenuItem,
             this.collapseAllOtherToolStripMenuItem});
             this.contextMenuProperties.Name = "contextMenuProperties";
@@ -67,12 +67,12 @@ namespace Marmelade.Tools.Properties
             this.toolStripSeparator1.Name = "toolStripSeparator1";
             this.toolStripSeparator1.Size = new System.Drawing.Size(179, 6);
             // 
-            // expendAllToolStripMenuItem
+            // expandAllToolStripMenuItem
             // 
-            this.expendAllToolStripMenuItem.Name = "expendAllToolStripMenuItem";
-            this.expendAllToolStripMenuItem.Size = new System.Drawing.Size(182, 22);
-            this.expendAllToolStripMenuItem.Text = "Expend All";
-            this.expendAllToolStripMenuItem.Click += new System.EventHandler(this.expendAllToolStripMenuItem_Click);
+            this.expandAllToolStripMenuItem.Name = "expandAllToolStripMenuItem";
+            this.expandAllToolStripMenuItem.Size = new System.Drawing.Size(182, 22);
+            this.expandAllToolStripMenuItem.Text = "Expend All";
+            this.expandAllToolStripMenuItem.Click += new System.EventHandler(this.expandAllToolStripMenuItem_Click);
             // 
             // collapseAllToolStripMenuItem
             // 
@@ -131,7 +131,7 @@ namespace Marmelade.Tools.Properties
         private System.Windows.Forms.ContextMenuStrip contextMenuProperties;
         private System.Windows.Forms.ToolStripMenuItem refreshToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
-        private System.Windows.Forms.ToolStripMenuItem expendAllToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem expandAllToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem collapseAllToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem collapseAllOtherToolStripMenuItem;
     }

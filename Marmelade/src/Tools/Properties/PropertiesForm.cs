@@ -123,7 +123,7 @@ namespace Marmelade.Tools.Properties
             }
         }
 
-        private void expendAllToolStripMenuItem_Click(object sender, EventArgs e)
+        private void expandAllToolStripMenuItem_Click(object sender, EventArgs e)
         {
             treeListView.ExpandAll();
         }

@@ -141,9 +141,8 @@ namespace Marmelade.Tools.RemoteDebug {
                 }
 
                 mReceiveBuffer.Append(LATIN1.GetString(inBytes, 0, iReceivedBytes));
-                int iStartPos;
-                int iEndPos = iStartPos = mReceiveBuffer.SkipTo(0, "+$");
-                int iMsgEnd = iEndPos = mReceiveBuffer.SkipTo(iEndPos, '#');
+                int iStartPos = mReceiveBuffer.SkipTo(0, "+$");
+                int iMsgEnd = mReceiveBuffer.SkipTo(iStartPos, '#');
 
                 // No '#' found yet, or fewer than two characters follow it, so the checksum
                 // digits are still to come.

@@ -486,7 +486,7 @@ namespace Marmelade.Tools.Source
 					{
 						// GetInteger returns the index after the last digit. The -1 offsets the
 						// shared +1 at the end of this method.
-						_iIndex 		= (int)StringUtil.GetInteger(_sStr, _iIndex, out miNumber) - 1;
+						_iIndex 		= StringUtil.GetInteger(_sStr, _iIndex, out miNumber) - 1;
 						mCurrentToken	= Token.Number;
 					}
 					else if (char.IsLetter(_sStr[_iIndex]) || _sStr[_iIndex] == '_')
@@ -562,7 +562,7 @@ namespace Marmelade.Tools.Source
 					if (char.IsDigit(_cChar))
 						return true;
 					
-					int	c	= (int)((char.ToUpper(_cChar) - 'A'));
+					int	c	= char.ToUpper(_cChar) - 'A';
 					
 					return (c >= 0 && c < _iBase - 10);
 				}

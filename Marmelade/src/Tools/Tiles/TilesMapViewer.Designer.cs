@@ -93,7 +93,7 @@ namespace Marmelade.Tools.Tiles
             // 
             this.timer.Enabled = true;
             this.timer.Interval = 2000;
-            this.timer.Tick += new System.EventHandler(this.timer1_Tick);
+            this.timer.Tick += new System.EventHandler(this.timer_Tick);
             // 
             // TilesMapViewer
             // 

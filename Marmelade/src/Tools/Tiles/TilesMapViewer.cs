@@ -129,10 +129,10 @@ namespace Marmelade.Tools.Tiles
             uint[,] aPattern = mMap.GetVisualMap(comboMap.SelectedIndex);
 
             // The visual map is indexed [row, column] as the buffer is, so it is copied as it
-            // stands (iSX runs over the rows here, iSY over the columns).
-            for (int iSY = 0; iSY < aBuffer.GetLength(1); iSY++)
-                for (int iSX = 0; iSX < aBuffer.GetLength(0); iSX++)
-                    aBuffer[iSX, iSY] = aPattern[iSX, iSY];
+            // stands.
+            for (int iCol = 0; iCol < aBuffer.GetLength(1); iCol++)
+                for (int iRow = 0; iRow < aBuffer.GetLength(0); iRow++)
+                    aBuffer[iRow, iCol] = aPattern[iRow, iCol];
 
             mFrameBuffer.EndPixelUpdate();
 
@@ -198,12 +198,10 @@ namespace Marmelade.Tools.Tiles
         {
             // One notch is 120 wheel units, and integer division drops anything smaller. Each
             // notch changes zoom by 0.05, so a delta of -240 gives -0.1.
-            int iNotches = (e.Delta / 120);
-
-            mFrameBuffer.OffsetZ += (float)iNotches * 0.05f;
+            mFrameBuffer.OffsetZ += (e.Delta / 120) * 0.05f;
         }
 
-        private void timer1_Tick(object sender, EventArgs e)
+        private void timer_Tick(object sender, EventArgs e)
         {
             // Skipped while IsNeedBreak reports true; CPUOnBreak refreshes when the break happens.
             if (Visible && Enabled && Emulator.Console.IsNeedBreak() == false)

@@ -83,9 +83,7 @@ namespace Marmelade.Tools.Tiles
             renderTiles.MouseWheel += new MouseEventHandler(renderTiles_MouseWheel);
             renderTiles.Focus();
 
-            DockContentHandler aDocker = DockHandler;
-            // Delegate.Combine keeps any callback already attached instead of replacing it.
-            aDocker.GetPersistStringCallback = (GetPersistStringCallback)Delegate.Combine(aDocker.GetPersistStringCallback, new GetPersistStringCallback(SaveLayoutInfo));
+            DockHandler.GetPersistStringCallback += new GetPersistStringCallback(SaveLayoutInfo);
 
             Emulator.Console.OnBreak += CPUOnBreak;
             Emulator.Console.OnRun += CPUOnRun;
@@ -324,7 +322,7 @@ namespace Marmelade.Tools.Tiles
             {
                 // Alpha comes from the top byte of the colour. 0xFF draws it opaque and 0 leaves
                 // the pixel unchanged. The result is always written fully opaque.
-                float fAlpha = (float)((_Color >> 24) & 0xFF) / 255.0f;
+                float fAlpha = ((_Color >> 24) & 0xFF) / 255.0f;
                 float fiAlpha = 1.0f - fAlpha;
                 UInt32 r = (_Color >> 16) & 0xFF;
                 UInt32 g = (_Color >> 8) & 0xFF;
@@ -803,8 +801,8 @@ namespace Marmelade.Tools.Tiles
 
                 // For each grid row, this finds which columns fall inside the palette window. The
                 // outline is drawn only where the window crosses that row.
-                int iWindowLineStart = MathUtil.Clamp(mPaletteStartIndex - (int)iY * mPalette.GetLength(1), 0, mPalette.GetLength(1));
-                int iWindowLineEnd = MathUtil.Clamp(mPaletteStartIndex + iShowWindow - (int)iY * mPalette.GetLength(1), 0, mPalette.GetLength(1));
+                int iWindowLineStart = MathUtil.Clamp(mPaletteStartIndex - iY * mPalette.GetLength(1), 0, mPalette.GetLength(1));
+                int iWindowLineEnd = MathUtil.Clamp(mPaletteStartIndex + iShowWindow - iY * mPalette.GetLength(1), 0, mPalette.GetLength(1));
                 if (iWindowLineStart != iWindowLineEnd)
                 {
                     e.Graphics.DrawRectangle(pPen, (iWindowLineStart) * sBlock.Size.Width, iY * sBlock.Size.Height, (iWindowLineEnd - iWindowLineStart) * sBlock.Size.Width - 1, sBlock.Size.Height - 1);

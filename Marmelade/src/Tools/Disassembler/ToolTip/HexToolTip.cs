@@ -86,7 +86,7 @@ namespace Marmelade.Tools.Disassembler.ToolTip
                     uiPos -= (ByteByLine - uiSelectSize) / 2;
                 // Moves back half the lines so the selection sits in the middle row. The unsigned
                 // subtraction wraps when the selection is near address 0.
-                uiPos -= (uint)(this.LineToView / 2) * ByteByLine;
+                uiPos -= (this.LineToView / 2) * ByteByLine;
                 for (uint iL = 0; iL < this.LineToView; iL++)
                 {
                     if (Mem.GetMap() != null)

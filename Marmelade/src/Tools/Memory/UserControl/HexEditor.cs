@@ -126,10 +126,10 @@ namespace Marmelade.Tools.Memory.UserControl
             {
                 // The breakpoint marks on the strip follow the breakpoints window.
                 if (mSrcForm != null)
-                    mSrcForm.GetBreakpoints().OnBreakChaange -= new EventBreakpointsChange(Invalidate);
+                    mSrcForm.GetBreakpoints().OnBreakpointsChange -= new EventBreakpointsChange(Invalidate);
                 mSrcForm = value;
                 if (mSrcForm != null)
-                    mSrcForm.GetBreakpoints().OnBreakChaange += new EventBreakpointsChange(Invalidate);
+                    mSrcForm.GetBreakpoints().OnBreakpointsChange += new EventBreakpointsChange(Invalidate);
             }
         }
 
