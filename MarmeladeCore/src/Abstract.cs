@@ -202,17 +202,17 @@ namespace Marmelade.Core
 				Gens.CallInformation* pInfo = NativeBindings.m68k_cpu_callstack_get(_uiIndex);
 				info = new CallInfo
 				{
-					uiRootAddress = (uint)pInfo->uiRootAddr
+					uiRootAddress = pInfo->uiRootAddr
 				};
 				// The caller and stack position of a frame are read from the entry just below it;
 				// entry 0 has none, so it reports its own root address and stack position 0.
 				if (_uiIndex > 0)
 				{
 					Gens.CallInformation* pCallerInfo = NativeBindings.m68k_cpu_callstack_get(_uiIndex - 1);
-					info.uiCallAddress = (uint)pCallerInfo->uiCallAddr;
+					info.uiCallAddress = pCallerInfo->uiCallAddr;
 					// Only the low 24 bits are kept as the stack position, for example 0x12FF8000
 					// becomes 0xFF8000.
-					info.uiStackPos = ((uint)pCallerInfo->uiStackAddr) & 0xffffff;
+					info.uiStackPos = pCallerInfo->uiStackAddr & 0xffffff;
 					return info;
 				}
 				info.uiCallAddress = info.uiRootAddress;

@@ -31,7 +31,7 @@ namespace Marmelade.Core
 		{
 			if(_uiPosition < GetSize())
 			{
-				return (int)Gens.cpu_readmap_68K_Ptr(_uiPosition);
+				return Gens.cpu_readmap_68K_Ptr(_uiPosition);
 			}
 
 			return -1;

@@ -29,7 +29,7 @@ namespace Marmelade.Core
 		{
 			if(_uiPosition < GetSize())
 			{
-				return (int)Gens.readbyte_Z80(_uiPosition);
+				return Gens.readbyte_Z80(_uiPosition);
 			}
 
 			return -1;

@@ -277,7 +277,7 @@ namespace Marmelade.Core
 
         public unsafe float GetGamePadInput(int _iPadIndex, int _iInputIndex)
         {
-            return (float)Gens.input_reader_get_game_pad_input(this.mpInputReader, (uint)_iPadIndex, (uint)_iInputIndex);
+            return Gens.input_reader_get_game_pad_input(this.mpInputReader, (uint)_iPadIndex, (uint)_iInputIndex);
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Marmelade.Core
 		{
 			if(_uiPosition < GetSize())
 			{
-				return (int)Gens.VDP_Ram_8_Get(_uiPosition);
+				return Gens.VDP_Ram_8_Get(_uiPosition);
 			}
 
 			return -1;
