@@ -425,8 +425,8 @@ internal static unsafe partial class Gens
 	}
 
 	/// <summary>
-	/// Pauses on the 68000 (a pending step is dropped) and reports the break (NativeBindings.MD68KBreak raises
-	/// OnBreak for CPU 0).
+	/// Pauses on the 68000 (a pending step is dropped) and reports the break
+	/// (NativeBindings.MD68KBreak raises OnBreak for CPU 0).
 	/// </summary>
 	static void m68k_stop()
 	{
@@ -598,8 +598,8 @@ internal static unsafe partial class Gens
 	}
 
 	/// <summary>
-	/// Pauses on the Z80 (a pending step is dropped) and reports the break (NativeBindings.MDZ80Break raises
-	/// OnBreak for CPU 1).
+	/// Pauses on the Z80 (a pending step is dropped) and reports the break
+	/// (NativeBindings.MDZ80Break raises OnBreak for CPU 1).
 	/// </summary>
 	static void z80_stop()
 	{
@@ -895,7 +895,8 @@ internal static unsafe partial class Gens
 	}
 
 	/// <summary>
-	/// Reads the buttons of both pads (first pad of a multitap) through NativeBindings.MDInputState.
+	/// Reads the buttons of both pads (first pad of a multitap) through
+	/// NativeBindings.MDInputState.
 	/// </summary>
 	internal static void md_poll_input()
 	{

@@ -363,8 +363,8 @@ internal partial class NativeBindings
 	}
 
 	/// <summary>
-	/// Locks the pixel buffer for writing until render2d_end_pixel_update: returns its first pixel, row after row, and
-	/// the pitch in pixels.
+	/// Locks the pixel buffer for writing until render2d_end_pixel_update: returns its first pixel,
+	/// row after row, and the pitch in pixels.
 	/// </summary>
 	internal static unsafe uint* render2d_start_pixel_update(Render2D* _pRender, uint* _pPitch)
 	{
@@ -412,7 +412,8 @@ internal partial class NativeBindings
 	}
 
 	/// <summary>
-	/// Adds a text drawn over the buffer at control position x, y on each Render, until render2d_clear_text.
+	/// Adds a text drawn over the buffer at control position x, y on each Render, until
+	/// render2d_clear_text.
 	/// </summary>
 	internal static unsafe void render2d_print(Render2D* _pRender, uint _uiX, uint _uiY, uint _uiColor, sbyte* _pText)
 	{
